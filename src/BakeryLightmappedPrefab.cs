@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// A marker component with no members; only one can be added per GameObject.
+/// </summary>
+[DisallowMultipleComponent]
+public class BakeryLightmappedPrefab : MonoBehaviour
+{
+}

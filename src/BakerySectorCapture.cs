@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// An asset type with no fields beyond those of ScriptableObject.
+/// </summary>
+public class BakerySectorCapture : ScriptableObject 
+{
+}

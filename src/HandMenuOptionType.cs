@@ -1,0 +1,4 @@
+/// <summary>
+/// None is 0, so an unset field reads as None.
+/// </summary>
+public enum HandMenuOptionType { None, Axe, Fire, Visor };

@@ -1,0 +1,9 @@
+namespace KinematicCharacterController
+{
+    public enum RigidbodyInteractionType
+    {
+        None,
+        Kinematic,
+        SimulatedDynamic
+    }
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class MinusPlatform : Interactable
+{
+    AudioSource audioSource;
+    [SerializeField] AudioClip interactSound;
+    [SerializeField] public Platform platform;
+
+    void Start()
+    {
+        audioSource = gameObject.GetComponent<AudioSource>();
+    }
+
+    public override void Interact()
+    {
+        base.Interact();
+
+        // Lowers the platform by one step; ignored while it moves or once it is at its minimum.
+        platform.DecreaseHeight();
+
+        InteractSound();
+    }
+
+    /// <summary>
+    /// Pitch is random between 0.75 and 1.25 and stays set on the source; plays at one eighth
+    /// volume.
+    /// </summary>
+    void InteractSound()
+    {
+        float firstRandom = Random.Range(0.75f, 1.25f);
+
+        audioSource.pitch = firstRandom;
+        audioSource.PlayOneShot(interactSound, 0.125f);
+
+    }
+
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class MonsterScript : MonoBehaviour
+{
+    // Update is called once per frame
+    void Update()
+    {
+        // Turns to face the camera every frame, keeping world up as its up axis.
+        transform.LookAt(Camera.current.transform.position, Vector3.up);
+    }
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SettingsUI_FramerateToggle : MonoBehaviour
+{
+    private Toggle toggle;
+    private void OnEnable()
+    {
+        toggle = GetComponent<Toggle>();
+        // On means uncapped, so the toggle shows the inverse of the 60 fps cap.
+        toggle.SetIsOnWithoutNotify(GameSettings.GetIsFPSUnclamped());
+    }
+
+    public void Set(bool tf)
+    {
+        if (tf)
+        {
+            GameSettings.NoLimitFPS();
+        }
+        else
+        {
+            GameSettings.LimitFPS();
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class TeleportEvent : MonoBehaviour
+{
+    [SerializeField]
+    private Transform teleportPoint;
+
+    [SerializeField]
+    private bool canTeleport = true;
+    /// <summary>
+    /// Only the world position is passed, so teleportPoint's rotation has no effect.
+    /// </summary>
+    public void Teleport()
+    {
+        PlayerData.instace.playerController.TeleportToPointInstant(teleportPoint.position);
+    }
+
+    public void ToggleCanTeleport()
+    {
+        canTeleport = !canTeleport;
+    }
+}
