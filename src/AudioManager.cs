@@ -4,6 +4,7 @@ using FMOD;
 using FMOD.Studio;
 using FMODUnity;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Static audio helper. Instances made through CreateEventInstance are kept in eventInstances so

@@ -1,4 +1,3 @@
-using LLPrototype.PartOne;
 using UnityEngine;
 
 /// <summary>

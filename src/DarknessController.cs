@@ -1,8 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using EvtavikStudios;
-using EvtavikStudios.C42InteractionTools;
-using FirstPersonInteractionKit;
 using FMODUnity;
 using NaughtyAttributes;
 using Steamworks;

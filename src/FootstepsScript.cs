@@ -206,7 +206,7 @@ public class FootstepsScript : MonoBehaviour
             : (transform.forward - transform.right) * footstepOffsetMultipler;
         rightFootDown = !rightFootDown;
 
-        GrabsiumViewmodelController.Instance.viewbob.AddFootstepOffset(rightFootDown ? HandType.Player : HandType.Viewmodel);
+        GrabsiumViewmodelController.Instance.viewbob.AddFootstepOffset(rightFootDown ? HandType.Right : HandType.Left);
 
         // The int Range excludes the upper bound, so an assigned sounds array must not be empty.
         var sound = floorParams.sounds[Random.Range(0, floorParams.sounds.Length)];

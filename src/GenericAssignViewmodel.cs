@@ -92,11 +92,11 @@ public class GenericAssignViewmodel : MonoBehaviour
 
         // Named arguments keep the three bool flags from being swapped.
         GrabsiumViewmodelController.Instance.AddViewmodelToQueue(
-            viewmodelIndex: viewmodelIndex,
+            index: viewmodelIndex,
             handType: handType,
             keycode: keycode,
-            onlyAddIfHighestPriority: onlyAddIfHighestPriority,
-            allowAddingEvenIfInHand: allowAddingEvenIfInHand,
+            onlyAddIfHighestPrio: onlyAddIfHighestPriority,
+            allowAddingEvenIfInhand: allowAddingEvenIfInHand,
             forceAdd: forceAdd
         );
     }

@@ -144,7 +144,7 @@ public class GenericInteractable : Interactable
     {
         // The viewmodel controller is asked on every call, so the lock state follows the player's
         // current keys.
-        return (needsKey && !PriritraViewmodelController.Instance.HasKeyNum(keyNum));
+        return (needsKey && !GrabsiumViewmodelController.Instance.HasKeyNum(keyNum));
     }
 
     private IEnumerator TriggerOnInteractWithDelay(float delay)

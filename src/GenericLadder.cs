@@ -576,7 +576,7 @@ public class GenericLadder : MonoBehaviour
         onStartDetach?.Invoke(ladderProgress);
 
         // Determine detach point
-        if (ladderProgress > 0.9f && !Input.GetKey(optionsData.control_backwards))
+        if (ladderProgress > 0.9f && !Input.GetKey((KeyCode)optionsData.control_backwards))
         {
             onDetachTop?.Invoke();
             detachPosition = transform.TransformPoint(localTopExitPoint);

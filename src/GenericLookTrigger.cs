@@ -107,7 +107,7 @@ public class GenericLookTrigger : MonoBehaviour
             // With requireStigmata, a missing Stigmata viewmodel or one that is not idle resets
             // the dwell timer.
             if(requireStigmata)
-                if (!PriritraViewmodelController.Instance.HasViewmodel(ViewmodelIndex.GetViewmodelConstant(Viewmodel.AV_Stigmata)))
+                if (!GrabsiumViewmodelController.Instance.HasViewmodel(ViewmodelIndex.GetViewmodelConstant(Viewmodel.AV_Stigmata)))
                 {
                     timer = 0;
                     return;
@@ -148,7 +148,7 @@ public class GenericLookTrigger : MonoBehaviour
     /// </summary>
     private bool IsStigmataInIdleState()
     {
-        var stigmatapierce = PriritraViewmodelController.Instance.GetActiveViewmodel(ViewmodelIndex.GetViewmodelConstant(Viewmodel.AV_Stigmata));
+        var stigmatapierce = GrabsiumViewmodelController.Instance.GetActiveViewmodel(ViewmodelIndex.GetViewmodelConstant(Viewmodel.AV_Stigmata));
 
         if (stigmatapierce == null)
         {

@@ -511,7 +511,7 @@ public class GenericSplineLadder : MonoBehaviour
         Vector3 ladderForce;
 
         // Check if player exits via the top
-        if (ladderProgress > 0.9f && !Input.GetKey(optionsData.control_backwards))
+        if (ladderProgress > 0.9f && !Input.GetKey((KeyCode)optionsData.control_backwards))
         {
             detachPosition = transform.TransformPoint(localTopExitPoint);
             ladderUnitDirection = transform.TransformDirection(endPointGravityDirection.normalized);
@@ -633,7 +633,7 @@ public class GenericSplineLadder : MonoBehaviour
     bool HandleClimbingInput(ref float moveDirection)
     {
         // Input detection (up and down movement), with boundary checks and gravity adjustments
-        if (Input.GetKey(optionsData.control_forward))
+        if (Input.GetKey((KeyCode)optionsData.control_forward))
         {
             moveDirection += 1;
 
@@ -645,7 +645,7 @@ public class GenericSplineLadder : MonoBehaviour
             }
         }
 
-        if (Input.GetKey(optionsData.control_backwards))
+        if (Input.GetKey((KeyCode)optionsData.control_backwards))
         {
             moveDirection += -1;
 
@@ -657,7 +657,7 @@ public class GenericSplineLadder : MonoBehaviour
             }
         }
 
-        if (Input.GetKey(optionsData.control_jump))
+        if (Input.GetKey((KeyCode)optionsData.control_jump))
         {
             StartDetach();
             return true;

@@ -2,12 +2,6 @@ using NaughtyAttributes;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum HospitalVariation
-{
-    Dirty,
-    Clean
-}
-
 public class HospitalVariationHandler : MonoBehaviour
 {
     /// <summary>

@@ -9,7 +9,6 @@ using TMPro;
 using NaughtyAttributes;
 using UnityEngine.Analytics;
 using UnityEngine.SceneManagement;
-using EasyButtons;
 
 
 #if ENABLE_INPUT_SYSTEM
@@ -225,7 +224,7 @@ public class InGameMenuManager : MonoBehaviour
     private void PauseAudio()
     {
         
-        AudioManager.PauseSounds(toPause: true);
+        AudioManager.PauseSounds(isPaused: true);
 
         pausedSources = new List<AudioSource>();
         foreach (AudioSource source in FindObjectsOfType<AudioSource>())
@@ -256,7 +255,7 @@ public class InGameMenuManager : MonoBehaviour
 
     private void UnpauseAudio()
     {
-        AudioManager.PauseSounds(toPause: false);
+        AudioManager.PauseSounds(isPaused: false);
 
         if (pausedSources == null)
         {

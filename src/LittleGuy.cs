@@ -166,6 +166,11 @@ public partial class LittleGuy : MonoBehaviour
         GetBounds();
     }
 
+    Bounds GetBounds()
+    {
+        return GetComponent<Renderer>().bounds;
+    }
+
     Vector3 Center
     {
         get

@@ -1,4 +1,3 @@
-using GrabsiumEffects;
 using System.Collections.Generic;
 using UnityEngine;
 using NaughtyAttributes;

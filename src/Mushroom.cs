@@ -1,5 +1,4 @@
 using FMOD.Studio;
-using UI;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using FMODUnity;
-using StarterAssets;
 using NaughtyAttributes;
 using Unity.Mathematics;
 using FMOD.Studio;

@@ -50,7 +50,7 @@ public class PlayerData : MonoBehaviour
     public float DefaultLightIntensity { get; private set; }
     public Transform GetPlayerCameraTransform => playerCameraTransform ?? Camera.main.transform;
 
-    public static Seat CurrentSeat;
+    public static UboatSeat CurrentSeat;
 
     [HideInInspector] public BonusOrientationMethod defaultOrientationMethod;
 

@@ -18,7 +18,7 @@ public class RotatableObject : MonoBehaviour
 
     [Header("Seat Settings")]
     [SerializeField] private bool useSeat;
-    [SerializeField, ShowIf("useSeat")] private Seat seat;
+    [SerializeField, ShowIf("useSeat")] private UboatSeat seat;
     Vector2 rotationVelocitySmoothDamp = Vector2.zero;
 
     [SerializeField] private GameObject rotateObj; // Usually the head

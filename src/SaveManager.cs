@@ -1,7 +1,6 @@
 using System.Data.Common;
 using UnityEngine;
 using System;
-using Saving.SaveData;
 
 
 [Serializable]

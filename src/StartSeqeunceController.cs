@@ -47,7 +47,7 @@ public class StartSeqeunceController : MonoBehaviour
         gameObject.transform.SetParent(sequenceParent.transform);
 
         // If eyelids set to off for some reason
-        eyeLids = PriritraViewmodelController.Instance.GetComponentInChildren<EyelidsReferenceScript>(true).gameObject;
+        eyeLids = GrabsiumViewmodelController.Instance.GetComponentInChildren<EyelidsReferenceScript>(true).gameObject;
         eyeLids.SetActive(true);
         fadeAnim = eyeLids.GetComponent<Animator>();
     }
@@ -77,7 +77,7 @@ public class StartSeqeunceController : MonoBehaviour
         fadeAnim.SetTrigger("wakeUp");
         playerAnim.SetTrigger("WakeUp");
 
-        PriritraViewmodelController.Instance.viewbob.SetViewModelLowered(true, 0);
+        GrabsiumViewmodelController.Instance.viewbob.SetViewModelLowered(true, 0);
 
         onWakingUp.Invoke();
 
@@ -89,7 +89,7 @@ public class StartSeqeunceController : MonoBehaviour
         // Movement and rotation stay locked for these 4 s. The camera stays attached for 1 s more.
         yield return new WaitForSeconds(4);
 
-        PriritraViewmodelController.Instance.viewbob.SetViewModelLowered(false, 1);
+        GrabsiumViewmodelController.Instance.viewbob.SetViewModelLowered(false, 1);
 
         MainCameraMover.instance.SetCameraForward(MainCameraMover.instance.transform.forward);
 

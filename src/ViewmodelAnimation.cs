@@ -38,7 +38,7 @@ public class ViewmodelAnimation : ScriptableObject
     /// </summary>
     private bool HasActionFrame
     {
-        get { return actionFrameType != actionFrameType.None; }
+        get { return actionFrameType != actionFrameType.none; }
     }
 
     [Header("Viewbob Settings")]

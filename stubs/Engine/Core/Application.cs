@@ -1,0 +1,90 @@
+// Stand-in for UnityEngine.Application, Screen, Cursor and Resolution: the values the game sets are kept.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform { WindowsPlayer = 2, OSXPlayer = 1, LinuxPlayer = 13, WindowsEditor = 7 }
+    public enum CursorLockMode { None, Locked, Confined }
+    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
+
+    public static class Application
+    {
+        public static bool isPlaying => true;
+        public static bool isEditor => false;
+        public static bool isFocused => true;
+        public static bool isBatchMode => true;
+        public static bool runInBackground { get; set; }
+        public static int targetFrameRate { get; set; } = -1;
+        public static string version => "1.0";
+        public static string productName => "Program";
+        public static string companyName => "DefaultCompany";
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        public static string dataPath => Path.Combine(AppContext.BaseDirectory, "Data");
+        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
+        // The folder can be set with the environment variable UNITY_PERSISTENT_DATA_PATH (tests use it).
+        public static string persistentDataPath
+        {
+            get
+            {
+                string p = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+                if (string.IsNullOrEmpty(p)) p = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Program");
+                Directory.CreateDirectory(p);
+                return p;
+            }
+        }
+        public static bool quitRequested { get; private set; }
+        public static event Action quitting;
+        public static event Action<bool> focusChanged;
+        public static event Action<string, string, LogType> logMessageReceived;
+        public static void Quit() => Quit(0);
+        public static void Quit(int exitCode)
+        {
+            quitRequested = true;
+            Lifecycle.Broadcast("OnApplicationQuit");
+            quitting?.Invoke();
+        }
+        public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
+    }
+
+    public enum SystemLanguage { English = 10, Unknown = 43 }
+
+    public struct Resolution
+    {
+        public int width { get; set; }
+        public int height { get; set; }
+        public int refreshRate { get; set; }
+        public RefreshRate refreshRateRatio { get; set; }
+        public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
+    }
+    public struct RefreshRate
+    {
+        public uint numerator, denominator;
+        public double value => denominator == 0 ? 0 : (double)numerator / denominator;
+    }
+
+    public static class Screen
+    {
+        public static int width { get; private set; } = 1920;
+        public static int height { get; private set; } = 1080;
+        public static bool fullScreen { get; set; } = true;
+        public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
+        public static float dpi => 96f;
+        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+        public static Resolution[] resolutions => new[]
+        {
+            new Resolution { width = 1280, height = 720, refreshRate = 60 },
+            new Resolution { width = 1920, height = 1080, refreshRate = 60 },
+        };
+        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+        public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; }
+        public static void SetResolution(int w, int h, FullScreenMode mode, RefreshRate rate) => SetResolution(w, h, mode);
+    }
+
+    public static class Cursor
+    {
+        public static bool visible { get; set; } = true;
+        public static CursorLockMode lockState { get; set; }
+    }
+}

@@ -1,0 +1,70 @@
+// Stand-in for UnityEngine.Input: key, mouse-button and axis state that the host or a test sets for a frame.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> pendingPress = new HashSet<KeyCode>(), pendingRelease = new HashSet<KeyCode>();
+        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        static string pendingString = "", frameString = "";
+
+        public static Vector3 mousePosition { get; set; }
+        public static Vector2 mouseScrollDelta { get; set; }
+        public static string inputString => frameString;
+        public static bool anyKey => held.Count > 0;
+        public static bool anyKeyDown => down.Count > 0;
+        public static bool mousePresent => true;
+
+        // Host and tests: press or release a key; it takes effect at the start of the next frame.
+        public static void PressKey(KeyCode key) => pendingPress.Add(key);
+        public static void ReleaseKey(KeyCode key) => pendingRelease.Add(key);
+        public static void TypeString(string text) => pendingString += text;
+        public static void SetAxis(string axisName, float value) => axes[axisName] = value;
+
+        internal static void BeginFrame()
+        {
+            down.Clear(); up.Clear();
+            foreach (var k in pendingPress) if (held.Add(k)) down.Add(k);
+            foreach (var k in pendingRelease) if (held.Remove(k)) up.Add(k);
+            pendingPress.Clear(); pendingRelease.Clear();
+            frameString = pendingString; pendingString = "";
+        }
+        internal static void Reset() { held.Clear(); down.Clear(); up.Clear(); pendingPress.Clear(); pendingRelease.Clear(); axes.Clear(); frameString = pendingString = ""; }
+
+        public static bool GetKey(KeyCode key) => held.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
+        public static bool GetKey(string name) => GetKey(KeyFromName(name));
+        public static bool GetKeyDown(string name) => GetKeyDown(KeyFromName(name));
+        public static bool GetKeyUp(string name) => GetKeyUp(KeyFromName(name));
+        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
+        public static bool GetButton(string name) => axes.TryGetValue(name, out var v) && v != 0f;
+        public static bool GetButtonDown(string name) => false;
+        public static bool GetButtonUp(string name) => false;
+        public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out var v) ? v : 0f;
+        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
+
+        static KeyCode KeyFromName(string name)
+        {
+            name = name.Trim().ToLowerInvariant();
+            switch (name)
+            {
+                case "space": return KeyCode.Space;
+                case "return": case "enter": return KeyCode.Return;
+                case "escape": return KeyCode.Escape;
+                case "left shift": return KeyCode.LeftShift;
+                case "up": return KeyCode.UpArrow;
+                case "down": return KeyCode.DownArrow;
+                case "left": return KeyCode.LeftArrow;
+                case "right": return KeyCode.RightArrow;
+            }
+            if (name.Length == 1) return (KeyCode)name[0];
+            return System.Enum.GetValues(typeof(KeyCode)).Cast<KeyCode>().FirstOrDefault(k => k.ToString().ToLowerInvariant() == name);
+        }
+    }
+}

@@ -1,0 +1,121 @@
+// Stand-in for UnityEngine.JsonUtility: public fields and [SerializeField] fields, as the engine's serializer writes them.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public static class JsonUtility
+    {
+        internal static IEnumerable<FieldInfo> SerializedFields(Type t)
+        {
+            var list = new List<FieldInfo>();
+            for (; t != null && t != typeof(object) && t != typeof(Object) && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject); t = t.BaseType)
+                list.InsertRange(0, t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .Where(f => !f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))));
+            return list;
+        }
+
+        public static string ToJson(object obj) => ToJson(obj, false);
+        public static string ToJson(object obj, bool prettyPrint)
+        {
+            if (obj == null) return "";
+            var sb = new StringBuilder();
+            WriteObject(sb, obj);
+            return prettyPrint ? JsonSerializer.Serialize(JsonDocument.Parse(sb.ToString()).RootElement, new JsonSerializerOptions { WriteIndented = true }) : sb.ToString();
+        }
+
+        static void WriteObject(StringBuilder sb, object obj)
+        {
+            sb.Append('{');
+            bool first = true;
+            foreach (var f in SerializedFields(obj.GetType()))
+            {
+                if (!first) sb.Append(',');
+                first = false;
+                sb.Append(JsonSerializer.Serialize(f.Name)).Append(':');
+                WriteValue(sb, f.GetValue(obj), f.FieldType);
+            }
+            sb.Append('}');
+        }
+
+        static void WriteValue(StringBuilder sb, object v, Type type)
+        {
+            switch (v)
+            {
+                case null:
+                    if (type == typeof(string)) sb.Append("\"\"");
+                    else if (typeof(IList).IsAssignableFrom(type)) sb.Append("[]");
+                    else if (typeof(Object).IsAssignableFrom(type)) sb.Append("{\"instanceID\":0}");
+                    else sb.Append("{}");
+                    return;
+                case string s: sb.Append(JsonSerializer.Serialize(s)); return;
+                case bool b: sb.Append(b ? "true" : "false"); return;
+                case Enum e: sb.Append(Convert.ToInt64(e).ToString(CultureInfo.InvariantCulture)); return;
+                case float f: sb.Append(f.ToString("R", CultureInfo.InvariantCulture)); return;
+                case double d: sb.Append(d.ToString("R", CultureInfo.InvariantCulture)); return;
+                case Object o: sb.Append("{\"instanceID\":").Append(o.GetInstanceID()).Append('}'); return;
+                case IList list:
+                    sb.Append('[');
+                    for (int i = 0; i < list.Count; i++) { if (i > 0) sb.Append(','); WriteValue(sb, list[i], ElementType(type)); }
+                    sb.Append(']');
+                    return;
+            }
+            if (v.GetType().IsPrimitive || v is decimal) { sb.Append(Convert.ToString(v, CultureInfo.InvariantCulture)); return; }
+            WriteObject(sb, v);
+        }
+
+        static Type ElementType(Type t) => t.IsArray ? t.GetElementType() : t.IsGenericType ? t.GetGenericArguments()[0] : typeof(object);
+
+        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
+        public static object FromJson(string json, Type type)
+        {
+            if (string.IsNullOrEmpty(json)) return null;
+            object obj = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : Activator.CreateInstance(type, true);
+            FromJsonOverwrite(json, obj);
+            return obj;
+        }
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            using var doc = JsonDocument.Parse(json);
+            ReadInto(doc.RootElement, objectToOverwrite);
+        }
+
+        static void ReadInto(JsonElement e, object target)
+        {
+            if (e.ValueKind != JsonValueKind.Object) throw new ArgumentException("JSON parse error: the root must be an object.");
+            foreach (var f in SerializedFields(target.GetType()))
+                if (e.TryGetProperty(f.Name, out var v)) f.SetValue(target, ReadValue(v, f.FieldType, f.GetValue(target)));
+        }
+
+        static object ReadValue(JsonElement e, Type t, object existing)
+        {
+            if (t == typeof(string)) return e.ValueKind == JsonValueKind.String ? e.GetString() : e.GetRawText();
+            if (t == typeof(bool)) return e.ValueKind == JsonValueKind.True || (e.ValueKind == JsonValueKind.Number && e.GetDouble() != 0);
+            if (t.IsEnum) return Enum.ToObject(t, e.ValueKind == JsonValueKind.String ? Enum.Parse(t, e.GetString()) : (object)e.GetInt64());
+            if (t.IsPrimitive) return Convert.ChangeType(e.GetDouble(), t, CultureInfo.InvariantCulture);
+            if (typeof(Object).IsAssignableFrom(t)) return existing;
+            if (t.IsArray)
+            {
+                var items = e.EnumerateArray().Select(x => ReadValue(x, t.GetElementType(), null)).ToArray();
+                var arr = Array.CreateInstance(t.GetElementType(), items.Length);
+                for (int i = 0; i < items.Length; i++) arr.SetValue(items[i], i);
+                return arr;
+            }
+            if (typeof(IList).IsAssignableFrom(t))
+            {
+                var list = (IList)Activator.CreateInstance(t);
+                foreach (var x in e.EnumerateArray()) list.Add(ReadValue(x, ElementType(t), null));
+                return list;
+            }
+            object obj = existing ?? Activator.CreateInstance(t, true);
+            ReadInto(e, obj);
+            return obj;
+        }
+    }
+}

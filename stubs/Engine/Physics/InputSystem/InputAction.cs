@@ -1,0 +1,185 @@
+// Stand-in for UnityEngine.InputSystem.InputAction: holds the value the host or a test sets; a change counts for the next frame, as device input does in Unity.
+using System;
+using System.Collections.Generic;
+using UnityEngine.InputSystem.Utilities;
+
+namespace UnityEngine.InputSystem
+{
+    public enum InputActionType { Value = 0, Button = 1, PassThrough = 2 }
+    public enum InputActionPhase { Disabled = 0, Waiting = 1, Started = 2, Performed = 3, Canceled = 4 }
+
+    public sealed class InputAction
+    {
+        public struct CallbackContext
+        {
+            readonly InputAction owner;
+            readonly InputActionPhase contextPhase;
+            internal CallbackContext(InputAction action, InputActionPhase phase) { owner = action; contextPhase = phase; }
+
+            public InputAction action => owner;
+            public InputActionPhase phase => contextPhase;
+            public bool started => contextPhase == InputActionPhase.Started;
+            public bool performed => contextPhase == InputActionPhase.Performed;
+            public bool canceled => contextPhase == InputActionPhase.Canceled;
+            public InputControl control => owner?.lastControl;
+            public double time => Time.realtimeSinceStartupAsDouble;
+            public double startTime => owner?.startTime ?? 0;
+            public double duration => time - startTime;
+            public TValue ReadValue<TValue>() where TValue : struct => owner == null ? default : Convert<TValue>(owner.value);
+            public object ReadValueAsObject() => owner?.value;
+            public bool ReadValueAsButton() => owner != null && Magnitude(owner.value) >= InputSystem.pressPoint;
+            public override string ToString() => $"{owner?.name} {contextPhase}";
+        }
+
+        internal readonly List<InputBinding> bindingList = new List<InputBinding>();
+        internal InputActionMap map;
+        object value;
+        InputControl lastControl;
+        bool actuated, pressed;
+        int pressFrame = -1, releaseFrame = -1, performFrame = -1;
+        double startTime;
+
+        public InputAction(string name = null, InputActionType type = InputActionType.Value, string binding = null, string interactions = null, string processors = null, string expectedControlType = null)
+        {
+            this.name = name;
+            this.type = type;
+            this.expectedControlType = expectedControlType;
+            this.interactions = interactions;
+            this.processors = processors;
+            if (binding != null) bindingList.Add(new InputBinding(binding, name) { interactions = interactions, processors = processors });
+        }
+
+        public string name { get; }
+        public InputActionType type { get; }
+        public Guid id { get; internal set; } = Guid.NewGuid();
+        public string expectedControlType { get; set; }
+        public string interactions { get; }
+        public string processors { get; }
+        public InputActionMap actionMap => map;
+        public ReadOnlyArray<InputBinding> bindings => new ReadOnlyArray<InputBinding>(bindingList.ToArray());
+        public ReadOnlyArray<InputControl> controls => new ReadOnlyArray<InputControl>(lastControl == null ? new InputControl[0] : new[] { lastControl });
+        public bool enabled { get; private set; }
+        public InputActionPhase phase { get; private set; } = InputActionPhase.Disabled;
+        public bool inProgress => phase == InputActionPhase.Started || phase == InputActionPhase.Performed;
+        public InputControl activeControl => enabled && actuated ? lastControl : null;
+
+        public event Action<CallbackContext> started;
+        public event Action<CallbackContext> performed;
+        public event Action<CallbackContext> canceled;
+
+        public void Enable()
+        {
+            if (enabled) return;
+            enabled = true;
+            phase = InputActionPhase.Waiting;
+        }
+
+        public void Disable()
+        {
+            if (!enabled) return;
+            if (inProgress) Raise(canceled, InputActionPhase.Canceled);
+            enabled = false;
+            phase = InputActionPhase.Disabled;
+        }
+
+        public TValue ReadValue<TValue>() where TValue : struct => enabled ? Convert<TValue>(value) : default;
+        public object ReadValueAsObject() => enabled ? value : null;
+        public float GetControlMagnitude() => enabled ? Magnitude(value) : 0f;
+        public bool IsPressed() => enabled && pressed;
+        public bool IsInProgress() => enabled && inProgress;
+        public bool WasPressedThisFrame() => enabled && pressFrame == Time.frameCount;
+        public bool WasReleasedThisFrame() => enabled && releaseFrame == Time.frameCount;
+        public bool WasPerformedThisFrame() => enabled && performFrame == Time.frameCount;
+        public bool triggered => WasPerformedThisFrame();
+
+        // Stand-in only: set the action's value (float, bool, Vector2, ...), optionally from a control of a device.
+        // A change made between frames N and N+1 (or during frame N) is seen by WasPressedThisFrame and the
+        // like during frame N+1, as Unity reads device input at the start of a frame.
+        public void SetValue(object newValue, InputControl control = null)
+        {
+            int frame = Time.frameCount + 1;
+            value = newValue;
+            if (control != null) lastControl = control;
+            if (control?.device != null) InputSystem.RaiseEvent(control.device);
+            if (!enabled) return;
+
+            float magnitude = Magnitude(newValue);
+            bool wasActuated = actuated, wasPressed = pressed;
+            actuated = magnitude > 0f;
+            pressed = magnitude >= InputSystem.pressPoint;
+            if (pressed && !wasPressed) pressFrame = frame;
+            if (!pressed && wasPressed) releaseFrame = frame;
+
+            switch (type)
+            {
+                case InputActionType.Button:
+                    if (pressed && !wasPressed)
+                    {
+                        startTime = Time.realtimeSinceStartupAsDouble;
+                        Raise(started, InputActionPhase.Started);
+                        performFrame = frame;
+                        Raise(performed, InputActionPhase.Performed);
+                    }
+                    else if (!actuated && wasActuated && inProgress) Raise(canceled, InputActionPhase.Canceled);
+                    break;
+                case InputActionType.PassThrough:
+                    performFrame = frame;
+                    Raise(performed, InputActionPhase.Performed);
+                    break;
+                default:
+                    if (actuated)
+                    {
+                        if (!wasActuated) { startTime = Time.realtimeSinceStartupAsDouble; Raise(started, InputActionPhase.Started); }
+                        performFrame = frame;
+                        Raise(performed, InputActionPhase.Performed);
+                    }
+                    else if (wasActuated) Raise(canceled, InputActionPhase.Canceled);
+                    break;
+            }
+            if (!actuated && type != InputActionType.PassThrough) phase = InputActionPhase.Waiting;
+        }
+
+        // Stand-in only: a button press and release (value 1 and 0).
+        public void Press(InputControl control = null) => SetValue(1f, control);
+        public void Release(InputControl control = null) => SetValue(0f, control);
+
+        void Raise(Action<CallbackContext> handlers, InputActionPhase p)
+        {
+            phase = p;
+            handlers?.Invoke(new CallbackContext(this, p));
+            if (p == InputActionPhase.Canceled) phase = InputActionPhase.Waiting;
+        }
+
+        internal static float Magnitude(object v)
+        {
+            switch (v)
+            {
+                case null: return 0f;
+                case bool b: return b ? 1f : 0f;
+                case float f: return Mathf.Abs(f);
+                case double d: return (float)Math.Abs(d);
+                case int i: return Math.Abs(i);
+                case Vector2 v2: return v2.magnitude;
+                case Vector3 v3: return v3.magnitude;
+                case Quaternion _: return 1f;
+                default: return 1f;
+            }
+        }
+
+        internal static TValue Convert<TValue>(object v) where TValue : struct
+        {
+            if (v is TValue t) return t;
+            if (v == null) return default;
+            object r = null;
+            if (typeof(TValue) == typeof(float)) r = Magnitude(v) * (v is float f && f < 0f ? -1f : 1f);
+            else if (typeof(TValue) == typeof(bool)) r = Magnitude(v) >= InputSystem.pressPoint;
+            else if (typeof(TValue) == typeof(Vector2) && v is Vector3 v3) r = new Vector2(v3.x, v3.y);
+            else if (typeof(TValue) == typeof(Vector3) && v is Vector2 v2) r = new Vector3(v2.x, v2.y, 0f);
+            else if (typeof(TValue) == typeof(int) && v is IConvertible) r = System.Convert.ToInt32(v);
+            else if (typeof(TValue) == typeof(double) && v is IConvertible) r = System.Convert.ToDouble(v);
+            return r is TValue ok ? ok : default;
+        }
+
+        public override string ToString() => map != null ? $"{map.name}/{name}" : name;
+    }
+}

@@ -1,0 +1,344 @@
+// Stand-in for UnityEngine.Physics: ray, shape casts and overlaps tested against the enabled colliders' world-space bounds, nearest first; no simulation.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public Vector3 barycentricCoordinate { get; set; }
+        public Collider collider { get; set; }
+        public int triangleIndex => -1;
+        public Vector2 textureCoord => Vector2.zero;
+        public Vector2 textureCoord2 => Vector2.zero;
+        public Vector2 lightmapCoord => Vector2.zero;
+        public int colliderInstanceID => collider != null ? collider.GetInstanceID() : 0;
+        public Transform transform => collider != null ? collider.transform : null;
+        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
+    }
+
+    public struct PhysicsScene
+    {
+        public bool IsValid() => true;
+        public bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = Physics.DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Physics.Raycast(origin, direction, maxDistance, layerMask, queryTriggerInteraction);
+        public bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = Physics.DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Physics.Raycast(origin, direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
+        public int OverlapSphere(Vector3 position, float radius, Collider[] results, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
+            => Physics.OverlapSphereNonAlloc(position, radius, results, layerMask, queryTriggerInteraction);
+        public void Simulate(float step) { }
+    }
+
+    public static class Physics
+    {
+        public const int IgnoreRaycastLayer = 4;
+        public const int DefaultRaycastLayers = -5;
+        public const int AllLayers = -1;
+
+        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+        public static bool queriesHitTriggers { get; set; } = true;
+        public static bool queriesHitBackfaces { get; set; }
+        public static bool autoSyncTransforms { get; set; }
+        public static bool autoSimulation { get; set; } = true;
+        public static float defaultContactOffset { get; set; } = 0.01f;
+        public static float bounceThreshold { get; set; } = 2f;
+        public static float sleepThreshold { get; set; } = 0.005f;
+        public static int defaultSolverIterations { get; set; } = 6;
+        public static int defaultSolverVelocityIterations { get; set; } = 1;
+        public static PhysicsScene defaultPhysicsScene => default;
+
+        public static void SyncTransforms() { }
+        public static void Simulate(float step) { }
+
+        // Ignore rules are kept so they can be read back; the queries, like Unity's, do not use them.
+        static readonly HashSet<(int, int)> ignoredPairs = new HashSet<(int, int)>();
+        static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
+        static (int, int) Key(int a, int b) => a < b ? (a, b) : (b, a);
+        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
+        {
+            var k = Key(collider1.GetInstanceID(), collider2.GetInstanceID());
+            if (ignore) ignoredPairs.Add(k); else ignoredPairs.Remove(k);
+        }
+        public static bool GetIgnoreCollision(Collider collider1, Collider collider2) => ignoredPairs.Contains(Key(collider1.GetInstanceID(), collider2.GetInstanceID()));
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore) ignoredLayers.Add(Key(layer1, layer2)); else ignoredLayers.Remove(Key(layer1, layer2));
+        }
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignoredLayers.Contains(Key(layer1, layer2));
+
+        // ---- shared machinery ----
+
+        static List<Collider> Candidates(int layerMask, QueryTriggerInteraction q)
+        {
+            bool triggers = q == QueryTriggerInteraction.Collide || (q == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
+            var list = new List<Collider>();
+            foreach (var c in Object.FindObjectsByType<Collider>(FindObjectsSortMode.None))
+                if (c.enabled && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0 && (triggers || !c.isTrigger))
+                    list.Add(c);
+            return list;
+        }
+
+        // Slab test of a ray (unit direction) against a box; a ray that starts inside does not hit, as in Unity.
+        internal static bool RayBox(Vector3 origin, Vector3 dir, Bounds b, out float distance, out Vector3 normal)
+        {
+            distance = 0f;
+            normal = Vector3.zero;
+            Vector3 min = b.min, max = b.max;
+            float tEnter = float.NegativeInfinity, tExit = float.PositiveInfinity;
+            int enterAxis = -1;
+            for (int i = 0; i < 3; i++)
+            {
+                float o = origin[i], d = dir[i];
+                if (Mathf.Abs(d) < 1e-8f)
+                {
+                    if (o < min[i] || o > max[i]) return false;
+                    continue;
+                }
+                float t1 = (min[i] - o) / d, t2 = (max[i] - o) / d;
+                if (t1 > t2) { float tmp = t1; t1 = t2; t2 = tmp; }
+                if (t1 > tEnter) { tEnter = t1; enterAxis = i; }
+                if (t2 < tExit) tExit = t2;
+                if (tEnter > tExit) return false;
+            }
+            if (enterAxis < 0 || tEnter < 0f || tExit < 0f) return false;
+            distance = tEnter;
+            normal[enterAxis] = dir[enterAxis] > 0f ? -1f : 1f;
+            return true;
+        }
+
+        static Bounds Grow(Bounds b, Vector3 halfExtents) => new Bounds(b.center, b.size + halfExtents * 2f);
+
+        // Sweeps a set of origins (the shape's core points) grown by halfExtents along dir; the nearest hit per collider.
+        static List<RaycastHit> Sweep(Vector3[] origins, Vector3 halfExtents, Vector3 direction, float maxDistance, int layerMask, QueryTriggerInteraction q)
+        {
+            var hits = new List<RaycastHit>();
+            Vector3 dir = direction.normalized;
+            if (dir == Vector3.zero) return hits;
+            foreach (var c in Candidates(layerMask, q))
+            {
+                Bounds b = c.bounds;
+                Bounds grown = Grow(b, halfExtents);
+                bool found = false, startsInside = false;
+                float best = float.PositiveInfinity;
+                Vector3 bestNormal = Vector3.zero, bestOrigin = Vector3.zero;
+                foreach (var o in origins)
+                {
+                    if (grown.Contains(o) && halfExtents != Vector3.zero) { startsInside = true; break; }
+                    if (RayBox(o, dir, grown, out float d, out Vector3 n) && d <= maxDistance && d < best)
+                    {
+                        found = true; best = d; bestNormal = n; bestOrigin = o;
+                    }
+                }
+                if (startsInside || !found) continue;
+                Vector3 at = bestOrigin + dir * best;
+                Vector3 point = halfExtents == Vector3.zero ? at : b.ClosestPoint(at);
+                hits.Add(new RaycastHit { point = point, normal = bestNormal, distance = best, collider = c });
+            }
+            hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+            return hits;
+        }
+
+        static List<RaycastHit> RayHits(Vector3 origin, Vector3 direction, float maxDistance, int layerMask, QueryTriggerInteraction q)
+            => Sweep(new[] { origin }, Vector3.zero, direction, maxDistance, layerMask, q);
+
+        static Vector3[] CapsulePoints(Vector3 point1, Vector3 point2)
+        {
+            const int n = 5;
+            var pts = new Vector3[n];
+            for (int i = 0; i < n; i++) pts[i] = Vector3.Lerp(point1, point2, i / (float)(n - 1));
+            return pts;
+        }
+
+        static Vector3 RotatedHalfExtents(Vector3 halfExtents, Quaternion orientation)
+        {
+            Vector3 ax = orientation * new Vector3(halfExtents.x, 0f, 0f);
+            Vector3 ay = orientation * new Vector3(0f, halfExtents.y, 0f);
+            Vector3 az = orientation * new Vector3(0f, 0f, halfExtents.z);
+            return new Vector3(Mathf.Abs(ax.x) + Mathf.Abs(ay.x) + Mathf.Abs(az.x), Mathf.Abs(ax.y) + Mathf.Abs(ay.y) + Mathf.Abs(az.y), Mathf.Abs(ax.z) + Mathf.Abs(ay.z) + Mathf.Abs(az.z));
+        }
+
+        static bool First(List<RaycastHit> hits, out RaycastHit hitInfo)
+        {
+            hitInfo = hits.Count > 0 ? hits[0] : default;
+            return hits.Count > 0;
+        }
+
+        static int Fill<T>(List<T> found, T[] results)
+        {
+            int n = Math.Min(found.Count, results.Length);
+            for (int i = 0; i < n; i++) results[i] = found[i];
+            return n;
+        }
+
+        static float SqrDistanceToBox(Vector3 p, Bounds b) => (b.ClosestPoint(p) - p).sqrMagnitude;
+
+        static float SqrDistanceSegmentToBox(Vector3 a, Vector3 c, Bounds b)
+        {
+            // The distance from a point moving along a segment to a convex box is convex in the parameter.
+            float lo = 0f, hi = 1f;
+            for (int i = 0; i < 40; i++)
+            {
+                float m1 = lo + (hi - lo) / 3f, m2 = hi - (hi - lo) / 3f;
+                if (SqrDistanceToBox(Vector3.Lerp(a, c, m1), b) <= SqrDistanceToBox(Vector3.Lerp(a, c, m2), b)) hi = m2; else lo = m1;
+            }
+            return SqrDistanceToBox(Vector3.Lerp(a, c, (lo + hi) * 0.5f), b);
+        }
+
+        static List<Collider> OverlapWhere(Vector3 center, int layerMask, QueryTriggerInteraction q, Func<Bounds, bool> test)
+        {
+            var list = Candidates(layerMask, q).Where(c => test(c.bounds)).ToList();
+            list.Sort((a, b) => SqrDistanceToBox(center, a.bounds).CompareTo(SqrDistanceToBox(center, b.bounds)));
+            return list;
+        }
+
+        static bool BoxesOverlap(Bounds a, Bounds b)
+            => a.min.x <= b.max.x && a.max.x >= b.min.x && a.min.y <= b.max.y && a.max.y >= b.min.y && a.min.z <= b.max.z && a.max.z >= b.min.z;
+
+        static List<Collider> SphereOverlap(Vector3 position, float radius, int layerMask, QueryTriggerInteraction q)
+            => OverlapWhere(position, layerMask, q, b => SqrDistanceToBox(position, b) <= radius * radius);
+        static List<Collider> BoxOverlap(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask, QueryTriggerInteraction q)
+        {
+            var box = new Bounds(center, RotatedHalfExtents(halfExtents, orientation) * 2f);
+            return OverlapWhere(center, layerMask, q, b => BoxesOverlap(box, b));
+        }
+        static List<Collider> CapsuleOverlap(Vector3 point0, Vector3 point1, float radius, int layerMask, QueryTriggerInteraction q)
+            => OverlapWhere((point0 + point1) * 0.5f, layerMask, q, b => SqrDistanceSegmentToBox(point0, point1, b) <= radius * radius);
+
+        // ---- Raycast ----
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => RayHits(origin, direction, maxDistance, layerMask, queryTriggerInteraction).Count > 0;
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => First(RayHits(origin, direction, maxDistance, layerMask, queryTriggerInteraction), out hitInfo);
+        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Raycast(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
+
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => RayHits(origin, direction, maxDistance, layerMask, queryTriggerInteraction).ToArray();
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => RaycastAll(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
+        public static int RaycastNonAlloc(Vector3 origin, Vector3 direction, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Fill(RayHits(origin, direction, maxDistance, layerMask, queryTriggerInteraction), results);
+        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => RaycastNonAlloc(ray.origin, ray.direction, results, maxDistance, layerMask, queryTriggerInteraction);
+
+        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Raycast(start, end - start, (end - start).magnitude, layerMask, queryTriggerInteraction);
+        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask, queryTriggerInteraction);
+
+        // ---- SphereCast ----
+
+        static List<RaycastHit> SphereHits(Vector3 origin, float radius, Vector3 direction, float maxDistance, int layerMask, QueryTriggerInteraction q)
+            => Sweep(new[] { origin }, Vector3.one * radius, direction, maxDistance, layerMask, q);
+
+        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => First(SphereHits(origin, radius, direction, maxDistance, layerMask, queryTriggerInteraction), out hitInfo);
+        public static bool SphereCast(Ray ray, float radius, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => SphereHits(ray.origin, radius, ray.direction, maxDistance, layerMask, queryTriggerInteraction).Count > 0;
+        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => SphereCast(ray.origin, radius, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
+        public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => SphereHits(origin, radius, direction, maxDistance, layerMask, queryTriggerInteraction).ToArray();
+        public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => SphereCastAll(ray.origin, radius, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
+        public static int SphereCastNonAlloc(Vector3 origin, float radius, Vector3 direction, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Fill(SphereHits(origin, radius, direction, maxDistance, layerMask, queryTriggerInteraction), results);
+
+        // ---- CapsuleCast ----
+
+        static List<RaycastHit> CapsuleHits(Vector3 point1, Vector3 point2, float radius, Vector3 direction, float maxDistance, int layerMask, QueryTriggerInteraction q)
+            => Sweep(CapsulePoints(point1, point2), Vector3.one * radius, direction, maxDistance, layerMask, q);
+
+        public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => CapsuleHits(point1, point2, radius, direction, maxDistance, layerMask, queryTriggerInteraction).Count > 0;
+        public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => First(CapsuleHits(point1, point2, radius, direction, maxDistance, layerMask, queryTriggerInteraction), out hitInfo);
+        public static RaycastHit[] CapsuleCastAll(Vector3 point1, Vector3 point2, float radius, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => CapsuleHits(point1, point2, radius, direction, maxDistance, layerMask, queryTriggerInteraction).ToArray();
+        public static int CapsuleCastNonAlloc(Vector3 point1, Vector3 point2, float radius, Vector3 direction, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Fill(CapsuleHits(point1, point2, radius, direction, maxDistance, layerMask, queryTriggerInteraction), results);
+
+        // ---- BoxCast ----
+
+        static List<RaycastHit> BoxHits(Vector3 center, Vector3 halfExtents, Vector3 direction, Quaternion orientation, float maxDistance, int layerMask, QueryTriggerInteraction q)
+            => Sweep(new[] { center }, RotatedHalfExtents(halfExtents, orientation), direction, maxDistance, layerMask, q);
+
+        public static bool BoxCast(Vector3 center, Vector3 halfExtents, Vector3 direction)
+            => BoxCast(center, halfExtents, direction, Quaternion.identity);
+        public static bool BoxCast(Vector3 center, Vector3 halfExtents, Vector3 direction, Quaternion orientation, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => BoxHits(center, halfExtents, direction, orientation, maxDistance, layerMask, queryTriggerInteraction).Count > 0;
+        public static bool BoxCast(Vector3 center, Vector3 halfExtents, Vector3 direction, out RaycastHit hitInfo)
+            => BoxCast(center, halfExtents, direction, out hitInfo, Quaternion.identity);
+        public static bool BoxCast(Vector3 center, Vector3 halfExtents, Vector3 direction, out RaycastHit hitInfo, Quaternion orientation, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => First(BoxHits(center, halfExtents, direction, orientation, maxDistance, layerMask, queryTriggerInteraction), out hitInfo);
+        public static RaycastHit[] BoxCastAll(Vector3 center, Vector3 halfExtents, Vector3 direction)
+            => BoxCastAll(center, halfExtents, direction, Quaternion.identity);
+        public static RaycastHit[] BoxCastAll(Vector3 center, Vector3 halfExtents, Vector3 direction, Quaternion orientation, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => BoxHits(center, halfExtents, direction, orientation, maxDistance, layerMask, queryTriggerInteraction).ToArray();
+
+        // ---- Overlaps ----
+
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => SphereOverlap(position, radius, layerMask, queryTriggerInteraction).ToArray();
+        public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Fill(SphereOverlap(position, radius, layerMask, queryTriggerInteraction), results);
+        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => SphereOverlap(position, radius, layerMask, queryTriggerInteraction).Count > 0;
+
+        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents)
+            => OverlapBox(center, halfExtents, Quaternion.identity);
+        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => BoxOverlap(center, halfExtents, orientation, layerMask, queryTriggerInteraction).ToArray();
+        public static int OverlapBoxNonAlloc(Vector3 center, Vector3 halfExtents, Collider[] results)
+            => OverlapBoxNonAlloc(center, halfExtents, results, Quaternion.identity);
+        public static int OverlapBoxNonAlloc(Vector3 center, Vector3 halfExtents, Collider[] results, Quaternion orientation, int mask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Fill(BoxOverlap(center, halfExtents, orientation, mask, queryTriggerInteraction), results);
+        public static bool CheckBox(Vector3 center, Vector3 halfExtents)
+            => CheckBox(center, halfExtents, Quaternion.identity);
+        public static bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layermask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => BoxOverlap(center, halfExtents, orientation, layermask, queryTriggerInteraction).Count > 0;
+
+        public static Collider[] OverlapCapsule(Vector3 point0, Vector3 point1, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => CapsuleOverlap(point0, point1, radius, layerMask, queryTriggerInteraction).ToArray();
+        public static int OverlapCapsuleNonAlloc(Vector3 point0, Vector3 point1, float radius, Collider[] results, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Fill(CapsuleOverlap(point0, point1, radius, layerMask, queryTriggerInteraction), results);
+        public static bool CheckCapsule(Vector3 start, Vector3 end, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => CapsuleOverlap(start, end, radius, layerMask, queryTriggerInteraction).Count > 0;
+
+        // ---- Pairwise ----
+
+        // Bounds of the two colliders placed at the given poses; the smallest axis overlap is the way out of B for A.
+        public static bool ComputePenetration(Collider colliderA, Vector3 positionA, Quaternion rotationA, Collider colliderB, Vector3 positionB, Quaternion rotationB, out Vector3 direction, out float distance)
+        {
+            direction = Vector3.zero;
+            distance = 0f;
+            Bounds a = colliderA.BoundsAt(positionA, rotationA), b = colliderB.BoundsAt(positionB, rotationB);
+            float best = float.PositiveInfinity;
+            for (int i = 0; i < 3; i++)
+            {
+                float overlap = Mathf.Min(a.max[i], b.max[i]) - Mathf.Max(a.min[i], b.min[i]);
+                if (overlap <= 0f) return false;
+                if (overlap < best)
+                {
+                    best = overlap;
+                    direction = Vector3.zero;
+                    direction[i] = a.center[i] >= b.center[i] ? 1f : -1f;
+                }
+            }
+            distance = best;
+            return true;
+        }
+
+        public static Vector3 ClosestPoint(Vector3 point, Collider collider, Vector3 position, Quaternion rotation)
+            => collider.BoundsAt(position, rotation).ClosestPoint(point);
+    }
+}

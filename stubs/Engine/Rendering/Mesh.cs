@@ -1,0 +1,119 @@
+// Stand-in for UnityEngine.Mesh: vertex data, triangles and blend shapes are kept; normals and bounds are really recalculated.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Rendering;
+
+namespace UnityEngine
+{
+    public sealed class Mesh : Object, ICloneFixup
+    {
+        Vector3[] verts = new Vector3[0];
+        Vector3[] norms = new Vector3[0];
+        Vector4[] tans = new Vector4[0];
+        Vector2[] uv0 = new Vector2[0], uv1 = new Vector2[0];
+        Color[] cols = new Color[0];
+        List<int[]> subMeshes = new List<int[]> { new int[0] };
+        List<(string name, float weight, Vector3[] deltaVertices)> shapes = new List<(string, float, Vector3[])>();
+
+        internal MeshFilter instanceOwner;
+
+        public Mesh() { }
+
+        void ICloneFixup.AfterClone() { instanceOwner = null; CopyFrom(this); }
+
+        internal void CopyFrom(Mesh src)
+        {
+            verts = (Vector3[])src.verts.Clone(); norms = (Vector3[])src.norms.Clone(); tans = (Vector4[])src.tans.Clone();
+            uv0 = (Vector2[])src.uv0.Clone(); uv1 = (Vector2[])src.uv1.Clone(); cols = (Color[])src.cols.Clone();
+            subMeshes = src.subMeshes.Select(t => (int[])t.Clone()).ToList();
+            shapes = src.shapes.ToList();
+            bounds = src.bounds; indexFormat = src.indexFormat;
+        }
+
+        public IndexFormat indexFormat { get; set; }
+        public Bounds bounds { get; set; }
+        public bool isReadable => true;
+        public int vertexCount => verts.Length;
+        public int subMeshCount
+        {
+            get => subMeshes.Count;
+            set { while (subMeshes.Count > value) subMeshes.RemoveAt(subMeshes.Count - 1); while (subMeshes.Count < value) subMeshes.Add(new int[0]); }
+        }
+        public Vector3[] vertices { get => (Vector3[])verts.Clone(); set => verts = (Vector3[])value.Clone(); }
+        public Vector3[] normals { get => (Vector3[])norms.Clone(); set => norms = (Vector3[])value.Clone(); }
+        public Vector4[] tangents { get => (Vector4[])tans.Clone(); set => tans = (Vector4[])value.Clone(); }
+        public Vector2[] uv { get => (Vector2[])uv0.Clone(); set => uv0 = (Vector2[])value.Clone(); }
+        public Vector2[] uv2 { get => (Vector2[])uv1.Clone(); set => uv1 = (Vector2[])value.Clone(); }
+        public Color[] colors { get => (Color[])cols.Clone(); set => cols = (Color[])value.Clone(); }
+        public int[] triangles
+        {
+            get => subMeshes.SelectMany(t => t).ToArray();
+            set { subMeshes = new List<int[]> { (int[])value.Clone() }; RecalculateBounds(); }
+        }
+
+        public void Clear() => Clear(true);
+        public void Clear(bool keepVertexLayout)
+        {
+            verts = new Vector3[0]; norms = new Vector3[0]; tans = new Vector4[0]; uv0 = new Vector2[0]; uv1 = new Vector2[0]; cols = new Color[0];
+            subMeshes = new List<int[]> { new int[0] };
+            bounds = new Bounds(Vector3.zero, Vector3.zero);
+        }
+
+        public void SetVertices(List<Vector3> inVertices) => verts = inVertices.ToArray();
+        public void SetVertices(Vector3[] inVertices) => verts = (Vector3[])inVertices.Clone();
+        public void GetVertices(List<Vector3> result) { result.Clear(); result.AddRange(verts); }
+        public void SetNormals(List<Vector3> inNormals) => norms = inNormals.ToArray();
+        public void GetNormals(List<Vector3> result) { result.Clear(); result.AddRange(norms); }
+        public void SetColors(List<Color> inColors) => cols = inColors.ToArray();
+        public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) uv0 = uvs.ToArray(); else uv1 = uvs.ToArray(); }
+        public void SetUVs(int channel, Vector2[] uvs) { if (channel == 0) uv0 = (Vector2[])uvs.Clone(); else uv1 = (Vector2[])uvs.Clone(); }
+        public void GetUVs(int channel, List<Vector2> result) { result.Clear(); result.AddRange(channel == 0 ? uv0 : uv1); }
+        public void SetTriangles(int[] tris, int submesh) => SetTriangles(tris, submesh, true);
+        public void SetTriangles(int[] tris, int submesh, bool calculateBounds)
+        {
+            if (submesh >= subMeshes.Count) subMeshCount = submesh + 1;
+            subMeshes[submesh] = (int[])tris.Clone();
+            if (calculateBounds) RecalculateBounds();
+        }
+        public void SetTriangles(List<int> tris, int submesh) => SetTriangles(tris.ToArray(), submesh);
+        public int[] GetTriangles(int submesh) => (int[])subMeshes[submesh].Clone();
+        public int[] GetIndices(int submesh) => GetTriangles(submesh);
+        public void MarkDynamic() { }
+        public void UploadMeshData(bool markNoLongerReadable) { }
+        public void Optimize() { }
+
+        public void RecalculateBounds()
+        {
+            if (verts.Length == 0) { bounds = new Bounds(Vector3.zero, Vector3.zero); return; }
+            Vector3 min = verts[0], max = verts[0];
+            foreach (var v in verts) { min = Vector3.Min(min, v); max = Vector3.Max(max, v); }
+            bounds = new Bounds((min + max) * 0.5f, max - min);
+        }
+
+        // Each vertex gets the normalized sum of the area-weighted normals of the triangles that use it.
+        public void RecalculateNormals()
+        {
+            var sum = new Vector3[verts.Length];
+            foreach (var tris in subMeshes)
+                for (int i = 0; i + 2 < tris.Length; i += 3)
+                {
+                    int a = tris[i], b = tris[i + 1], c = tris[i + 2];
+                    Vector3 n = Vector3.Cross(verts[b] - verts[a], verts[c] - verts[a]);
+                    sum[a] += n; sum[b] += n; sum[c] += n;
+                }
+            for (int i = 0; i < sum.Length; i++) sum[i] = sum[i].normalized;
+            norms = sum;
+        }
+        public void RecalculateTangents() { }
+
+        public int blendShapeCount => shapes.Count;
+        public string GetBlendShapeName(int shapeIndex) => shapes[shapeIndex].name;
+        public int GetBlendShapeIndex(string blendShapeName) => shapes.FindIndex(s => s.name == blendShapeName);
+        public int GetBlendShapeFrameCount(int shapeIndex) => 1;
+        public float GetBlendShapeFrameWeight(int shapeIndex, int frameIndex) => shapes[shapeIndex].weight;
+        public void AddBlendShapeFrame(string shapeName, float frameWeight, Vector3[] deltaVertices, Vector3[] deltaNormals, Vector3[] deltaTangents)
+            => shapes.Add((shapeName, frameWeight, deltaVertices));
+        public void ClearBlendShapes() => shapes.Clear();
+    }
+}

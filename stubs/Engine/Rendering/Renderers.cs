@@ -1,0 +1,197 @@
+// Stand-in for UnityEngine's renderers (Renderer, MeshRenderer, SkinnedMeshRenderer, SpriteRenderer, LineRenderer), MeshFilter, Mesh and LODGroup: they keep what is set on them; nothing is drawn.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Rendering;
+
+namespace UnityEngine
+{
+    public class Renderer : Component
+    {
+        Material[] slots = new Material[0];
+        MaterialPropertyBlock block;
+        Bounds? boundsOverride;
+
+        public bool enabled { get; set; } = true;
+        public bool isVisible => enabled && gameObject != null && gameObject.activeInHierarchy;
+        public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
+        public bool receiveShadows { get; set; } = true;
+        public bool forceRenderingOff { get; set; }
+        public uint renderingLayerMask { get; set; } = 1;
+        public int sortingOrder { get; set; }
+        public int sortingLayerID { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
+        public int lightmapIndex { get; set; } = -1;
+
+
+        public Material sharedMaterial
+        {
+            get => slots.Length > 0 ? slots[0] : null;
+            set { if (slots.Length == 0) slots = new Material[1]; slots[0] = value; }
+        }
+        public Material[] sharedMaterials
+        {
+            get => (Material[])slots.Clone();
+            set => slots = value == null ? new Material[0] : (Material[])value.Clone();
+        }
+
+        // The first read of material(s) swaps the shared material for a copy owned by this renderer, as Unity does.
+        Material Instance(int i)
+        {
+            Material m = slots[i];
+            if (m == null || ReferenceEquals(m.instanceOwner, this)) return m;
+            var copy = new Material(m) { name = m.name + " (Instance)", instanceOwner = this };
+            slots[i] = copy;
+            return copy;
+        }
+        public Material material
+        {
+            get => slots.Length > 0 ? Instance(0) : null;
+            set => sharedMaterial = value;
+        }
+        public Material[] materials
+        {
+            get { for (int i = 0; i < slots.Length; i++) Instance(i); return (Material[])slots.Clone(); }
+            set => sharedMaterials = value;
+        }
+        public void GetMaterials(List<Material> m) { m.Clear(); m.AddRange(materials); }
+        public void GetSharedMaterials(List<Material> m) { m.Clear(); m.AddRange(slots); }
+        public void SetMaterials(List<Material> m) => sharedMaterials = m.ToArray();
+        public void SetSharedMaterials(List<Material> m) => sharedMaterials = m.ToArray();
+
+        public bool HasPropertyBlock() => block != null && !block.isEmpty;
+        public void GetPropertyBlock(MaterialPropertyBlock properties)
+        {
+            properties.Clear();
+            block?.store.CopyInto(properties.store);
+        }
+        public void GetPropertyBlock(MaterialPropertyBlock properties, int materialIndex) => GetPropertyBlock(properties);
+        public void SetPropertyBlock(MaterialPropertyBlock properties)
+        {
+            if (properties == null) { block = null; return; }
+            block = new MaterialPropertyBlock();
+            properties.store.CopyInto(block.store);
+        }
+        public void SetPropertyBlock(MaterialPropertyBlock properties, int materialIndex) => SetPropertyBlock(properties);
+
+        internal virtual Mesh BoundsMesh => GetComponent<MeshFilter>()?.sharedMesh;
+        public Bounds localBounds
+        {
+            get { Mesh m = BoundsMesh; return m != null ? m.bounds : new Bounds(Vector3.zero, Vector3.zero); }
+        }
+        // World-space box around the mesh bounds under the object's transform.
+        public Bounds bounds
+        {
+            get
+            {
+                if (boundsOverride.HasValue) return boundsOverride.Value;
+                Mesh m = BoundsMesh;
+                if (m == null) return new Bounds(transform.position, Vector3.zero);
+                Bounds lb = m.bounds;
+                Vector3 c = lb.center, e = lb.extents;
+                var result = new Bounds(transform.TransformPoint(c), Vector3.zero);
+                for (int i = 0; i < 8; i++)
+                {
+                    var corner = new Vector3(c.x + ((i & 1) == 0 ? -e.x : e.x), c.y + ((i & 2) == 0 ? -e.y : e.y), c.z + ((i & 4) == 0 ? -e.z : e.z));
+                    result.Encapsulate(transform.TransformPoint(corner));
+                }
+                return result;
+            }
+            set => boundsOverride = value;
+        }
+        public void ResetBounds() => boundsOverride = null;
+    }
+
+    public class MeshRenderer : Renderer
+    {
+        public Mesh additionalVertexStreams { get; set; }
+    }
+
+    public enum SkinQuality { Auto = 0, Bone1 = 1, Bone2 = 2, Bone4 = 4 }
+
+    public class SkinnedMeshRenderer : Renderer
+    {
+        float[] weights = new float[0];
+        public Mesh sharedMesh { get; set; }
+        public Transform rootBone { get; set; }
+        public Transform[] bones { get; set; } = new Transform[0];
+        public bool updateWhenOffscreen { get; set; }
+        public SkinQuality quality { get; set; }
+        internal override Mesh BoundsMesh => sharedMesh;
+
+
+        public void SetBlendShapeWeight(int index, float value)
+        {
+            if (index >= weights.Length) Array.Resize(ref weights, index + 1);
+            weights[index] = value;
+        }
+        public float GetBlendShapeWeight(int index) => index < weights.Length ? weights[index] : 0f;
+        public void BakeMesh(Mesh mesh) => mesh.CopyFrom(sharedMesh);
+    }
+
+    public sealed class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
+        public bool flipX { get; set; }
+        public bool flipY { get; set; }
+        public Vector2 size { get; set; } = Vector2.one;
+    }
+
+    public enum LineAlignment { View = 0, TransformZ = 1 }
+
+    public sealed class LineRenderer : Renderer
+    {
+        List<Vector3> points = new List<Vector3>();
+
+        public int positionCount
+        {
+            get => points.Count;
+            set { while (points.Count > value) points.RemoveAt(points.Count - 1); while (points.Count < value) points.Add(Vector3.zero); }
+        }
+        public void SetPosition(int index, Vector3 position) => points[index] = position;
+        public Vector3 GetPosition(int index) => points[index];
+        public void SetPositions(Vector3[] positions) { for (int i = 0; i < positions.Length && i < points.Count; i++) points[i] = positions[i]; }
+        public int GetPositions(Vector3[] positions) { int n = Math.Min(positions.Length, points.Count); for (int i = 0; i < n; i++) positions[i] = points[i]; return n; }
+        public float startWidth { get; set; } = 1f;
+        public float endWidth { get; set; } = 1f;
+        public float widthMultiplier { get; set; } = 1f;
+        public Color startColor { get; set; } = new Color(1f, 1f, 1f, 1f);
+        public Color endColor { get; set; } = new Color(1f, 1f, 1f, 1f);
+        public bool useWorldSpace { get; set; } = true;
+        public bool loop { get; set; }
+        public LineAlignment alignment { get; set; }
+        public int numCornerVertices { get; set; }
+        public int numCapVertices { get; set; }
+    }
+
+    public sealed class MeshFilter : Component
+    {
+        Mesh shared;
+        public Mesh sharedMesh { get => shared; set => shared = value; }
+        // Reading mesh gives this filter its own copy of the shared mesh, as Unity does.
+        public Mesh mesh
+        {
+            get
+            {
+                if (shared == null || ReferenceEquals(shared.instanceOwner, this)) return shared;
+                var copy = new Mesh { name = shared.name + " Instance", instanceOwner = this };
+                copy.CopyFrom(shared);
+                shared = copy;
+                return copy;
+            }
+            set => shared = value;
+        }
+    }
+
+    public sealed class LODGroup : Component
+    {
+        public bool enabled { get; set; } = true;
+    }
+}
+
+namespace UnityEngine.Rendering
+{
+    public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
+    public enum IndexFormat { UInt16 = 0, UInt32 = 1 }
+}
