@@ -39,7 +39,7 @@ public class MainMenuOptions : MonoBehaviour
     [SerializeField] bool loadWorld = false;
     [SerializeField] SpawnZone shortDemoSpawn;
     [HideIf("loadWorld")][Scene][SerializeField] int shortDemoScene;
-    [ShowIf("loadWorld")][SerializeField] List<LoadedWorld> worlds;
+    [ShowIf("loadWorld")][SerializeField] List<SpecificWorld> worlds;
 
     public void SaveOptionsData(OptionsData data)
     {

@@ -10,6 +10,8 @@ public class SaveState : ScriptableObject
 {
     public SaveStateType saveStateType;
     public SpecificWorld[] worldsToLoad;
+    // The Resources key of each worldsToLoad entry's World, in the same order.
+    [SerializeField] private string[] worldKeys;
 
     [Header("Hospital")]
     public HospitalVariation hospitalVariation;
@@ -27,8 +29,11 @@ public class SaveState : ScriptableObject
     {
         Debug.Log("Loading save " + saveStateType);
 
-        foreach (SpecificWorld specificWorld in worldsToLoad)
+        for (int i = 0; i < worldsToLoad.Length; i++)
         {
+            SpecificWorld specificWorld = worldsToLoad[i];
+            if (specificWorld.world == null)
+                specificWorld.world = Resources.Load<World>(worldKeys[i]);
             SceneController.LoadSpecificLevel(specificWorld.world, specificWorld.levels);
         }
 

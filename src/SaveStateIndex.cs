@@ -1,12 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// One asset named "SaveStateIndex" is loaded from Resources and cached in a static field. It lists
-/// the SaveState asset of each SaveStateType.
+/// One asset named "SaveStateIndex" is loaded from Resources and cached in a static field. It names
+/// the SaveState asset of each SaveStateType by its Resources key.
 /// </summary>
 public class SaveStateIndex : ScriptableObject
 {
-    [SerializeField] private SaveState[] saveStates;
+    [SerializeField] private string[] saveStates;
 
     static SaveStateIndex cachedIndex;
 
@@ -30,8 +30,9 @@ public class SaveStateIndex : ScriptableObject
         if (idx == null || idx.saveStates == null)
             return null;
 
-        foreach (var saveState in idx.saveStates)
+        foreach (var key in idx.saveStates)
         {
+            var saveState = Resources.Load<SaveState>(key);
             if (saveState != null && saveState.saveStateType == type)
                 return saveState;
         }
