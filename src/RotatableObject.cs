@@ -217,6 +217,8 @@ public class RotatableObject : MonoBehaviour
         }
 
         isInteracting = true;
+        canExit = false;
+        OnStartInteract?.Invoke();
 
         StopAllCoroutines();
         StartCoroutine(ExitCooldown());
@@ -234,6 +236,7 @@ public class RotatableObject : MonoBehaviour
             seat.ExitSeat();
         }
 
+        OnEndInteract?.Invoke();
         StartCoroutine(InteractionCooldown());
     }
 

@@ -74,6 +74,7 @@ public class UboatSeat : MonoBehaviour
         // decoupled for this seat.
         if(PlayerData.isInSeat && PlayerData.CurrentSeat != this)
             PlayerData.CurrentSeat.ForceExitSeat();
+        PlayerData.CurrentSeat = this;
     }
 
     [Button("Exit Seat", EButtonEnableMode.Playmode)]
@@ -102,7 +103,7 @@ public class UboatSeat : MonoBehaviour
         PlayerData.instace.canMove = true;
         exitLerped = false; //confirms the player has finished the exit lerp, or no exit lerp is set.
         
-        if (PlayerData.isInSeat && PlayerData.CurrentSeat != this)
+        if (PlayerData.isInSeat && PlayerData.CurrentSeat == this)
         {
             PlayerData.CurrentSeat = null;
         }
