@@ -66,7 +66,6 @@ public class Door : GenericInteractable
     public override void Interact()
     {
         base.Interact();
-        onInteract.Invoke();
 
         // CanInteract stays false so the handle animation cannot be restarted. StartMoveDoor sets
         // it back to true at the end unless usableOnce.
@@ -149,16 +148,16 @@ public class Door : GenericInteractable
                 
             // Within 3° of the upper clamp the door always swings toward the lower one, and the
             // reverse near the lower clamp. Between the clamps it swings away from the player's
-            // side of transform.right.
-            if (Mathf.Abs(transform.localEulerAngles.y - rotationClamps.y) < 3)
+            // side of doorObject's right.
+            if (Mathf.Abs(doorObject.transform.localEulerAngles.y - rotationClamps.y) < 3)
             {
                 dir = -1;
             }
-            else if(Mathf.Abs(transform.localEulerAngles.y - rotationClamps.x) < 3)
+            else if(Mathf.Abs(doorObject.transform.localEulerAngles.y - rotationClamps.x) < 3)
             {
                 dir = 1;
             }
-            else dir = (int)Mathf.Sign(Vector3.Dot(PlayerData.instace.playerTransform.position - transform.position, transform.right));
+            else dir = (int)Mathf.Sign(Vector3.Dot(PlayerData.instace.playerTransform.position - doorObject.transform.position, doorObject.transform.right));
 
             Debug.Log("Direction: " + dir);
 
@@ -170,12 +169,12 @@ public class Door : GenericInteractable
             // Current angle ±360 lies beyond either clamp, so the Clamp in StartMoveDoor picks the
             // clamp in that direction. For example, at 10° with dir 1 the target is 370, which
             // clamps to rotationClamps.y.
-            StartCoroutine(StartMoveDoor(UnsignedToSinged(transform.localEulerAngles.y) + (dir * 360)));
+            StartCoroutine(StartMoveDoor(UnsignedToSinged(doorObject.transform.localEulerAngles.y) + (dir * 360)));
         }
     }
 
     /// <summary>
-    /// Same as OpenDoor(), but it measures on doorObject and can skip the open sound.
+    /// Same as OpenDoor(), but it can skip the open sound.
     /// </summary>
     public void OpenDoor(bool openWithoutSound)
     {

@@ -87,17 +87,7 @@ public class DrawerInteract : Interactable
 
         drawerParentObject.transform.localPosition = targetPosition;
 
-        Debug.LogError("FIX THIS CANINTERACT SHIT AFTER GGX DEMO");
-        Debug.LogError("FIX THIS CANINTERACT SHIT AFTER GGX DEMO");
-        Debug.LogError("FIX THIS CANINTERACT SHIT AFTER GGX DEMO");
-        Debug.LogError("FIX THIS CANINTERACT SHIT AFTER GGX DEMO");
-        Debug.LogError("FIX THIS CANINTERACT SHIT AFTER GGX DEMO");
-        Debug.LogError("FIX THIS CANINTERACT SHIT AFTER GGX DEMO");
-        Debug.LogError("FIX THIS CANINTERACT SHIT AFTER GGX DEMO");
-        Debug.LogError("FIX THIS CANINTERACT SHIT AFTER GGX DEMO");
-        Debug.LogError("FIX THIS CANINTERACT SHIT AFTER GGX DEMO");
-        Debug.LogError("FIX THIS CANINTERACT SHIT AFTER GGX DEMO");
-        Debug.LogError("FIX THIS CANINTERACT SHIT AFTER GGX DEMO");
+        CanInteract = true;
         yield return null;
     }
 }

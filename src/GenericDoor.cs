@@ -216,7 +216,7 @@ public class GenericDoor : GenericInteractable
 
             instance.start();
 
-            AudioManager.CleanUpSpecific(instance);
+            AudioManager.CleanUpSpecific(instance, false);
         }
         catch
         {

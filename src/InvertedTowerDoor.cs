@@ -140,7 +140,10 @@ public class InvertedTowerDoor : MonoBehaviour
         tentaclePercentage = 0;
         tentaclePercentageTarget = 0;
         ManipulateTentacles();
-        EnterState(state);
+        // No state is current yet, so the guard passes and the initial state's enter logic runs.
+        var initialState = state;
+        state = (DoorStates)(-1);
+        EnterState(initialState);
 
         // One index picks from both pools, so the two lists must be parallel and the stigmata pool
         // at least as long. An empty pool throws here.
