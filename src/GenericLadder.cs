@@ -480,6 +480,7 @@ public class GenericLadder : MonoBehaviour
             }
         }
         FootStepsController.Instance?.DisableLandSounds();
+        AudioManager.PlayOneShot(enterLadder);
         
         DetectRenderTextureDimensions();
         SetPlayerControlState(false);
@@ -542,6 +543,7 @@ public class GenericLadder : MonoBehaviour
             }
         }
         FootStepsController.Instance?.DisableLandSounds();
+        AudioManager.PlayOneShot(enterLadder);
         
         DetectRenderTextureDimensions();
         SetPlayerControlState(false);
@@ -574,6 +576,7 @@ public class GenericLadder : MonoBehaviour
     {
         // This fires before the branch below, with the progress from the moment of detaching.
         onStartDetach?.Invoke(ladderProgress);
+        AudioManager.PlayOneShot(exitLadder);
 
         // Determine detach point
         if (ladderProgress > 0.9f && !Input.GetKey((KeyCode)optionsData.control_backwards))
@@ -796,6 +799,8 @@ public class GenericLadder : MonoBehaviour
             rightHandMoveTimer = 0f;
             lastRightHandPos = rightHandTargetPos;
             rightHandTargetPos = nextRightTarget;
+            if (rightHandAttached)
+                AudioManager.PlayOneShot(releaseLadder);
             rightHandAttached = false;
         }
 
@@ -805,6 +810,8 @@ public class GenericLadder : MonoBehaviour
             leftHandMoveTimer = 0f;
             lastLeftHandPos = leftHandTargetPos;
             leftHandTargetPos = nextLeftTarget;
+            if (leftHandAttached)
+                AudioManager.PlayOneShot(releaseLadder);
             leftHandAttached = false;
         }
 
@@ -901,7 +908,7 @@ public class GenericLadder : MonoBehaviour
 
     /// <summary>
     /// A hand that has arrived follows its target directly. A moving hand eases from lastPos along
-    /// handMovementCurve and plays one ladder sound when handMoveDuration has passed.
+    /// handMovementCurve and plays the ladder and grab sounds once when handMoveDuration has passed.
     /// </summary>
     private void UpdateHandMovement(ref Vector3 currentPos, Vector3 targetPos,
         Vector3 lastPos, ref float moveTimer, ref bool attached)
@@ -921,6 +928,7 @@ public class GenericLadder : MonoBehaviour
             if (!attached)
             {
                 FootStepsController.Instance.LadderSound(ladderType);
+                AudioManager.PlayOneShot(grabLadder);
             }
 
             attached = true;

@@ -499,8 +499,6 @@ public class GenericSplineLadder : MonoBehaviour
 
     void StartDetach()
     {
-        AudioManager.PlayOneShot(exitLadder);
-
         // Cache the original gravity sharpness before overriding it
         gravitySharpness = PlayerController.Instance.BonusOrientationSharpness;
 
@@ -529,6 +527,8 @@ public class GenericSplineLadder : MonoBehaviour
             PlayerController.Instance.BonusOrientationSharpness = gravitySharpness;
             return;
         }
+
+        AudioManager.PlayOneShot(exitLadder);
 
         // Apply the custom gravity force as the initial velocity so that the player carries momentum
         // when leaving via either the top or bottom exit
