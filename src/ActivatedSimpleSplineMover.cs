@@ -37,10 +37,7 @@ public class ActivatedSimpleSplineMover : MonoBehaviour
     
     void Update()
     {
-        // While canMove is false nothing runs, so currentVelocity keeps its last value and motion
-        // resumes from it.
-        if (!canMove) return;
-        
+        // While canMove is false the velocity eases to zero, so the object stops smoothly.
         UpdateMovement();
     }
     

@@ -77,7 +77,7 @@ public class BoatPathController : MonoBehaviour
 
         splineLength = splineContainer.Spline.Count;
 
-        // Places the boat at t = 0 before the first frame. This call also fires OnStarted.
+        // Places the boat at t = 0 before the first frame.
         Move(0f);
         ForceRotation();
     }
@@ -115,9 +115,6 @@ public class BoatPathController : MonoBehaviour
 
     private void Move(float target = 1f)
     {
-        // Fires on every call, so listeners run once per frame for as long as the boat moves.
-        OnStarted?.Invoke();
-
         if (moveSpeed != ridingSpeed)
         {
             float sign = Mathf.Sign(ridingSpeed - moveSpeed);
@@ -150,10 +147,10 @@ public class BoatPathController : MonoBehaviour
             boat.transform.rotation = Quaternion.Slerp(boat.transform.rotation, targetRot, rotationSpeed * Time.deltaTime);
         }
 
-        // Stays true on every following frame, so OnReachedEnd keeps firing while shouldMoveBoat
-        // is set.
+        // Arriving stops the ride, so OnReachedEnd fires once.
         if (currentT >= TargetT)
         {
+            shouldMoveBoat = false;
             OnReachedEnd?.Invoke();
         }
     }
@@ -173,6 +170,7 @@ public class BoatPathController : MonoBehaviour
         // Resets speed so every start accelerates from rest.
         moveSpeed = 0f;
         shouldMoveBoat = true;
+        OnStarted?.Invoke();
     }
 
     private void OnDrawGizmosSelected()

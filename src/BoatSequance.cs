@@ -92,7 +92,7 @@ public class BoatSequance : MonoBehaviour
 
     Vector3 TowerEndScale;
 
-    Transform endBoatStart;
+    Vector3 endBoatStart;
 
     bool hasSlowedDown;
 
@@ -153,7 +153,7 @@ public class BoatSequance : MonoBehaviour
 
     /// <summary>
     /// Puts the voyage straight into its finished state: wheel locked, wall up, boatPos at endPoint
-    /// and portal spawning armed. Only one tower scale step is applied.
+    /// and the portal waits to spawn. Only one tower scale step is applied.
     /// </summary>
     private void ForceBoatToMiddle()
     {
@@ -171,7 +171,9 @@ public class BoatSequance : MonoBehaviour
         towerScale = TowerStartsize + Vector3.one * Vector3.Distance(boatParent.position, startPoint);
         boatPos = endPoint;
         towerParent.localScale = Vector3.MoveTowards(towerParent.localScale, towerScale, (realSpeed / towerScaleDivider) * Time.fixedDeltaTime);
-        towerParent.localPosition = TowerstartPos + new Vector3(towerParent.localScale.x / 2 * dir.x, (TowerStartsize.y / 2 - towerParent.localScale.y / 2), towerParent.localScale.z / 2) * dir.z;
+        towerParent.localPosition = TowerstartPos + new Vector3(towerParent.localScale.x / 2 * dir.x, (TowerStartsize.y / 2 - towerParent.localScale.y / 2), towerParent.localScale.z / 2 * dir.z);
+        StartCoroutine(WaitForPortal());
+        LoadZoneController.Instance.UpdateLoadZones(LoadZone.Lowerdecks, LoadZone.None);
     }
 
     void OnTriggerEnter(Collider other)
@@ -306,7 +308,7 @@ public class BoatSequance : MonoBehaviour
             boatPos = Vector3.MoveTowards(boatPos, endPoint, realSpeed * Time.fixedDeltaTime);
             // Scale moves at realSpeed / towerScaleDivider per second, e.g. 1 / 150 ≈ 0.0067.
             towerParent.localScale = Vector3.MoveTowards(towerParent.localScale, towerScale, (realSpeed / towerScaleDivider) * Time.fixedDeltaTime);
-            towerParent.localPosition = TowerstartPos + new Vector3(towerParent.localScale.x / 2 * dir.x, (TowerStartsize.y / 2 - towerParent.localScale.y / 2),  towerParent.localScale.z / 2) * dir.z;
+            towerParent.localPosition = TowerstartPos + new Vector3(towerParent.localScale.x / 2 * dir.x, (TowerStartsize.y / 2 - towerParent.localScale.y / 2),  towerParent.localScale.z / 2 * dir.z);
 
             // Within 10 units the voyage ends: easeSpeed is divided back by slowDownDist, and the
             // portal waits until its spot is out of view.
@@ -342,7 +344,7 @@ public class BoatSequance : MonoBehaviour
             realSpeed = 0;
             
             TowerEndScale = towerParent.localScale;
-            endBoatStart = boatParent.transform;
+            endBoatStart = boatParent.position;
             TowerstartPos = towerParent.position;
 
             towerEndpoint = towerParent.position + islandEndpointDistanceFromTower;
@@ -355,7 +357,7 @@ public class BoatSequance : MonoBehaviour
             realSpeed += easeSpeed * 5 * Time.fixedDeltaTime;
 
         float currendDist = Vector3.Distance(boatPos, towerEndpoint);
-        float progress = 1 - (currendDist / (Vector3.Distance(endBoatStart.position, towerEndpoint)));
+        float progress = 1 - (currendDist / (Vector3.Distance(endBoatStart, towerEndpoint)));
         float startDist = Vector3.Distance(towerEndpoint, towerParent.position) * multiplier;
         float startDist2 = startDist;
         float relativeDist = ((1 - progress) * currendDist + startDist) / startDist2;

@@ -163,7 +163,7 @@ public class ElevatorFallSequence : MonoBehaviour
             // Physics.gravity.y is negative, so fallSpeed grows downward. The fall ends once the
             // dummy is lightflashSequenceDistance below the start (30 units by default).
             fallSpeed += Physics.gravity.y * Time.fixedDeltaTime;
-            fallSpeed = Mathf.Min(fallSpeed, maxFallSpeed);
+            fallSpeed = Mathf.Max(fallSpeed, -maxFallSpeed);
             dummyObject.transform.position += new Vector3(0, fallSpeed * Time.fixedDeltaTime, 0);
         }
         else
