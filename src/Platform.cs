@@ -26,7 +26,7 @@ public class Platform : MonoBehaviour
             // from 5.0 ends near 6.0.
             if (objectLowered.transform.localPosition.y < maxHeight)
             {
-                StartCoroutine(ChangePlatformHeigh(1f));
+                StartCoroutine(ChangePlatformHeigh(heightDistanceChange));
             }
         }
     }
@@ -36,7 +36,7 @@ public class Platform : MonoBehaviour
         if(!isChangingHeight){
             if (objectLowered.transform.localPosition.y > minHeight)
             {
-                StartCoroutine(ChangePlatformHeigh(-1f)); 
+                StartCoroutine(ChangePlatformHeigh(-heightDistanceChange));
             }
         }
     }

@@ -149,7 +149,7 @@ public class SplineMover : MonoBehaviour
         float distanceThisFrame = direction * dtThisFrame * moveSpeed;
         float interp          = interpolationSpeed * Time.deltaTime;
 
-        for (int i = 0; i < movingObjects.Count; i++) {
+        for (int i = movingObjects.Count - 1; i >= 0; i--) {
             var mod = movingObjects[i];
             if (!mod.obj.activeInHierarchy) {
                 Cleanup(mod.obj); continue;
@@ -502,7 +502,7 @@ public class SplineMover : MonoBehaviour
         // A new timed pause is ignored until the running one has resumed.
         if (isTimedPauseActive) return;     // already waiting
         StopCoroutine("PauseDuration");     // stop any overlapping timed-pauses
-        StartCoroutine(PauseDuration(pauseDuration));
+        StartCoroutine("PauseDuration", pauseDuration);
     }
 
     /// <summary>
@@ -516,7 +516,7 @@ public class SplineMover : MonoBehaviour
             return;
 
         StopCoroutine("Resume");
-        StartCoroutine(Pause());
+        StartCoroutine("Pause");
     }
     /// <summary>
     /// Resumes all objects travelling on the spline.
@@ -527,7 +527,7 @@ public class SplineMover : MonoBehaviour
             return;
         }
         StopCoroutine("Pause");
-        StartCoroutine(Resume());
+        StartCoroutine("Resume");
     }
     
     public void TogglePause() {
@@ -664,6 +664,7 @@ public class SplineMover : MonoBehaviour
             this.obj           = obj;
             this.container     = container;
             this.HookControllerReference = obj.GetComponent<RailsHookController>();
+            if (HookControllerReference != null) HookControllerReference.myModData = this;
             // Example: length 50 gives 0.02, so 10 units travelled is t = 0.2. A length of 0 gives
             // infinity.
             this.inverseContainerLength = 1f / containerLength;

@@ -125,7 +125,7 @@ public class SplineObjectController : MonoBehaviour
     {
         if (objToPlace == null)
         {
-            Transform childObject = GetComponentInChildren<Transform>();
+            Transform childObject = transform.childCount > 0 ? transform.GetChild(0) : null;
                 
             if (childObject != null)
             {

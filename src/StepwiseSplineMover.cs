@@ -11,7 +11,7 @@ public class StepwiseSplineMover : MonoBehaviour
 {
     [Header("Spline Settings")]
     [SerializeField] private SplineContainer splineContainer;
-    [Min(0.01f)] private float spawnDistance;
+    [SerializeField, Min(0.01f)] private float spawnDistance;
 
     [SerializeField] private int segmentCount = 5;
     [SerializeField] private float stepSpeed = 0.2f;
