@@ -20,6 +20,16 @@ namespace UnityEngine.Events
         public string GetPersistentMethodName(int index) => "";
         public void SetPersistentListenerState(int index, UnityEventCallState state) { }
         public abstract void RemoveAllListeners();
+        // Unity's non-public hook that returns the calls an Invoke would make (read by reflection in src/SafeUnityEventInvocation.cs).
+        internal System.Collections.IList PrepareInvoke() => PreparedCalls();
+        private protected virtual List<InvokableCall> PreparedCalls() => new List<InvokableCall>();
+    }
+
+    internal sealed class InvokableCall
+    {
+        readonly UnityAction call;
+        internal InvokableCall(UnityAction call) => this.call = call;
+        public void Invoke(object[] args) => call();
     }
 
     [Serializable]
@@ -30,6 +40,7 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public override void RemoveAllListeners() => listeners.Clear();
         public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
+        private protected override List<InvokableCall> PreparedCalls() => listeners.ConvertAll(l => new InvokableCall(l));
     }
 
     [Serializable]
