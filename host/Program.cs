@@ -10,26 +10,40 @@ public static class Program
     {
         // The game's own Debug messages go to standard error, so standard output holds what the console shows.
         Debug.Output = Console.Error;
+        Start();
+        string line;
+        while ((line = Console.ReadLine()) != null)
+            Console.Write(Enter(line));
+    }
+
+    // Initialize-on-load methods, the first scene, the developer console, and a half second of frames.
+    public static void Start()
+    {
         FirstScene.RegisterAssets();
         EngineLoop.RunInitializeOnLoadMethods(typeof(DeveloperConsole).Assembly);
         FirstScene.Build();
         DeveloperConsole.Initialize();
         EngineLoop.Run(0.5f);
+    }
 
-        var input = GameObject.Find("InputField").GetComponent<TMP_InputField>();
-        var log = GameObject.Find("LogText").GetComponent<TextMeshProUGUI>();
+    // Types a line into the console's input field, presses Return, steps frames; returns what the console logged.
+    public static string Enter(string line)
+    {
+        var input = DeveloperConsole.instance.GetComponentInChildren<TMP_InputField>(true);
+        input.text = line;
+        return Press(KeyCode.Return);
+    }
+
+    // Presses and releases a key over a frame, runs 0.1 s of frames; returns what the console logged meanwhile.
+    public static string Press(KeyCode key)
+    {
+        var log = DeveloperConsole.instance.transform.Find("ConsoleCanvas/ConsolePanel/ScrollArea/LogText").GetComponent<TextMeshProUGUI>();
         string shown = log.text;
-        string line;
-        while ((line = Console.ReadLine()) != null)
-        {
-            input.text = line;
-            Input.PressKey(KeyCode.Return);
-            EngineLoop.Step();
-            Input.ReleaseKey(KeyCode.Return);
-            EngineLoop.Run(0.1f);
-            string now = log.text;
-            Console.Write(now.StartsWith(shown) ? now.Substring(shown.Length) : now);
-            shown = now;
-        }
+        Input.PressKey(key);
+        EngineLoop.Step();
+        Input.ReleaseKey(key);
+        EngineLoop.Run(0.1f);
+        string now = log.text;
+        return now.StartsWith(shown) ? now.Substring(shown.Length) : now;
     }
 }

@@ -91,7 +91,7 @@ public static class ConsoleCommands
         if (args.Length == 1)
         {
             //Help Text
-            if (args[0] == "help") return $"Sets the timescale \n{usageText}";
+            if (args[0] == "help") return $"Toggles noclip \n{usageText}";
             //Enable Bind
             if (args[0] == "true"
                 || int.TryParse(args[0], out int value) && value == 1)
@@ -314,7 +314,7 @@ public static class ConsoleCommands
 
         if (args.Length == 1)
         {
-            if(args[0] == "help") return $"Sets the movespeed value of the player \n{usageText}";
+            if(args[0] == "help") return $"Sets the mouse sensitivity of the player \n{usageText}";
             if (!float.TryParse(args[0], out float moveSpeed))
             {
                 return "input was not a float";
@@ -322,13 +322,13 @@ public static class ConsoleCommands
 
             // No range check. Bare form resets sensitivity to 1.
             GameSettings.MouseSensitivity = moveSpeed;
-            return $"player movespeed set to {moveSpeed}";
+            return $"player mouse sensitivity set to {moveSpeed}";
         }
         
         if (args.Length == 0)
         {
             GameSettings.MouseSensitivity = 1f;
-            return $"player movespeed reset to {1}";
+            return $"player mouse sensitivity reset to {1}";
         }
         
         return $"Invalid arguments \n{usageText}";
@@ -338,7 +338,7 @@ public static class ConsoleCommands
     public static string ToggleToneverb(string[] args)
     {
         string usageText =
-            $"Usage: toggletoneverb to toggle toneverb or setmousesensitivity '<int>' 0-1 to set on or off ";
+            $"Usage: toggletoneverb to toggle toneverb or toggletoneverb '<int>' 0-1 to set on or off ";
 
         if (args.Length == 1)
         {

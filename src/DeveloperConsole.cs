@@ -58,7 +58,9 @@ public class DeveloperConsole : MonoBehaviour
 
     void Update()
     {
-        // Keys are only read while the console is open.
+        // The back quote key closes and reopens the console; the other keys are only read while
+        // it is open.
+        if (Input.GetKeyDown(KeyCode.BackQuote)) ToggleConsole();
         if (!isOpen) return;
 
         if (Input.GetKeyDown(KeyCode.Return))

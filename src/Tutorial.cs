@@ -146,7 +146,8 @@ public class Tutorial : MonoBehaviour
     if (!initialized)
     {
       Debug.LogWarning("tried to use tutorial system before it was initialized");
-      INSTANCE.StartCoroutine(DelayedDisplay(tutorial, time_enter, time_display, time_exit));
+      // INSTANCE is still null here, so the wait runs on the persistent input manager.
+      InputManager.Instance.StartCoroutine(DelayedDisplay(tutorial, time_enter, time_display, time_exit));
       return;
     }
 
