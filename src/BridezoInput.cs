@@ -15,6 +15,9 @@ public class BridezoInput : IInputActionCollection2, IDisposable
     private readonly InputActionMap m_Player = new InputActionMap("Player");
     private readonly InputActionMap m_UI = new InputActionMap("UI");
 
+    private const string KeyboardMouse = "Keyboard&Mouse";
+    private const string Gamepad = "Gamepad";
+
     public PlayerActions Player { get; }
     public UIActions UI { get; }
 
@@ -47,6 +50,29 @@ public class BridezoInput : IInputActionCollection2, IDisposable
             HandMenu = map.AddAction("HandMenu", InputActionType.Button);
             HandMenuNavigation = map.AddAction("HandMenuNavigation", InputActionType.Value, expectedControlType: "Vector2");
             CancelHandMenu = map.AddAction("CancelHandMenu", InputActionType.Button);
+
+            // Keyboard and mouse keys are OptionsData's defaults (W, S, A, D, left Ctrl, left and
+            // right mouse button, Space); the hand menu is held on the interact button and
+            // cancelled with the right button (ViewmodelInput.rightClick).
+            Move.AddCompositeBinding("2DVector").With("Up", "<Keyboard>/w", KeyboardMouse).With("Down", "<Keyboard>/s", KeyboardMouse)
+                .With("Left", "<Keyboard>/a", KeyboardMouse).With("Right", "<Keyboard>/d", KeyboardMouse);
+            Move.AddBinding("<Gamepad>/leftStick", groups: Gamepad);
+            Look.AddBinding("<Mouse>/delta", groups: KeyboardMouse);
+            Look.AddBinding("<Gamepad>/rightStick", groups: Gamepad);
+            Jump.AddBinding("<Keyboard>/space", groups: KeyboardMouse);
+            Jump.AddBinding("<Gamepad>/buttonSouth", groups: Gamepad);
+            Crouch.AddBinding("<Keyboard>/leftCtrl", groups: KeyboardMouse);
+            Crouch.AddBinding("<Gamepad>/buttonEast", groups: Gamepad);
+            Interact.AddBinding("<Mouse>/leftButton", groups: KeyboardMouse);
+            Interact.AddBinding("<Gamepad>/buttonWest", groups: Gamepad);
+            Pause.AddBinding("<Keyboard>/escape", groups: KeyboardMouse);
+            Pause.AddBinding("<Gamepad>/start", groups: Gamepad);
+            HandMenu.AddBinding("<Mouse>/leftButton", groups: KeyboardMouse);
+            HandMenu.AddBinding("<Gamepad>/leftShoulder", groups: Gamepad);
+            HandMenuNavigation.AddBinding("<Mouse>/delta", groups: KeyboardMouse);
+            HandMenuNavigation.AddBinding("<Gamepad>/rightStick", groups: Gamepad);
+            CancelHandMenu.AddBinding("<Mouse>/rightButton", groups: KeyboardMouse);
+            CancelHandMenu.AddBinding("<Gamepad>/buttonEast", groups: Gamepad);
         }
     }
 
@@ -61,6 +87,14 @@ public class BridezoInput : IInputActionCollection2, IDisposable
             Navigation = map.AddAction("Navigation", InputActionType.Value, expectedControlType: "Vector2");
             Select = map.AddAction("Select", InputActionType.Button);
             Cancel = map.AddAction("Cancel", InputActionType.Button);
+
+            Navigation.AddCompositeBinding("2DVector").With("Up", "<Keyboard>/upArrow", KeyboardMouse).With("Down", "<Keyboard>/downArrow", KeyboardMouse)
+                .With("Left", "<Keyboard>/leftArrow", KeyboardMouse).With("Right", "<Keyboard>/rightArrow", KeyboardMouse);
+            Navigation.AddBinding("<Gamepad>/leftStick", groups: Gamepad);
+            Select.AddBinding("<Keyboard>/enter", groups: KeyboardMouse);
+            Select.AddBinding("<Gamepad>/buttonSouth", groups: Gamepad);
+            Cancel.AddBinding("<Keyboard>/escape", groups: KeyboardMouse);
+            Cancel.AddBinding("<Gamepad>/buttonEast", groups: Gamepad);
         }
     }
 

@@ -42,6 +42,7 @@ namespace UnityEngine
         {
             Time.BeginFrame(deltaTime);
             Input.BeginFrame();
+            InputSystem.InputSystem.Update();
             Lifecycle.RunStarts();
             if (Time.timeScale > 0f)
             {
@@ -131,6 +132,7 @@ namespace UnityEngine
             SceneManagement.SceneManager.ResetAll();
             Time.Reset();
             Input.Reset();
+            InputSystem.InputSystem.Reset();
         }
     }
 }

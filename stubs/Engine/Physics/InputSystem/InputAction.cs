@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.InputSystem.InputAction: holds the value the host or a test sets; a change counts for the next frame, as device input does in Unity.
+// Stand-in for UnityEngine.InputSystem.InputAction: reads its bindings against the key, mouse and stick state of each frame, or holds the value the host or a test sets; a change counts for the next frame, as device input does in Unity.
 using System;
 using System.Collections.Generic;
 using UnityEngine.InputSystem.Utilities;
@@ -35,6 +35,7 @@ namespace UnityEngine.InputSystem
         internal InputActionMap map;
         object value;
         InputControl lastControl;
+        object lastResolved;
         bool actuated, pressed;
         int pressFrame = -1, releaseFrame = -1, performFrame = -1;
         double startTime;
@@ -72,6 +73,7 @@ namespace UnityEngine.InputSystem
             if (enabled) return;
             enabled = true;
             phase = InputActionPhase.Waiting;
+            InputSystem.enabledActions.Add(this);
         }
 
         public void Disable()
@@ -80,6 +82,7 @@ namespace UnityEngine.InputSystem
             if (inProgress) Raise(canceled, InputActionPhase.Canceled);
             enabled = false;
             phase = InputActionPhase.Disabled;
+            InputSystem.enabledActions.Remove(this);
         }
 
         public TValue ReadValue<TValue>() where TValue : struct => enabled ? Convert<TValue>(value) : default;
@@ -95,9 +98,52 @@ namespace UnityEngine.InputSystem
         // Stand-in only: set the action's value (float, bool, Vector2, ...), optionally from a control of a device.
         // A change made between frames N and N+1 (or during frame N) is seen by WasPressedThisFrame and the
         // like during frame N+1, as Unity reads device input at the start of a frame.
-        public void SetValue(object newValue, InputControl control = null)
+        public void SetValue(object newValue, InputControl control = null) => Apply(newValue, control, Time.frameCount + 1);
+
+        // At the start of each frame: the strongest of the bindings (effective paths, so overrides count) read against
+        // the frame's key, mouse and stick state; applied for this frame when it changed, so a value the host set stays.
+        internal void Resolve()
         {
-            int frame = Time.frameCount + 1;
+            bool vector = expectedControlType == "Vector2";
+            object best = vector ? (object)Vector2.zero : 0f;
+            InputControl bestControl = null;
+            float bestMagnitude = 0f;
+            for (int i = 0; i < bindingList.Count; i++)
+            {
+                var b = bindingList[i];
+                if (b.isPartOfComposite) continue;
+                object v; InputControl c;
+                if (b.isComposite)
+                {
+                    Vector2 sum = Vector2.zero; c = null;
+                    for (int j = i + 1; j < bindingList.Count && bindingList[j].isPartOfComposite; j++)
+                    {
+                        float part = Magnitude(InputSystem.ReadControl(bindingList[j].effectivePath, out var partControl));
+                        if (part <= 0f) continue;
+                        c ??= partControl;
+                        switch (bindingList[j].name?.ToLowerInvariant())
+                        {
+                            case "up": sum.y += part; break;
+                            case "down": sum.y -= part; break;
+                            case "left": sum.x -= part; break;
+                            case "right": sum.x += part; break;
+                        }
+                    }
+                    v = sum.magnitude > 1f ? sum.normalized : sum;
+                }
+                else v = InputSystem.ReadControl(b.effectivePath, out c);
+                float m = Magnitude(v);
+                if (m <= bestMagnitude) continue;
+                bestMagnitude = m; bestControl = c;
+                best = vector ? (v is Vector2 v2 ? v2 : Vector2.zero) : (object)(v is Vector2 ? m : (float)v);
+            }
+            bool changed = lastResolved == null ? bestMagnitude > 0f : !lastResolved.Equals(best);
+            lastResolved = best;
+            if (changed) Apply(best, bestControl, Time.frameCount);
+        }
+
+        void Apply(object newValue, InputControl control, int frame)
+        {
             value = newValue;
             if (control != null) lastControl = control;
             if (control?.device != null) InputSystem.RaiseEvent(control.device);

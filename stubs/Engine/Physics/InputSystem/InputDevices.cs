@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.InputSystem's controls, devices (Mouse, Gamepad), InputSystem events and InputEventPtr: values the host or a test sets.
+// Stand-in for UnityEngine.InputSystem's controls, devices (Keyboard, Mouse, Gamepad), InputSystem events and InputEventPtr: values the host or a test sets; binding paths read against them.
 using System;
 using System.Collections.Generic;
 using UnityEngine.InputSystem.Controls;
@@ -36,11 +36,26 @@ namespace UnityEngine.InputSystem
         public override object ReadValueAsObject() => null;
         public virtual void MakeCurrent() { }
         internal T Control<T>(string controlName) where T : InputControl, new() => new T { owner = this, name = controlName };
+        readonly Dictionary<string, ButtonControl> buttons = new Dictionary<string, ButtonControl>();
+        // A button of this device by its control name; its state is the Input stand-in's key state.
+        internal ButtonControl Button(string controlName)
+        {
+            if (!buttons.TryGetValue(controlName, out var b)) buttons[controlName] = b = Control<ButtonControl>(controlName);
+            return b;
+        }
+    }
+
+    // Its keys are read from the Input stand-in (Input.PressKey), by their Input System names.
+    public class Keyboard : InputDevice
+    {
+        internal static Keyboard currentKeyboard;
+        public static Keyboard current => currentKeyboard ??= InputSystem.AddDevice<Keyboard>();
+        public override void MakeCurrent() => currentKeyboard = this;
     }
 
     public class Mouse : InputDevice
     {
-        static Mouse currentMouse;
+        internal static Mouse currentMouse;
         public Mouse()
         {
             delta = Control<Vector2Control>("delta");
@@ -62,7 +77,7 @@ namespace UnityEngine.InputSystem
             leftStick = Control<Vector2Control>("leftStick");
             rightStick = Control<Vector2Control>("rightStick");
         }
-        public static Gamepad current { get; private set; }
+        public static Gamepad current { get; internal set; }
         public Vector2Control leftStick { get; }
         public Vector2Control rightStick { get; }
         public override void MakeCurrent() => current = this;
@@ -73,6 +88,7 @@ namespace UnityEngine.InputSystem
         static readonly List<InputDevice> deviceList = new List<InputDevice>();
         static int nextDeviceId = 1;
 
+        internal static readonly List<InputAction> enabledActions = new List<InputAction>();
         public static float pressPoint => 0.5f;
         public static IReadOnlyList<InputDevice> devices => deviceList;
 
@@ -96,6 +112,48 @@ namespace UnityEngine.InputSystem
             onDeviceChange?.Invoke(device, InputDeviceChange.Removed);
         }
 
+        // Each frame, after the key state: the enabled actions read their bindings.
+        internal static void Update() { foreach (var a in enabledActions.ToArray()) a.Resolve(); }
+
+        internal static void Reset()
+        {
+            enabledActions.Clear();
+            deviceList.Clear();
+            Keyboard.currentKeyboard = null; Mouse.currentMouse = null; Gamepad.current = null;
+        }
+
+        static readonly Dictionary<string, KeyCode> keyNames = new Dictionary<string, KeyCode>
+        {
+            ["space"] = KeyCode.Space, ["enter"] = KeyCode.Return, ["escape"] = KeyCode.Escape, ["tab"] = KeyCode.Tab,
+            ["leftCtrl"] = KeyCode.LeftControl, ["leftShift"] = KeyCode.LeftShift, ["backquote"] = KeyCode.BackQuote,
+            ["upArrow"] = KeyCode.UpArrow, ["downArrow"] = KeyCode.DownArrow, ["leftArrow"] = KeyCode.LeftArrow, ["rightArrow"] = KeyCode.RightArrow,
+            ["leftButton"] = KeyCode.Mouse0, ["rightButton"] = KeyCode.Mouse1, ["middleButton"] = KeyCode.Mouse2,
+            ["buttonSouth"] = KeyCode.JoystickButton0, ["buttonEast"] = KeyCode.JoystickButton1, ["buttonWest"] = KeyCode.JoystickButton2,
+            ["buttonNorth"] = KeyCode.JoystickButton3, ["leftShoulder"] = KeyCode.JoystickButton4, ["rightShoulder"] = KeyCode.JoystickButton5,
+            ["select"] = KeyCode.JoystickButton6, ["start"] = KeyCode.JoystickButton7,
+        };
+
+        // The value (a float or a Vector2) of a binding path such as "<Keyboard>/w", "<Mouse>/delta" or "<Gamepad>/leftStick";
+        // buttons read the Input stand-in's keys (gamepad buttons as KeyCode.JoystickButton0-7), sticks and deltas their controls.
+        internal static object ReadControl(string path, out InputControl control)
+        {
+            control = null;
+            if (string.IsNullOrEmpty(path) || !path.StartsWith("<")) return 0f;
+            int slash = path.IndexOf('/');
+            if (slash < 0) return 0f;
+            string layout = path.Substring(1, path.IndexOf('>') - 1), name = path.Substring(slash + 1);
+            InputDevice device = layout == "Keyboard" ? Keyboard.current : layout == "Mouse" ? Mouse.current : layout == "Gamepad" ? (InputDevice)Gamepad.current : null;
+            if (device == null) return 0f;
+            Vector2Control stick = device is Mouse m ? (name == "delta" ? m.delta : name == "scroll" ? m.scroll : null)
+                : device is Gamepad g ? (name == "leftStick" ? g.leftStick : name == "rightStick" ? g.rightStick : null) : null;
+            if (stick != null) { control = stick; return stick.ReadValue(); }
+            KeyCode key = keyNames.TryGetValue(name, out var k) ? k : name.Length == 1 ? (KeyCode)char.ToLowerInvariant(name[0]) : KeyCode.None;
+            var button = device.Button(name);
+            button.SetValue(key != KeyCode.None && Input.GetKey(key) ? 1f : 0f);
+            control = button;
+            return button.ReadValue();
+        }
+
         // Stand-in only: an input event from the device (raised when an action is set from one of its controls).
         public static void RaiseEvent(InputDevice device, bool handled = false)
             => onEvent?.Invoke(new InputEventPtr(device.deviceId, handled), device);
@@ -107,6 +165,7 @@ namespace UnityEngine.InputSystem
 namespace UnityEngine.InputSystem.Controls
 {
     public class Vector2Control : InputControl<Vector2> { }
+    public class ButtonControl : InputControl<float> { }
 }
 
 namespace UnityEngine.InputSystem.LowLevel
