@@ -33,11 +33,10 @@ public class AbacusController : MonoBehaviour
         //go through beads and check whether it should move. from the start of the list to the index [beadInlist]
         for (int i = 0; i <= beadInlist; i++)
         {
-            Debug.Log(i);
-            if(beads[i].GetComponent<AbacusBeadInteractable>().isOnLeftSide && i <= beadInlist)
+            if(beads[i].GetComponent<AbacusBeadInteractable>().isOnLeftSide == isOnLeftSide && i <= beadInlist)
             {
-                Debug.Log("Bead in list that would move from this : " + beads[i], beads[i].gameObject);
-
+                if (isOnLeftSide) MoveBeadRight(beads[i]);
+                else MoveBeadLeft(beads[i]);
             }
         }
     }
@@ -49,9 +48,13 @@ public class AbacusController : MonoBehaviour
     
     private void MoveBeadLeft(GameObject beadToMove)
     {
+        beadToMove.transform.localPosition -= Vector3.right * beadMoveDistance;
+        beadToMove.GetComponent<AbacusBeadInteractable>().isOnLeftSide = true;
     }
 
     private void MoveBeadRight(GameObject beadToMove)
     {
+        beadToMove.transform.localPosition += Vector3.right * beadMoveDistance;
+        beadToMove.GetComponent<AbacusBeadInteractable>().isOnLeftSide = false;
     }
 }

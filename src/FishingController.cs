@@ -30,38 +30,38 @@ public class FishingController : MonoBehaviour
 
     public void PickUpRod()
     {
-
+        SoundManager.Instance.PlayAudioOnLocation(pickUpSound, transform.position);
     }
     public void RemoveRod()
     {
-      
+        SoundManager.Instance.PlayAudioOnLocation(layDownSound, transform.position);
     }
     public void HoldRod()
     {
-       
+        SoundManager.Instance.PlayAudioOnLocation(bobbingSound, transform.position);
     }
 
     public void CastLine()
     {
-
+        SoundManager.Instance.PlayAudioOnLocation(CastLineSound, transform.position);
     }
 
     public void HitWater()
     {
-
+        SoundManager.Instance.PlayAudioOnLocation(hitWaterSound, transform.position);
     }
     public void TryReelIn()
     {
-
+        SoundManager.Instance.PlayAudioOnLocation(strugglingSound, transform.position);
     }
 
     public void Caught()
     {
-
+        SoundManager.Instance.PlayAudioOnLocation(successSound, transform.position);
     }
 
     public void Missed()
     {
-
+        SoundManager.Instance.PlayAudioOnLocation(failedSound, transform.position);
     }
 }

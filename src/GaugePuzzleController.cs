@@ -162,7 +162,7 @@ public class GaugePuzzleController : MonoBehaviour
 
         for (int i = 0; i < numEffectsToActivate; i++)
         {
-            int index = Random.Range(0, numEffectsToActivate);
+            int index = Random.Range(0, steamEffects.Count);
             StartCoroutine(SteamVFXEnum(steamEffects[index]));
         }
 

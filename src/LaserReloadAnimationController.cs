@@ -4,14 +4,15 @@ using UnityEngine;
 
 public class LaserReloadAnimationController : MonoBehaviour
 {
-    List<ParticleSystem> particleSystems;
+    [SerializeField] List<ParticleSystem> particleSystems;
     public void TriggerReload()
     {
-        
+        StartCoroutine(Reload());
     }
 
     private IEnumerator Reload()
     {
+        foreach (ParticleSystem particle in particleSystems) particle.Play();
         yield return null;
     }
 }

@@ -182,10 +182,10 @@ public class PillarControlPanel : MonoBehaviour
             }
 
             float t = Mathf.Clamp01(accelerationTimer / (maxRotationSpeed / acceleration));
-            accelerationCurve.Evaluate(t);
+            float curveSpeed = desiredSpeed * accelerationCurve.Evaluate(t);
 
-            // Ramp the current rotation speed toward the desired speed.
-            currentRotationSpeed = Mathf.MoveTowards(currentRotationSpeed, desiredSpeed, acceleration * Time.deltaTime);
+            // Ramp the current rotation speed toward the desired speed along the acceleration curve.
+            currentRotationSpeed = Mathf.MoveTowards(currentRotationSpeed, curveSpeed, acceleration * Time.deltaTime);
 
             // Once max speed is reached, clear the accelerating flag and stop the shaker
             if (Mathf.Approximately(Mathf.Abs(currentRotationSpeed), maxRotationSpeed) && isAccelerating)

@@ -63,7 +63,7 @@ public class PlanetSync : MonoBehaviour
     {
         // Locked before the delay so the panel can't be moved while waiting.
         planetControlPanel.CanInteract = false;
-        onSyncStart.Invoke();
+        if (!isStart) onSyncStart.Invoke();
         yield return new WaitForSeconds(syncDelay);
 
         // A shake left over from an interrupted run ends at once so two don't stack.
@@ -85,7 +85,7 @@ public class PlanetSync : MonoBehaviour
 
             yield return new WaitForSeconds(0.03f);
 
-            DoneSyncing();
+            planetControlPanel.CanInteract = true;
             yield break;
         }
         else

@@ -114,10 +114,10 @@ public class PlanetSystemManager : MonoBehaviour
     /// </summary>
     private bool IsTargetHit()
     {
-        if (lightBeamController == null) return false;
+        if (lightBeamController == null || !lightBeamController.isTargetHit) return false;
         
-        // The beam counts as reaching the target when the controller's targetTags contains this
-        // manager's targetTag.
+        // The beam counts as reaching the target when it hits one and the controller's targetTags
+        // contains this manager's targetTag.
         if (lightBeamController.targetTags == null) return false;
         
         foreach (string tag in lightBeamController.targetTags)

@@ -77,6 +77,7 @@ public class ReflectiveLightBeamController : MonoBehaviour
     private ISpotlightReciever currentReciever;
 
     public LightBeam getCurrentBeam => currentBeam;
+    public bool isTargetHit => currentTargetHit;
 
     private void Start()
     {
@@ -98,9 +99,7 @@ public class ReflectiveLightBeamController : MonoBehaviour
 
         ProcessPlanetHits();
 
-        // && binds tighter than ||. While the same reacting source stays hit, it gets TurnOff and
-        // then TurnOn every frame.
-        if (currentPowerSource != null && currentPowerSource.reactToLight || currentPowerSource != prevPowerSource)
+        if (currentPowerSource != prevPowerSource)
         {
             prevPowerSource?.TurnOff();
             currentPowerSource?.TurnOn();

@@ -141,7 +141,7 @@ public class RoundButtonInteractable : Interactable
     IEnumerator ButtonPressSmallCooldown()
     {
         //Cooldown
-        CanInteract = false;
+        if (!overRideCanInteractCooldown) CanInteract = false;
 
         //Sound stuffs
         if (pressSound != null)
@@ -159,6 +159,6 @@ public class RoundButtonInteractable : Interactable
         yield return new WaitForSeconds(1/animationSpeedMultiplierSmall);
 
         //Cooldown
-        CanInteract = true;
+        if (!interactOnce && !overRideCanInteractCooldown) CanInteract = true;
     }
 }

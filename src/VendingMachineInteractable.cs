@@ -416,10 +416,7 @@ public class VendingMachineInteractable : MonoBehaviour
             yield return null;
         }
 
-        if(machineHumSound != null)
-        {
-            SpawnGoods(objectToSpawnAfterShake);
-        }
+        SpawnGoods(objectToSpawnAfterShake);
         transform.position = originalPosition;
     }
 
