@@ -22,7 +22,7 @@ public class MirrorSpaceTrigger : MonoBehaviour
     [SerializeField] float cooldown;
     public bool cooldownActive;
 
-    MirrorSpaceTrigger connectedMirror;
+    [SerializeField] MirrorSpaceTrigger connectedMirror;
 
     private void OnTriggerEnter(Collider other)
     {

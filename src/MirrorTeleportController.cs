@@ -43,7 +43,7 @@ public class MirrorTeleportController : MonoBehaviour
         float distanceFromAnimation = playerPos.x - animationPos.x;
         
         Vector3 mirroredPosition = playerPos;
-        mirroredPosition.x = animationPos.x + distanceFromAnimation;
+        mirroredPosition.x = animationPos.x - distanceFromAnimation;
 
             
         

@@ -357,6 +357,7 @@ public class MirrorWorldSequence : MonoBehaviour
             StopCoroutine(currentSequenceCoroutine);
             currentSequenceCoroutine = null;
             isTransitioning = false;
+            if (PlayerData.instace != null) PlayerData.instace.rotateCameraWithPhysics = true;
             
             if (showDebugLogs)
             {

@@ -96,7 +96,7 @@ public class ObjectDuplicator : MonoBehaviour
                     // down, local (1,2,3) becomes (-1,-2,-3); upside down it becomes (1,-2,-3).
                     Vector3 dimensionChanger = portal.isUpsideDown ? new Vector3(-1, 1, 1) : new Vector3(1, 1, -1);
                     Vector3 localSpacePosition = relativePositionTransform1.InverseTransformPoint(objectsToDuplicate[i].transform.position);
-                    localSpacePosition = Vector3.Scale(-localSpacePosition, new Vector3(xMultiple * dimensionChanger.x, yMultiple * dimensionChanger.y, zMultiple * dimensionChanger.y));
+                    localSpacePosition = Vector3.Scale(-localSpacePosition, new Vector3(xMultiple * dimensionChanger.x, yMultiple * dimensionChanger.y, zMultiple * dimensionChanger.z));
                     duplicatedObjects[i].transform.position = relativePositionTransform2.TransformPoint(localSpacePosition);
                 }
                 else 

@@ -237,6 +237,10 @@ public class Portal : MonoBehaviour
         }
     }
 
+    private void OnEnable() => PortalMaskManager.AddPortal(transform, cameraRenderDistance);
+
+    private void OnDisable() => PortalMaskManager.RemovePortal(transform);
+
     [ContextMenu("Check recursive")]
     private void CheckIfRecursive()
     {

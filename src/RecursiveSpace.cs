@@ -1071,6 +1071,7 @@ public class RecursiveSpace : MonoBehaviour
 
         if (showPreSpawnProgress)
             Debug.Log($"[RecursiveSpace] Deactivated and cleared all objects for {gameObject.name}");
+        onDeActivate?.Invoke();
     }
 
     private void OnDisable()

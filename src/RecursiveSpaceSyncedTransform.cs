@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Snapshot of world position, world rotation and local (not lossy) scale, refreshed only by
+/// Snapshot of local position, local rotation and local (not lossy) scale, refreshed only by
 /// UpdateLastTransform.
 /// </summary>
 public class RecursiveSpaceSyncedTransform : MonoBehaviour
@@ -17,8 +17,8 @@ public class RecursiveSpaceSyncedTransform : MonoBehaviour
     // Update the last transform values
     public void UpdateLastTransform()
     {
-        lastPosition = transform.position;
-        lastRotation = transform.rotation;
+        lastPosition = transform.localPosition;
+        lastRotation = transform.localRotation;
         lastScale = transform.localScale;
     }
 
