@@ -427,15 +427,15 @@ public class DarknessController : MonoBehaviour
         triggerOnFullyConsumed = canTriggerFullyConsumed;
     }
     /// <summary>
-    /// Also zeroes activeLights, so lights counted before the reset are forgotten until they call
-    /// AddLight again.
+    /// Also resets activeLights, so lights counted before the reset are forgotten until they call
+    /// AddLight again; an equipped fire hand stays counted.
     /// </summary>
     private void ResetEffects()
     {
         if (disableDarknessOnDeath)
             darknessIsActive = false;
 
-        activeLights = 0;
+        activeLights = FireHandViewmodel.fireHandActive ? 1 : 0;
 
         if (useTendrils == true)
         {

@@ -35,9 +35,8 @@ public class UboatTendrilController : MonoBehaviour
 
     private void Update()
     {
-        // Runs every frame while the hand is off. MoveUp returns early if the tendril is already
-        // up and idle.
-        if (!fireHandActive && !hasMovedDown)
+        // A lowered tendril moves back up once the hand is off.
+        if (!fireHandActive && hasMovedDown)
         {
             MoveUp();
         }

@@ -23,9 +23,8 @@ public class WarningLightController : MonoBehaviour
     {
         if(outerObject != null)
         {
-            // Chained assignment: the material gets the serialized light color, which is also
-            // stored as the "original" color; the Light's color then becomes the lit color.
-            outerPlasticOriginalColor = outerObject.GetComponent<MeshRenderer>().material.color = outerPlasticLightColor;
+            // The material's colour is kept as the original; the Light's color becomes the lit color.
+            outerPlasticOriginalColor = outerObject.GetComponent<MeshRenderer>().material.color;
             outerPlasticLightColor = myLight.GetComponent<Light>().color;
             outerObject.GetComponent<MeshRenderer>().material.color = outerPlasticLightColor;
         }
