@@ -60,15 +60,14 @@ public class CeelingFanController : MonoBehaviour
         }
 
         // StartCoroutine runs the coroutine up to its first yield at once, so isOn is already set
-        // before the second check runs. Each call starts at most one ramp.
+        // on return. Each call starts one ramp.
         if (isOn)
         {
-            StartCoroutine(TurnOnFan());
-        }
-
-        if (!isOn)
-        {
             StartCoroutine(TurnOffFan());
+        }
+        else
+        {
+            StartCoroutine(TurnOnFan());
         }
     }
 

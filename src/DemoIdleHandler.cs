@@ -43,9 +43,8 @@ public class DemoIdleHandler : MonoBehaviour
             onIdle?.Invoke();
         }
 
-        // Counting stops only when isActive and canActivate are both false. Either one alone keeps
-        // the idle check running.
-        if (!isActive && !canActivate)
+        // Counting stops when either isActive or canActivate is false.
+        if (!isActive || !canActivate)
         {
             timer = 0;
             return;

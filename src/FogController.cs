@@ -128,7 +128,7 @@ public class FogController : MonoBehaviour
     internal void SetTargetFogColor(ColorParameter newFogColor)
     {
         targetColor = newFogColor;
-        prevColor = new ColorParameter(Fog.fogColor.value);
+        prevColor = Fog.fogColor;
         fogTimer = 0;
     }
 }

@@ -23,10 +23,13 @@ public class GenericEnableDelayAction : MonoBehaviour
         {
             o.SetActive(false);
         }
+        waitingForEnable = true;
         yield return new WaitForSeconds(timeUntilEnable);
         foreach (var o in objectsToEnableDelay)
         {
             o.SetActive(true);
         }
+        waitingForEnable = false;
+        onEnable.Invoke();
     }
 }

@@ -18,6 +18,7 @@ public class MaterialFloatFieldAdjustment : MonoBehaviour, IAdjustable
 
     public void Start()
     {
+        referenceValue = mat.GetFloat(floatPropertyName);
     }
 
     private void OnDestroy()

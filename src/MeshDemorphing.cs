@@ -49,10 +49,10 @@ public class MeshDemorphing : MonoBehaviour
     private Vector3 GetPointOnSpline(float t)
     {
         // Ensure that t is clamped between 0 and 1
-        t = Mathf.Clamp01(t) * (splinePoints.Length - 3);
+        t = Mathf.Clamp01(t) * (splinePoints.Length - 1);
 
-        // t is scaled to a segment index. With 5 points, t = 0.6 becomes 1.2, giving segment i = 1
-        // at local 0.2.
+        // t is scaled to a segment index. With 5 points, t = 0.6 becomes 2.4, giving segment i = 2
+        // at local 0.4.
         int p0, p1, p2, p3;
         int i = Mathf.FloorToInt(t);
         t = t - i;

@@ -6,6 +6,6 @@ public class MonsterScript : MonoBehaviour
     void Update()
     {
         // Turns to face the camera every frame, keeping world up as its up axis.
-        transform.LookAt(Camera.current.transform.position, Vector3.up);
+        transform.LookAt(Camera.main.transform.position, Vector3.up);
     }
 }

@@ -77,7 +77,7 @@ public class ReportLiveDemoController : MonoBehaviour
 
         footsteps.SetCanPlayFootsteps(false);
 
-        waterMat = water.GetComponent<Material>();
+        waterMat = water.GetComponent<Renderer>().material;
     }
 
     // Update is called once per frame

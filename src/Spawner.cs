@@ -27,6 +27,8 @@ public class Spawner : MonoBehaviour
     public void ToggleSpawn()
     {
         canSpawn = !canSpawn;
+        // Stops a running chain, so toggling off stops it and toggling on starts only one.
+        CancelInvoke("Spawn");
 
         if (canSpawn)
         {

@@ -27,6 +27,6 @@ public class SpeedRunTimer : MonoBehaviour
     }
     public void Isfinnished()
     {
-
+        isRunning = false;
     }
 }

@@ -110,7 +110,7 @@ public class StalkerController : MonoBehaviour
 
         Vector3 dir = playerTrans.position - transform.position;
 
-        if (Physics.Raycast(transform.position, transform.TransformDirection(dir), out hit, Mathf.Infinity, layerMask, QueryTriggerInteraction.Ignore))
+        if (Physics.Raycast(transform.position, dir, out hit, Mathf.Infinity, layerMask, QueryTriggerInteraction.Ignore))
         {
             Debug.Log(hit.transform.name);
             // Only a ray that reaches the MainCamera-tagged object counts as seeing the player.
@@ -136,7 +136,7 @@ public class StalkerController : MonoBehaviour
                     
             }
         }
-        Debug.DrawRay(transform.position, transform.TransformDirection(dir) * hit.distance, Color.red);
+        Debug.DrawRay(transform.position, dir * hit.distance, Color.red);
     }
 
     void OnDrawGizmosSelected()

@@ -27,9 +27,6 @@ public class Switcheroo : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (!switchingEnabled)
-            return;
-            
         frameCount++;
 
         // Checks distance every 300 frames; resetting the counter keeps it small and stays in step

@@ -12,6 +12,7 @@ public class TeleportEvent : MonoBehaviour
     /// </summary>
     public void Teleport()
     {
+        if (!canTeleport) return;
         PlayerData.instace.playerController.TeleportToPointInstant(teleportPoint.position);
     }
 

@@ -31,7 +31,7 @@ public class TowerReveal : MonoBehaviour
 
     void Awake()
     {
-        if (player == null || tower == null || glow == null ||
+        if (tower == null || glow == null ||
             startPosition == null || endPosition == null)
         {
             // Any missing reference disables the component, so Update never runs for it.

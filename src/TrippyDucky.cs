@@ -152,8 +152,7 @@ public class TrippyDucky : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        if (isBigDuck) return;
-        if (canExplode)
+        if (canExplode && !isBigDuck)
         {
             // Cleared first so only one contact bursts. The mesh is hidden rather than destroyed,
             // so the object and its audio keep running.

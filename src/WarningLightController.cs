@@ -23,8 +23,9 @@ public class WarningLightController : MonoBehaviour
     {
         if(outerObject != null)
         {
-            // The material's colour is kept as the original; the Light's color becomes the lit color.
-            outerPlasticOriginalColor = outerObject.GetComponent<MeshRenderer>().material.color;
+            // Chained assignment: the material gets the serialized light color, which is also
+            // stored as the "original" color; the Light's color then becomes the lit color.
+            outerPlasticOriginalColor = outerObject.GetComponent<MeshRenderer>().material.color = outerPlasticLightColor;
             outerPlasticLightColor = myLight.GetComponent<Light>().color;
             outerObject.GetComponent<MeshRenderer>().material.color = outerPlasticLightColor;
         }
