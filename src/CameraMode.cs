@@ -615,7 +615,7 @@ public class CameraMode : MonoBehaviour
         Vector3 p2 = cameraPathPoints[i2].position;
         Vector3 p3 = cameraPathPoints[i3].position;
 
-        easingCurve.Evaluate(segmentProgress);
+        segmentProgress = easingCurve.Evaluate(segmentProgress);
 
         // Calculate interpolated position
         Vector3 position = CatmullRomPosition(p0, p1, p2, p3, segmentProgress);
@@ -1200,7 +1200,7 @@ public class CameraMode : MonoBehaviour
         Vector3 p2 = cameraPathPoints[i2].position;
         Vector3 p3 = cameraPathPoints[i3].position;
 
-        easingCurve.Evaluate(segmentProgress);
+        segmentProgress = easingCurve.Evaluate(segmentProgress);
 
         // Calculate interpolated position
         Vector3 position = CatmullRomPosition(p0, p1, p2, p3, segmentProgress);

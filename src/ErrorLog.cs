@@ -11,6 +11,11 @@ public static class ErrorLog
 
     public static void Log(string text, bool isDebug = false)
     {
+        if (isDisabled) return;
+        TextMeshProUGUI errorText = new GameObject("ErrorText", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+        errorText.transform.SetParent(ErrorLogHandler.Instance.transform, false);
+        errorText.text = text;
+        ErrorLogHandler.Instance.AddErrorText(errorText);
     }
 
     /// <summary>

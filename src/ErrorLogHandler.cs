@@ -9,7 +9,7 @@ public class ErrorMessage
 {
     public TextMeshProUGUI textobj;
     public float TimeToLeave;
-    public float TimeToDestroy = 10;
+    public float TimeToDestroy = 0;
     public bool IsLeaving(float currentTime)
     {
         return TimeToLeave <= currentTime;

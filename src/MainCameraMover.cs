@@ -372,6 +372,7 @@ public class MainCameraMover : MonoBehaviour
 
             // Lerp between the current smooth camera movement and the new input for horizontal
             horizontalSmoothed = Mathf.Lerp(DebugGame.Instance.currentSmoothCamVelocity.x, rawMouseLookInput.x, DebugGame.Instance.smoothFactor);
+            mouseLookInput = new Vector2(horizontalSmoothed, verticalSmoothed) * OperationalMouseSensitivity * (isGamepad ? handMenuSensitivity : 1f) * (isGamepad ? Time.deltaTime : 1f);
         }
 
         // Modify the final mouseLookInput based on whether the mouse or gamepad is being used
@@ -680,6 +681,7 @@ public class MainCameraMover : MonoBehaviour
 
             // Lerp between the current smooth camera movement and the new input for horizontal
             horizontalSmoothed = Mathf.Lerp(DebugGame.Instance.currentSmoothCamVelocity.x, rawMouseLookInput.x, DebugGame.Instance.smoothFactor);
+            mouseLookInput = new Vector2(horizontalSmoothed, verticalSmoothed) * OperationalMouseSensitivity * (isGamepad ? handMenuSensitivity : 1f) * (isGamepad ? Time.deltaTime : 1f);
         }
 
         // Modify the final mouseLookInput based on whether the mouse or gamepad is being used
