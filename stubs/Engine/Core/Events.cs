@@ -20,6 +20,15 @@ namespace UnityEngine.Events
         public string GetPersistentMethodName(int index) => "";
         public void SetPersistentListenerState(int index, UnityEventCallState state) { }
         public abstract void RemoveAllListeners();
+        // The listeners as invokable calls, read by reflection (SafeUnityEventInvocation.Invoke_Safe).
+        internal virtual List<BaseInvokableCall> PrepareInvoke() => new List<BaseInvokableCall>();
+    }
+
+    internal sealed class BaseInvokableCall
+    {
+        readonly Delegate call;
+        public BaseInvokableCall(Delegate call) => this.call = call;
+        public void Invoke(object[] args) => call.DynamicInvoke(args);
     }
 
     [Serializable]
@@ -30,6 +39,7 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public override void RemoveAllListeners() => listeners.Clear();
         public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
+        internal override List<BaseInvokableCall> PrepareInvoke() => listeners.ConvertAll(l => new BaseInvokableCall(l));
     }
 
     [Serializable]

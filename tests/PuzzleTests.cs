@@ -1,0 +1,89 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class PuzzleTests : GameTest
+{
+    static GameObject Box(string name, Vector3 position, string tag)
+    {
+        var go = new GameObject(name) { tag = tag };
+        go.transform.position = position;
+        go.AddComponent<BoxCollider>();
+        return go;
+    }
+
+    static ReflectiveLightBeamController Beam()
+    {
+        var beam = new GameObject("Beam").AddComponent<ReflectiveLightBeamController>();
+        Set(beam, "hitLayers", (LayerMask)~0);
+        beam.targetTags = new List<string> { "Target" };
+        return beam;
+    }
+
+    [Fact]
+    public void PlanetPuzzleSolvesOnceWhenTheBeamReachesTheTarget()
+    {
+        Beam();
+        var mirror = Box("Planet", new Vector3(0, 0, 5), "Mirror");
+        mirror.transform.rotation = Quaternion.Euler(0, 90, 0);
+        var planet = mirror.AddComponent<PlanetReceiver>();
+        var target = Box("Target", new Vector3(5, 0, 5), "Target");
+        target.SetActive(false);
+        var manager = new GameObject("Planets").AddComponent<PlanetSystemManager>();
+        int solved = 0;
+        manager.OnPuzzleSolved.AddListener(() => solved++);
+
+        EngineLoop.Run(0.5f);
+        Assert.True(planet.IsLit());
+        Assert.Equal(0, solved);
+
+        target.SetActive(true);
+        EngineLoop.Run(0.5f);
+        Assert.Equal(1, solved);
+    }
+
+    [Fact]
+    public void LitPowerSourceTurnsItsDevicesOnOnce()
+    {
+        Beam();
+        var source = Box("Source", new Vector3(0, 0, 5), "Untagged").AddComponent<PowerSource>();
+        var device = new GameObject("Device").AddComponent<GenericRequireElectricity>();
+        device.powerSource = source;
+        int on = 0, off = 0;
+        device.onTurnOn.AddListener(() => on++);
+        device.onTurnOff.AddListener(() => off++);
+
+        EngineLoop.Run(0.5f);
+        Assert.Equal(1, on);
+        Assert.True(source.getIsTurnedOn);
+
+        source.gameObject.SetActive(false);
+        EngineLoop.Run(0.2f);
+        Assert.False(source.getIsTurnedOn);
+        Assert.Equal(1, on);
+    }
+
+    [Fact]
+    public void AbacusBeadPushesTheBeadsBeforeItAcrossAndBack()
+    {
+        var abacus = new GameObject("Abacus").AddComponent<AbacusController>();
+        var beads = new List<GameObject>();
+        for (int i = 0; i < 3; i++)
+        {
+            var bead = new GameObject("Bead" + i).AddComponent<AbacusBeadInteractable>();
+            Set(bead, "beadInRow", i);
+            beads.Add(bead.gameObject);
+        }
+        Set(abacus, "beads", beads);
+        Set(abacus, "beadMoveDistance", 2f);
+        EngineLoop.Step();
+
+        beads[1].GetComponent<AbacusBeadInteractable>().Interact();
+        Assert.Equal(new[] { 2f, 2f, 0f }, beads.ConvertAll(b => b.transform.localPosition.x));
+        Assert.False(beads[0].GetComponent<AbacusBeadInteractable>().isOnLeftSide);
+
+        beads[0].GetComponent<AbacusBeadInteractable>().Interact();
+        Assert.Equal(new[] { 0f, 2f, 0f }, beads.ConvertAll(b => b.transform.localPosition.x));
+        Assert.True(beads[0].GetComponent<AbacusBeadInteractable>().isOnLeftSide);
+    }
+}
