@@ -68,6 +68,9 @@ public class SaveTests : GameTest
     [Fact]
     public void RespawnTriggerSavesAndRespawnsAfterTheFade()
     {
+        // As after the first scene load (AchievementsManager.DoSetup), with no achievement owned yet.
+        typeof(AchievementsManager).GetField("UseSteam", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, true);
+        AchievementsManager.ResetAchivements();
         var trigger = new GameObject("Death", typeof(BoxCollider)).AddComponent<RespawnTrigger>();
         Set(trigger, "saveState", SaveStateType.Quarry);
         Set(trigger, "hasFadeOut", true);
@@ -90,7 +93,7 @@ public class SaveTests : GameTest
         Assert.True(Worlds.Loaded("Hospital_Gameplay"));
 
         EngineLoop.Run(3.5f);
-        Assert.Contains("Give Achievement: What_a_Curious_Feeling", Logs);
+        Assert.True(AchievementsManager.HasAchievement(Achievements.All_Achievements.What_a_Curious_Feeling));
     }
 
     [Fact]
