@@ -6,16 +6,11 @@ public class SaveTests : GameTest
 {
     readonly Transform respawnPoint;
 
-    // The player rig and managers (with the head-bob and footsteps that FirstScene leaves out), the hospital
-    // world on the RespawnManager, and the hospital's respawn teleport point as its scene would hold it.
+    // The player rig and managers, and the hospital's respawn teleport point as its scene would hold it.
     public SaveTests()
     {
         Worlds.ResetSceneController();
         FirstScene.Build();
-        var camera = MainCameraMover.instance;
-        Set(camera, "headBobingController", camera.gameObject.AddComponent<HeadBobingController>());
-        PlayerController.Instance.footstepsController = FirstScene.Player.AddComponent<FootStepsController>();
-        Set(RespawnManager.Instance, "hospitalWorld", Worlds.Load("Hospital"));
         var adjuster = new GameObject("RespawnTeleport").AddComponent<RespawnTeleportAdjuster>();
         adjuster.teleportPoint = new GameObject("Point");
         respawnPoint = adjuster.teleportPoint.transform;
