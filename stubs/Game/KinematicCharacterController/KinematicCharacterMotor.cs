@@ -160,6 +160,7 @@ namespace KinematicCharacterController
             Vector3 velocity = BaseVelocity;
             CharacterController.UpdateVelocity(ref velocity, deltaTime);
             BaseVelocity = Move(velocity, deltaTime);
+            PlayerData.CharacterMotorVelocity = BaseVelocity;
             LeaveGroundPenetration();
 
             CharacterController.AfterCharacterUpdate(deltaTime);
