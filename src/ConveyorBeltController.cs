@@ -45,8 +45,8 @@ public class ConveyorBeltController : MonoBehaviour
         //gets nearest point t value
         SplineUtility.GetNearestPoint(splineContainer.Spline, transform.InverseTransformPoint(PlayerData.instace.playerTransform.position), out float3 nearestPoint, out nearestT);
         
-        //gets spline tangents at that point
-        conveyorTangent = SplineUtility.EvaluateTangent(splineContainer.Spline, nearestT);
+        //gets spline tangents at that point, from the belt's local space into world space
+        conveyorTangent = transform.TransformDirection(SplineUtility.EvaluateTangent(splineContainer.Spline, nearestT));
         // Tangent length varies with knot spacing, so it is normalized to keep the push equal to
         // speed.
         conveyorTangent = conveyorTangent.normalized;

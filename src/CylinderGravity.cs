@@ -72,7 +72,7 @@ public class CylinderGravity : MonoBehaviour {
 
     public void AttachPlayer() {
         // Keeps the strength of the current gravity and only changes its direction.
-        gravityMagnitude = player.Gravity.magnitude;
+        gravityMagnitude = player.UnscaledGravity.magnitude;
         // Restored on detach, which is why attaching twice without detaching would lose the
         // original value.
         startSharpness = player.BonusOrientationSharpness;

@@ -62,7 +62,7 @@ public class GenericFollowWithPhysics : MonoBehaviour, IMoverController
 
     public void EnableLockedGravity()
     {
-        defaultGravity = PlayerData.instace.playerController.Gravity;
+        defaultGravity = PlayerData.instace.playerController.UnscaledGravity;
         PlayerData.instace.playerController.BonusOrientationSharpness = gravitySharpness;
         PlayerData.instace.playerController.BonusOrientationMethod = BonusOrientationMethod.TowardsGravity;
 

@@ -52,6 +52,8 @@ public class GravityTowardsPoint : MonoBehaviour
 
     public void Activate()
     {
+        // Only while allowed by EnableCanActivate; DisableCanActivate stops new pulls.
+        if (!canActivate) return;
         // With requireGrounded, an airborne call is dropped with no retry. The trigger must be
         // entered again or Activate called again.
         if(requireGrounded && !PlayerData.instace.playerController.Motor.GroundingStatus.IsStableOnGround)
@@ -62,7 +64,7 @@ public class GravityTowardsPoint : MonoBehaviour
 
         isActive = true;
         // Captured once, so the pull keeps the earlier strength. Example: (0,-32,0) gives 32.
-        gravityMagnitude = player.Gravity.magnitude;
+        gravityMagnitude = player.UnscaledGravity.magnitude;
     }
 
     public void DisableCanActivate()

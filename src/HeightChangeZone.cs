@@ -208,7 +208,7 @@ public class HeightChangeZone : MonoBehaviour
 
     void UpdateCapsuleCollider(bool ignoreExtraCollHeight = false)
     {
-        kinematicMotor.UpdateCapsuleHeight(HeightChange() + (ignoreExtraCollHeight ? 0 : extraColliderHeight));
+        kinematicMotor.UpdateCapsuleHeight(HeightChange() + (ignoreExtraCollHeight ? 0 : ExtraColHeight));
     }
 
     void ClampTimer()

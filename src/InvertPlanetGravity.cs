@@ -51,7 +51,7 @@ public class InvertPlanetGravity : MonoBehaviour
         
         if(doPlayerInstead == true)
         {
-            PlayerData.instace.playerController.Gravity *= -1;
+            PlayerData.instace.playerController.Gravity = -PlayerData.instace.playerController.UnscaledGravity;
             isInverting = false;
             yield break;
         }

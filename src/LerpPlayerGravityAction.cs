@@ -22,7 +22,7 @@ public class LerpPlayerGravityAction : MonoBehaviour
 
         time = 0;
         // Captured at call time; it is the start value only when useSpecificStartGravity is off.
-        defaultGravity = PlayerData.instace.playerController.Gravity;
+        defaultGravity = PlayerData.instace.playerController.UnscaledGravity;
 
         StartCoroutine(LerpLogic(newGravity));
     }
@@ -101,8 +101,8 @@ public class LerpPlayerGravityAction : MonoBehaviour
     }
 
     /// <summary>
-    /// Snaps instead of blending: above 0.5 gives newGravity, otherwise specificStartGravity
-    /// whatever useSpecificStartGravity says.
+    /// Snaps instead of blending: above 0.5 gives newGravity, otherwise the start gravity
+    /// (specificStartGravity when useSpecificStartGravity is set).
     /// </summary>
     public void SetGravityClosest(float t)
     {
@@ -112,6 +112,6 @@ public class LerpPlayerGravityAction : MonoBehaviour
             return;
         }
 
-        PlayerData.instace.playerController.Gravity = specificStartGravity;
+        PlayerData.instace.playerController.Gravity = useSpecificStartGravity ? specificStartGravity : defaultGravity;
     }
 }

@@ -500,7 +500,7 @@ public class MainCameraMover : MonoBehaviour
     {
         get
         {
-            return localPos + offset + GetTotalHeightModification() + camParent.up * heightModifier + camParent.up * headBobingController.GetBobbingOffset() * -1f;
+            return localPos + GetTotalHeightModification() + camParent.up * heightModifier + camParent.up * headBobingController.GetBobbingOffset() * -1f;
         }
     }
     public void UpdatePosition()
@@ -511,7 +511,7 @@ public class MainCameraMover : MonoBehaviour
             return;
         }
         //handling position
-        transform.position = camParent.transform.position + camParent.transform.rotation * (localPos + offset);
+        transform.position = camParent.transform.position + camParent.transform.rotation * localPos;
         transform.position += camParent.transform.up * heightModifier;
 
         //Height modifier addition
@@ -526,7 +526,7 @@ public class MainCameraMover : MonoBehaviour
     public Vector3 GetCameraWantedPos()
     {
         //handling position
-        Vector3 wantedPos = camParent.transform.position + camParent.transform.rotation * (localPos + offset);
+        Vector3 wantedPos = camParent.transform.position + camParent.transform.rotation * localPos;
         // Height-modifier functions and head bobbing are left out, so this is the resting
         // position.
         wantedPos += camParent.transform.up * heightModifier;
@@ -686,7 +686,7 @@ public class MainCameraMover : MonoBehaviour
         mouseLookInput *= new Vector2(1, (GameSettings.InvertY ? -1 : 1));
 
         // Calculate rotation based on horizontal mouse movement
-        _targetHorizontalAngle += mouseLookInput.x * OperationalMouseSensitivity;
+        _targetHorizontalAngle += mouseLookInput.x;
         if (horizontalClamp < 360)
         {
             float MOUSE_BASIS;
@@ -746,7 +746,7 @@ public class MainCameraMover : MonoBehaviour
         PlanarDirection = horizontalRotation * Vector3.forward;
 
         // Apply vertical rotation
-        _targetVerticalAngle -= mouseLookInput.y * OperationalMouseSensitivity;
+        _targetVerticalAngle -= mouseLookInput.y;
         // A limit of 360 or more turns off pitch clamping.
         if (verticalClamp < 360)
         {

@@ -85,7 +85,7 @@ public class PlayerController : MonoBehaviour, ICharacterController
     public float hardLandSoundThreshhold = 12.5f;
     /// <summary>
     /// The setter stores unscaled gravity and the getter scales it on each read. -32 with 0.9 reads
-    /// as -28.8.
+    /// as -28.8. Code that reads gravity to write it back uses UnscaledGravity.
     /// </summary>
     public Vector3 Gravity
     {
@@ -100,6 +100,7 @@ public class PlayerController : MonoBehaviour, ICharacterController
     }
 
     public Vector3 DefaultGravity => normalGravity;
+    public Vector3 UnscaledGravity => SecretTrueGravity;
 
     private Collider[] _probedColliders = new Collider[8];
     private RaycastHit[] _probedHits = new RaycastHit[8];
@@ -288,7 +289,8 @@ public class PlayerController : MonoBehaviour, ICharacterController
     {
         get
         {
-            return PlayerSpeed.currentSpeed;
+            // Speed zones, pushing and the movespeed triggers change MaxStableMoveSpeed; the walk scales with it.
+            return PlayerSpeed.currentSpeed * (MaxStableMoveSpeed / defaultMoveSpeed);
         }
     }
 
@@ -439,10 +441,12 @@ public class PlayerController : MonoBehaviour, ICharacterController
         cachedStableMoveSpeedSharpness = StableMovementSharpness;
 
         UpdateMouseSensitivity();
+        // Look runs at this controller's sensitivity (set by the options or forced by holds and effects).
+        MainCameraMover.instance.AddSensitivityModifier(() => mouseSensitivity / MainCameraMover.mouseSensitivity);
 
         // Assign the controller to the motor
         Motor.CharacterController = this;
-        normalGravity = Gravity;
+        normalGravity = SecretTrueGravity;
 
 
         mainCamera = GetComponentInChildren<Camera>();
@@ -584,14 +588,14 @@ public class PlayerController : MonoBehaviour, ICharacterController
     /// </summary>
     public void EnableCameraMovement()
     {
-        this.canMoveCamera = true;
+        PlayerData.instace.canRotateCamera = true;
     }
     /// <summary>
     /// Called to prevent the player from moving the camera around
     /// </summary>
     public void DisableCameraMovement()
     {
-        this.canMoveCamera = false;
+        PlayerData.instace.canRotateCamera = false;
     }
 
     public void EnableAttachedRidgidBody(PhysicsMover mover)
@@ -630,6 +634,7 @@ public class PlayerController : MonoBehaviour, ICharacterController
     public void EnterWater()
     {
         addExtraSpeed = true;
+        if (currentVelocityLocal.magnitude < MaxVelForExtraSpeed) StartCoroutine(ExtraWaterSpeed());
     }
 
     public void WaterLogic()

@@ -70,7 +70,7 @@ public class RecursiveSpaceRespawnSystem : MonoBehaviour
 	{
 		// Read in Start, so PlayerController.Instance must exist by then. ResetGravity later
 		// copies this value into respawnGravity.
-		defaultGravity = PlayerController.Instance.Gravity;
+		defaultGravity = PlayerController.Instance.UnscaledGravity;
 		// Subscribe to the player's ground hit event to reset cell counter
 		PlayerController.OnGetGroundHit += PlayerGrounded;
 		
@@ -312,7 +312,7 @@ public class RecursiveSpaceRespawnSystem : MonoBehaviour
 			Debug.Log("Starting smudge sequence coroutine");
 		
 		// Store the current gravity
-		Vector3 currentPlayerGravity = PlayerController.Instance.Gravity;
+		Vector3 currentPlayerGravity = PlayerController.Instance.UnscaledGravity;
 		float startTime = Time.time;
 		// If timeSpentSmudging is 0 or negative, the loop never runs and the player respawns at
 		// once. The Mathf.Max(0.1f, …) below only guards the division.

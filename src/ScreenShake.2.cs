@@ -28,6 +28,8 @@ public class ScreenShake : MonoBehaviour
 
     public void Shake(float duration = 0.2f, float magnitude = 0.1f, ShakeCurveType curveType = ShakeCurveType.ShakeCurve)
     {
+        // Screen shake turned off in the options starts no shake.
+        if (Screenshake.Disabled) return;
         // Scaled by 5, so the default 0.1 gives 0.5. UpdateMagnitude sets the raw value without
         // this scaling.
         shakeMagnitude = magnitude * 5;

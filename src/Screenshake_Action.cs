@@ -53,6 +53,6 @@ public class Screenshake_Action : MonoBehaviour
 
     public void DisableContinuousShake_All(float falloffTime)
     {
-        Screenshake.DisableContinuousShake(0.5f);
+        Screenshake.DisableContinuousShake(falloffTime);
     }
 }

@@ -282,7 +282,7 @@ public class UboatGravityController : MonoBehaviour
         isGravityChanging = true;
 
         PlayerController player = PlayerData.instace.playerController;
-        Vector3 initialGravity = player.Gravity;
+        Vector3 initialGravity = player.UnscaledGravity;
         Quaternion initialRotation = waterPivot.transform.rotation;
 
         Vector3 SkyDirection = -targetGravity.normalized;

@@ -43,4 +43,23 @@ public class MovementTests : GameTest
         Assert.True(controller.Motor.GroundingStatus.IsStableOnGround);
         Assert.Equal(groundY, controller.transform.position.y, 2);
     }
+
+    [Fact]
+    public void MovingPlatformTravelsFromStartToEnd()
+    {
+        var platform = new GameObject("Platform", typeof(BoxCollider), typeof(PhysicsMover));
+        var start = new GameObject("Start").transform;
+        var end = new GameObject("End").transform;
+        end.position = new Vector3(10f, 0f, 0f);
+        var mover = platform.AddComponent<GenericMovingPlatform>();
+        Set(mover, "startPos", start);
+        Set(mover, "endPos", end);
+        Set(mover, "waitTime", 0.5f);
+
+        EngineLoop.Run(1.5f);
+        float x = platform.transform.position.x;
+        Assert.InRange(x, 0.5f, 9f);
+        EngineLoop.Run(1.5f);
+        Assert.InRange(platform.transform.position.x, 9.7f, 10f);
+    }
 }

@@ -17,7 +17,11 @@ public class CameraShaker : MonoBehaviour
 
     public static void Shake(ICameraShake shake)
     {
-        if (Instance == null) return;
+        if (Instance == null)
+        {
+            Debug.Log("CameraShaker.Shake: no CameraShaker in the scene");
+            return;
+        }
         Instance.CameraPose(out Vector3 position, out Quaternion rotation);
         shake.Init(position, rotation);
         Instance.activeShakes.Add(shake);
@@ -35,7 +39,8 @@ public class CameraShaker : MonoBehaviour
             else total += shake.CurrentDisplacement;
         }
         // The camera only takes a rotation offset; the position half of the displacement has nowhere to go.
-        if (MainCameraMover.instance != null) MainCameraMover.instance.cameraShakeOffset = Quaternion.Euler(total.eulerAngles);
+        // With screen shake turned off in the options the shakes run on unseen.
+        if (MainCameraMover.instance != null) MainCameraMover.instance.cameraShakeOffset = Screenshake.Disabled ? Quaternion.identity : Quaternion.Euler(total.eulerAngles);
     }
 
     void CameraPose(out Vector3 position, out Quaternion rotation)

@@ -1,4 +1,4 @@
-// Replacement for the Camera Shake package's Envelope: a 0..1 amplitude that rises, holds for the sustain time (or until told) and falls to zero.
+// Replacement for the Camera Shake package's Envelope: a 0..1 amplitude that rises, holds for the sustain time (or until told) and falls to zero, scaled by the shake's maxAmplitude.
 using System;
 using UnityEngine;
 
@@ -16,6 +16,8 @@ public class Envelope : IAmplitudeController
 
     readonly EnvelopeParams parameters;
     readonly bool manualControl;
+    // Callers pass intensities above 1 (1.2 for an explosion, falling "shake counts" 10..1): the envelope's rates shape a 0..1 curve and this scales it.
+    readonly float maxAmplitude;
     float amplitude;
     float target;
     float sustained;
@@ -25,10 +27,11 @@ public class Envelope : IAmplitudeController
     {
         this.parameters = parameters;
         this.manualControl = manualControl;
+        maxAmplitude = initialTargetAmplitude;
         SetTargetAmplitude(initialTargetAmplitude);
     }
 
-    public float Intensity => Power.Evaluate(amplitude, parameters.degree);
+    public float Intensity => maxAmplitude * Power.Evaluate(amplitude, parameters.degree);
     public bool IsFinished => finishing && amplitude <= 0f;
 
     public void Update(float deltaTime)
@@ -44,7 +47,7 @@ public class Envelope : IAmplitudeController
 
     public void SetTargetAmplitude(float value)
     {
-        target = Mathf.Clamp01(value);
+        target = maxAmplitude > 0f ? Mathf.Clamp01(value / maxAmplitude) : 0f;
         finishing = false;
         sustained = 0f;
     }
