@@ -57,6 +57,7 @@ public class HeartFov : TargetFocus
 
     private float originalFoV;
     private bool isLooking = false;
+    private Coroutine dieRoutine;
     
     private bool isPlayingHeartbeat = false;
     private float audioRamp;
@@ -181,11 +182,11 @@ public class HeartFov : TargetFocus
             // vignetteEffect must be assigned, since both branches call it without a null check.
             vignetteEffect.SyncBeatingEffect(t, breathingTimer);
 
-            // Triggered once the ramp is full. The respawn waits deathtimer seconds and also
+            // Triggered once when the ramp is full. The respawn waits deathtimer seconds and also
             // requires shouldDie.
-            if (t>=1f)
+            if (t>=1f && dieRoutine == null)
             {
-                StartCoroutine(DieByMesmerise());
+                dieRoutine = StartCoroutine(DieByMesmerise());
             }
         }
         else
@@ -213,7 +214,7 @@ public class HeartFov : TargetFocus
             vignetteEffect.RemoveVignettInstantly();
             RespawnManager.Instance.RespawnAtCurrent();
         }
-        
+        dieRoutine = null;
     }
 
     void GlowEffect()

@@ -22,7 +22,9 @@ public class Mesmerize : MonoBehaviour
     
     void Start()
     {
-        MainCameraMover.instance.AddSensitivityModifier(GetStrength);
+        // OnEnable has usually added it already; added here only when the camera was not there yet.
+        if (!MainCameraMover.instance.HasSensitivityModifier(GetStrength))
+            MainCameraMover.instance.AddSensitivityModifier(GetStrength);
         lowestVal = 0.6f;
     }
 

@@ -191,6 +191,7 @@ public class PlayerController : MonoBehaviour, ICharacterController
 
     [Header("Controls")]
     [SerializeField] private float mouseSensitivity = 100f;
+    private float optionsMouseSensitivity;
 
     /// <summary>
     /// Whether the player is currently swimming.
@@ -441,8 +442,8 @@ public class PlayerController : MonoBehaviour, ICharacterController
         cachedStableMoveSpeedSharpness = StableMovementSharpness;
 
         UpdateMouseSensitivity();
-        // Look runs at this controller's sensitivity (set by the options or forced by holds and effects).
-        MainCameraMover.instance.AddSensitivityModifier(() => mouseSensitivity / MainCameraMover.mouseSensitivity);
+        // A sensitivity forced by holds and effects scales the look against the options value it replaces.
+        MainCameraMover.instance.AddSensitivityModifier(() => optionsMouseSensitivity > 0f ? mouseSensitivity / optionsMouseSensitivity : 1f);
 
         // Assign the controller to the motor
         Motor.CharacterController = this;
@@ -478,7 +479,7 @@ public class PlayerController : MonoBehaviour, ICharacterController
 
     public void UpdateMouseSensitivity()
     {
-        mouseSensitivity = OptionsData.LoadData().mouseSens;
+        mouseSensitivity = optionsMouseSensitivity = OptionsData.LoadData().mouseSens;
     }
 
     public void ForceMouseSensitivity(float sens)

@@ -116,7 +116,7 @@ public class TargetFocus : MonoBehaviour
 
         Vector3 camParforward = mainCameraMover.camParent.forward;
 
-        directionToTarget = (targetObject.position - mainCameraMover.transform.position).normalized;
+        directionToTarget = (TargetObj.position - mainCameraMover.transform.position).normalized;
         // Both vectors are unit length, so the dot is the cosine of the angle between them. Above
         // 0.65 means within about 49 degrees of the target.
         alignment = Vector3.Dot(camParforward, directionToTarget);

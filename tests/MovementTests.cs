@@ -1,27 +1,47 @@
+using System;
 using KinematicCharacterController;
 using UnityEngine;
 using Xunit;
 
-public class MovementTests : GameTest
+// The player rig from the start, with the Player component that feeds it the input actions.
+static class PlayerRig
 {
-    // The player rig from the start, with the Player component that feeds it the input actions.
-    PlayerController BuildPlayer()
+    public static PlayerController Build(Action<PlayerController> beforeStart = null)
     {
+        GameSettings.ReloadSettings();
+        PlayerSpeed.ClearAllAdjusters();
         FirstScene.Build();
         var controller = FirstScene.Player.GetComponent<PlayerController>();
         var player = FirstScene.Player.AddComponent<Player>();
         player.Character = controller;
         player.camera = controller.GetComponentInChildren<Camera>();
+        beforeStart?.Invoke(controller);
         EngineLoop.Run(0.5f);
         return controller;
     }
 
-    static BridezoInput.PlayerActions Actions => InputManager.Instance.Input.Player;
+    public static BridezoInput.PlayerActions Actions => InputManager.Instance.Input.Player;
+
+    // Distance walked with forward held for one second.
+    public static float WalkOneSecond(PlayerController controller)
+    {
+        Vector3 start = controller.transform.position;
+        Actions.Move.SetValue(new Vector2(0f, 1f));
+        EngineLoop.Run(1f);
+        Actions.Move.SetValue(Vector2.zero);
+        EngineLoop.Run(0.5f);
+        return Vector3.Distance(start, controller.transform.position);
+    }
+}
+
+public class MovementTests : GameTest
+{
+    static BridezoInput.PlayerActions Actions => PlayerRig.Actions;
 
     [Fact]
     public void HeldForwardWalksOnTheFloorAndAJumpLandsAgain()
     {
-        var controller = BuildPlayer();
+        var controller = PlayerRig.Build();
         Vector3 start = controller.transform.position;
         Assert.True(controller.Motor.GroundingStatus.IsStableOnGround);
 
@@ -57,9 +77,43 @@ public class MovementTests : GameTest
         Set(mover, "waitTime", 0.5f);
 
         EngineLoop.Run(1.5f);
-        float x = platform.transform.position.x;
-        Assert.InRange(x, 0.5f, 9f);
+        Assert.InRange(platform.transform.position.x, 0.5f, 9f);
         EngineLoop.Run(1.5f);
         Assert.InRange(platform.transform.position.x, 9.7f, 10f);
+    }
+
+    [Fact]
+    public void PushingACrateSlowsTheWalkAndLettingGoRestoresIt()
+    {
+        var controller = PlayerRig.Build();
+        float normal = PlayerRig.WalkOneSecond(controller);
+
+        var crate = new GameObject("Crate", typeof(Rigidbody), typeof(BoxCollider));
+        crate.transform.position = new Vector3(5f, 0.5f, 0f);
+        var pushable = crate.AddComponent<PushableObject>();
+        EngineLoop.Step();
+        pushable.StartInteract();
+        float pushing = PlayerRig.WalkOneSecond(controller);
+        pushable.InternalCancelInteract();
+        float after = PlayerRig.WalkOneSecond(controller);
+
+        Assert.Equal(normal * 0.33f, pushing, 1);
+        Assert.Equal(normal, after, 1);
+    }
+
+    [Fact]
+    public void GravityReadAndWrittenBackIsUnchangedUnderTheSceneModifier()
+    {
+        var controller = PlayerRig.Build(c => Set(c, "GravityStrengthMod", 0.6f));
+        Vector3 gravity = controller.Gravity;
+        Assert.Equal(-32f * 0.6f, gravity.y, 3);
+
+        var follow = new GameObject("Follow", typeof(PhysicsMover)).AddComponent<GenericFollowWithPhysics>();
+        follow.EnableLockedGravity();
+        follow.DisableLockedGravity();
+        Assert.Equal(gravity, controller.Gravity);
+
+        controller.ResetGravity();
+        Assert.Equal(gravity, controller.Gravity);
     }
 }
