@@ -3,7 +3,7 @@ using KinematicCharacterController;
 using UnityEngine;
 using Xunit;
 
-// The player rig from the start, with the Player component that feeds it the input actions.
+// The player rig from the start (its Player component feeds it the input actions).
 static class PlayerRig
 {
     public static PlayerController Build(Action<PlayerController> beforeStart = null)
@@ -12,9 +12,6 @@ static class PlayerRig
         PlayerSpeed.ClearAllAdjusters();
         FirstScene.Build();
         var controller = FirstScene.Player.GetComponent<PlayerController>();
-        var player = FirstScene.Player.AddComponent<Player>();
-        player.Character = controller;
-        player.camera = controller.GetComponentInChildren<Camera>();
         beforeStart?.Invoke(controller);
         EngineLoop.Run(0.5f);
         return controller;

@@ -18,7 +18,6 @@ public class MoverTests : GameTest
     public void RotatableObjectSeatRegistersThePlayerUntilExit()
     {
         FirstScene.Build();
-        FirstScene.Player.GetComponent<PlayerController>().footstepsController = FirstScene.Player.AddComponent<FootStepsController>();
         var seat = new GameObject("Seat").AddComponent<UboatSeat>();
         var head = new GameObject("Head").AddComponent<RotatableObject>();
         Set(head, "rotateObj", head.gameObject);
