@@ -17,7 +17,7 @@ public class AmbianceController : MonoBehaviour
 
     [SerializeField] private List<AmbianceSettings> ambianceSettings;
 
-    List<GameObject> ambiancePlayers = new List<GameObject>();
+    Dictionary<AmbianceZone, GameObject> ambiancePlayers = new Dictionary<AmbianceZone, GameObject>();
     GameObject holder;
 
     [ReadOnly, SerializeField] private int randomSoundFailedInARow;
@@ -46,7 +46,7 @@ public class AmbianceController : MonoBehaviour
             // Only zones whose enum name contains the current scene name get a player.
             if (zoneNames[i].Contains(SceneController.GetCurrentScene().name))
             {
-                ambiancePlayers.Add(CreateAmbiancePlayer((AmbianceZone)i));
+                ambiancePlayers.Add((AmbianceZone)i, CreateAmbiancePlayer((AmbianceZone)i));
             }
         }
 
@@ -126,7 +126,7 @@ public class AmbianceController : MonoBehaviour
     }
 
     public void MoveAmbiancePlayer(AmbianceZone zone, Vector3 pos) {
-        ambiancePlayers[(int)zone].transform.position = pos;
+        ambiancePlayers[zone].transform.position = pos;
     }
     public void MoveAmbiancePlayer(AmbianceZone zone, Transform transform) {
         MoveAmbiancePlayer(zone, transform.position);

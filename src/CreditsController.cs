@@ -25,7 +25,7 @@ public class CreditsController : MonoBehaviour
 
     void Awake()
     {
-        FadeInFromBlack();
+        StartCoroutine(FadeInFromBlack());
     }
 
     /// <summary>
@@ -41,8 +41,17 @@ public class CreditsController : MonoBehaviour
         bottom = bottom / 2;
     }
 
-    private void FadeInFromBlack()
+    /// <summary>
+    /// The fadeIn image starts black and clears over rollDelay, while the roll waits.
+    /// </summary>
+    private System.Collections.IEnumerator FadeInFromBlack()
     {
+        for (float t = 0f; t < rollDelay; t += Time.deltaTime)
+        {
+            fadeIn.color = new Color(0f, 0f, 0f, 1f - t / rollDelay);
+            yield return null;
+        }
+        fadeIn.color = Color.clear;
     }
 
     /// <summary>

@@ -146,6 +146,8 @@ public class CutsceneController : MonoBehaviour {
     }
 
     private System.Collections.IEnumerator StartCutsceneWithDelay() {
+        yield return new WaitForSecondsRealtime(cutsceneData.delayCutscene);
+
         PlayAudio();
 
         BeginCutscene();
@@ -176,6 +178,7 @@ public class CutsceneController : MonoBehaviour {
         // The frame clock starts here. Frame index is elapsed unscaled seconds times frameRate.
         cutsceneStartTime = Time.unscaledTime;
         isPlaying = true;
+        canSkip = true;
     }
 
     private void UpdateCutsceneFrame() {
@@ -185,7 +188,7 @@ public class CutsceneController : MonoBehaviour {
 
         // This runs once, and only when a stop frame above 0 is set. It compares the last shown
         // frame, so it fires on the update after that frame appears. It also resumes the gameplay
-        // buses before the cutscene ends.
+        // buses before the cutscene ends; EndCutscene resumes them in any case.
         if (stopSnapshotFrameIndex > 0 && !hasStoppedSnapshot && currentFrameIndex >= stopSnapshotFrameIndex) {
             StopSnapshot();
             UnPauseSounds();
@@ -212,6 +215,9 @@ public class CutsceneController : MonoBehaviour {
 
     private void EndCutscene() {
         isPlaying = false;
+        // A cutscene that ends before its pause call must not pause the gameplay buses afterwards.
+        StopAllCoroutines();
+        UnPauseSounds();
 
         SetGameState(true);
 

@@ -251,10 +251,12 @@ public class CutsceneManager : MonoBehaviour
 						{
 							isSkipped = true;
 							
-							// Stopping the failsafe here keeps it from running the after-actions a
-							// second time.
+							// Stopping the failsafe and the waiting cutscene logic here keeps them from
+							// running the after-actions a second time.
 							if(FailsafeCorutine != null)
 								StopCoroutine(FailsafeCorutine);
+							if(CutsceneLogicCorutine != null)
+								StopCoroutine(CutsceneLogicCorutine);
 							
 							StartCoroutine(DebugSkip());
 						}

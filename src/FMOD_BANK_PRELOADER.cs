@@ -72,33 +72,85 @@ public class FMOD_BANK_PRELOADER : MonoBehaviour
 
     private void OnEnable()
     {
+        GenerateHashMap();
+        LoadGeneralBank();
+        SceneManager.sceneLoaded += OnSceneLoaded;
     }
 
     private void OnDisable()
     {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
     }
 
+    /// <summary>
+    /// Each scene with a bank constant loads that bank. Nothing names which banks a scene should
+    /// drop, so the removal map starts empty.
+    /// </summary>
     void GenerateHashMap()
     {
+        if (hashmapGenerated) return;
+
+        bankLoaded = new Dictionary<string, bool>();
+        scene_to_bank_name_add = new Dictionary<string, string>
+        {
+            { Hospital_scene, Hospital_bank },
+            { Forest_scene, Forest_bank },
+            { Quarry_scene, Quarry_bank },
+            { UpperMines_scene, Upper_Mines_bank },
+            { LowerMines_scene, Lower_Mines_bank },
+            { Planetarium_scene, Planetarium_bank },
+            { Village_scene, Village_bank },
+            { Outlook_scene, Outlook_bank },
+            { PigChurch_scene, Pig_interior_bank },
+            { Uboat_scene, Uboat_bank },
+            { Beach_scene, Beach_bank },
+            { fourD_scene, Four_D_bank },
+            { throneRoom_scene, Throne_Room_bank },
+            { paintworld_scene, Paint_World_bank },
+            { ending_scene, Ending_bank },
+        };
+        scene_to_bank_names_to_remove = new Dictionary<string, List<string>>();
+        hashmapGenerated = true;
     }
 
     void OnSceneLoaded(Scene scene, LoadSceneMode arg1)
     {
+        UnloadBanks(scene.name);
+        LoadBank(scene.name);
     }
 
     void UnloadBanks(string sceneName)
     {
+        if (!scene_to_bank_names_to_remove.TryGetValue(sceneName, out List<string> bankNames)) return;
+
+        foreach (string bankName in bankNames)
+        {
+            UnloadBank(bankName);
+        }
     }
 
     void UnloadBank(string bankName)
     {
+        if (!bankLoaded.TryGetValue(bankName, out bool loaded) || !loaded) return;
+
+        FMODUnity.RuntimeManager.UnloadBank(bankName);
+        bankLoaded[bankName] = false;
     }
 
     void LoadBank(string sceneName)
     {
+        if (!scene_to_bank_name_add.TryGetValue(sceneName, out string bankName)) return;
+        if (bankLoaded.TryGetValue(bankName, out bool loaded) && loaded) return;
+
+        FMODUnity.RuntimeManager.LoadBank(bankName);
+        bankLoaded[bankName] = true;
     }
 
     void LoadGeneralBank()
     {
+        if (generalBankLoaded) return;
+
+        FMODUnity.RuntimeManager.LoadBank(GENERIC_BANK_NAME);
+        generalBankLoaded = true;
     }
 }

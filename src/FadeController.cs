@@ -87,9 +87,9 @@ public class FadeController : MonoBehaviour
             FadeIn(1.5f);
         }
 
-        // defaultImageColor is captured only by the FaderAlpha getter. Until that getter runs,
-        // ResetFadeImageColor restores the default Color value.
+        // The starting colour is kept for ResetFadeImageColor.
         faderImage = fadeAnim.GetComponent<Image>();
+        defaultImageColor = faderImage.color;
     }
 
     /// <summary>

@@ -120,7 +120,7 @@ public class FootstepsScript : MonoBehaviour
         if (Physics.Raycast(ray, out RaycastHit hit, maxDistanceToGround))
         {
             hitOrNull = hit;
-            hit.collider.TryGetComponent(out materialOrNull);
+            if (hit.collider.TryGetComponent(out Renderer floorRenderer)) materialOrNull = floorRenderer.sharedMaterial;
 
             if (hit.collider.TryGetComponent(out Terrain terrain) && terrain != null)
             {

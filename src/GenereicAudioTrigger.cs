@@ -20,7 +20,7 @@ public class GenereicAudioTrigger : MonoBehaviour
 
     /// <summary>
     /// Runs on every Player entry, so repeated entries start more playback. With
-    /// repeatXAmountOfTimes true, the clip plays a single time. With loop true and
+    /// repeatXAmountOfTimes false, the clip plays a single time. With loop true and
     /// repeatXAmountOfTimes true, nothing plays.
     /// </summary>
     private void OnTriggerEnter(Collider other)
@@ -28,22 +28,22 @@ public class GenereicAudioTrigger : MonoBehaviour
         if (other.gameObject.CompareTag("Player"))
         {
             // Every playOnLocation branch needs locationToPlayAudio assigned.
-            if (playOnLocation && repeatXAmountOfTimes && !loop)
+            if (playOnLocation && !repeatXAmountOfTimes && !loop)
             {
                 PlayAudioOnLocationOnce();
             }
 
-            if (!playOnLocation && repeatXAmountOfTimes && !loop)
+            if (!playOnLocation && !repeatXAmountOfTimes && !loop)
             {
                 PlayAudioOnce();
             }
 
-            if (playOnLocation && !repeatXAmountOfTimes && !loop)
+            if (playOnLocation && repeatXAmountOfTimes && !loop)
             {
                 StartCoroutine(PlayAudioOnLocationRepeatedlyWithDelay());
             }
 
-            if (!playOnLocation && !repeatXAmountOfTimes && !loop)
+            if (!playOnLocation && repeatXAmountOfTimes && !loop)
             {
                 StartCoroutine(PlayAudioRepeatedlyWithDelay());
             }

@@ -259,6 +259,7 @@ public class HeartFov : TargetFocus
             if (isPlayingHeartbeat)
             {
                 isPlayingHeartbeat = false;
+                heartbeatSource.Stop();
             }
         }
     }

@@ -260,7 +260,7 @@ public class HumanButcheryController : MonoBehaviour
     private IEnumerator blackFade()
     {
         // The screen goes black instantly, holds for 0.2 seconds, then fades back over 5.
-        FadeController.Instance.FadeInInstant();
+        FadeController.Instance.FadeOutInstant();
         yield return new WaitForSeconds(0.2f);
         FadeController.Instance.FadeIn(5);
 

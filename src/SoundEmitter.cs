@@ -726,14 +726,35 @@ public class SoundEmitter : MonoBehaviour
 
     public void PauseSound()
     {
+        foreach (var sound in activeSounds)
+        {
+            sound.source.Pause();
+            if (sound is SoundInstanceStereoLocked stereoSource)
+            {
+                stereoSource.source_left.Pause();
+            }
+        }
     }
 
+    /// <summary>
+    /// Sounds out of range stay paused; OnEnterRange resumes them.
+    /// </summary>
     public void UnPauseSound()
     {
+        foreach (var sound in activeSounds)
+        {
+            if (!sound.isActive) continue;
+            sound.source.UnPause();
+            if (sound is SoundInstanceStereoLocked stereoSource)
+            {
+                stereoSource.source_left.UnPause();
+            }
+        }
     }
 
     public void StopSound()
     {
+        StopAllActiveSounds();
     }
 
     private void UpdateFalloff(float distance)

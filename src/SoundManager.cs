@@ -97,12 +97,11 @@ public class SoundManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Removes one loop. Null or an already removed loop does nothing.
+    /// Removes one loop. Null, an object that is not a loop or an already removed loop does nothing.
     /// </summary>
     public void RemoveLoopingSound(GameObject loop)
     {
-        loopingSounds.Remove(loop);
-        if (loop != null)
+        if (loopingSounds.Remove(loop) && loop != null)
         {
             Destroy(loop);
         }

@@ -42,6 +42,7 @@ public class TransitionEffect : MonoBehaviour
             }
             else{
                 StartCoroutine(TransitionCoroutine());
+                onTrigger.Invoke();
             }
         }
         else{

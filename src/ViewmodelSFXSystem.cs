@@ -349,11 +349,11 @@ public class ViewmodelSFXSystem : MonoBehaviour
             {
                 // On a switch of animation, frames the first update missed fire together. A
                 // forward animation first seen at frame 3 plays its entries for frames 0, 1, 2 and
-                // 3 in that order, in one update. A reversed one is scanned downward from index
-                // animations.Length - 1 to the current frame.
+                // 3 in that order, in one update. A reversed one is scanned downward from its last
+                // frame to the current frame.
                 if (Animation_Right_IsReversed)
                 {
-                    for (int i = Viewmodel_right.viewmodel.animations.Length - 1; i >= Viewmodel_frame_right; i--)
+                    for (int i = Viewmodel_right.anim.animationFrames.Length - 1; i >= Viewmodel_frame_right; i--)
                     {
                         (string, int, bool) customKey = (Animation_name_right, i, Animation_Right_IsReversed);
                         CheckTryExecute_Right_CustomKey(customKey);
@@ -415,7 +415,7 @@ public class ViewmodelSFXSystem : MonoBehaviour
 
                 if (Animation_Left_IsReversed)
                 {
-                    for (int i = Viewmodel_left.viewmodel.animations.Length - 1; i >= Viewmodel_frame_left; i--)
+                    for (int i = Viewmodel_left.anim.animationFrames.Length - 1; i >= Viewmodel_frame_left; i--)
                     {
                         (string, int, bool) customKey = (Animation_name_left, i, Animation_Left_IsReversed);
                         CheckTryExecute_Left_CustomKey(customKey);
