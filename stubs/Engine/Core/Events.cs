@@ -20,6 +20,15 @@ namespace UnityEngine.Events
         public string GetPersistentMethodName(int index) => "";
         public void SetPersistentListenerState(int index, UnityEventCallState state) { }
         public abstract void RemoveAllListeners();
+        // Reached by reflection (the game's Invoke_Safe): the calls an Invoke would make, each with Invoke(object[] args).
+        internal virtual System.Collections.IList PrepareInvoke() => new List<InvokableCall>();
+    }
+
+    internal sealed class InvokableCall
+    {
+        readonly Action<object[]> call;
+        public InvokableCall(Action<object[]> call) { this.call = call; }
+        public void Invoke(object[] args) => call(args);
     }
 
     [Serializable]
@@ -30,6 +39,7 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public override void RemoveAllListeners() => listeners.Clear();
         public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
+        internal override System.Collections.IList PrepareInvoke() => listeners.ConvertAll(l => new InvokableCall(_ => l()));
     }
 
     [Serializable]
