@@ -171,6 +171,36 @@ public class AudioTests : GameTest
     }
 
     [Fact]
+    public void HeartbeatPlaysWhileStaringAtTheHeartAndStopsWhenThePlayerMoves()
+    {
+        FirstScene.Build();
+        EngineLoop.Step();
+        var target = new GameObject("Heart").transform;
+        target.position = Camera.main.transform.position + FirstScene.Player.transform.forward * 10f;
+        var beat = new GameObject("Heartbeat").AddComponent<AudioSource>();
+        var heart = new GameObject("HeartFov");
+        heart.SetActive(false);
+        Set(heart.AddComponent<VignetteEffect>(), "targetObject", target);
+        Set(heart.GetComponent<VignetteEffect>(), "vignetteObj", new GameObject("Vignette"));
+        var fov = heart.AddComponent<HeartFov>();
+        Set(fov, "targetObject", target);
+        Set(fov, "heartbeatSource", beat);
+        Set(fov, "heartbeatClip", Clip("beat", 1f));
+        heart.SetActive(true);
+        HeartMezmerrizingForce.EnteredArea = true;
+        Camera.main.GetComponent<MainCameraMover>().isAFK = true;
+        try
+        {
+            EngineLoop.Run(0.5f);
+            Assert.True(beat.isPlaying);
+            FirstScene.Player.GetComponent<PlayerController>().isMoving = true;
+            EngineLoop.Run(0.5f);
+            Assert.False(beat.isPlaying);
+        }
+        finally { HeartMezmerrizingForce.EnteredArea = false; }
+    }
+
+    [Fact]
     public void AmbiancePlayerMovesByZoneInTheProjectorScene()
     {
         SceneManager.LoadScene("ProjectorMain");
