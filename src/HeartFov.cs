@@ -260,6 +260,7 @@ public class HeartFov : TargetFocus
             if (isPlayingHeartbeat)
             {
                 isPlayingHeartbeat = false;
+                heartbeatSource.Stop();
             }
         }
     }
