@@ -107,9 +107,9 @@ public class AudioTests : GameTest
         FirstScene.Build();
         var wood = new Material(Shader.Find("Standard"));
         GameObject.Find("Floor").AddComponent<MeshRenderer>().sharedMaterial = wood;
-        var viewmodels = Object.FindObjectOfType<GrabsiumViewmodelController>();
-        viewmodels.viewbob = viewmodels.gameObject.AddComponent<GrabsiumViewbob>();
         var controller = FirstScene.Player.GetComponent<PlayerController>();
+        // The rig's FMOD footsteps read the floor's renderer.material, which (as in Unity) swaps in an instance.
+        FirstScene.Player.GetComponent<FootStepsController>().enabled = false;
         var steps = FirstScene.Player.AddComponent<FootstepsScript>();
         var stepClip = Clip("wood step", 1f);
         Set(steps, "player", controller);
@@ -124,7 +124,7 @@ public class AudioTests : GameTest
         EngineLoop.Run(0.5f);
         Assert.Empty(times);
 
-        controller.isMoving = true;
+        InputManager.Instance.Input.Player.Move.SetValue(new Vector2(0f, 1f));
         EngineLoop.Run(2f);
         Assert.Equal(4, times.Count);
         // Each step waits its 0.5 s interval, give or take the frames the timer needs.
@@ -193,7 +193,7 @@ public class AudioTests : GameTest
         {
             EngineLoop.Run(0.5f);
             Assert.True(beat.isPlaying);
-            FirstScene.Player.GetComponent<PlayerController>().isMoving = true;
+            InputManager.Instance.Input.Player.Move.SetValue(new Vector2(0f, 1f));
             EngineLoop.Run(0.5f);
             Assert.False(beat.isPlaying);
         }

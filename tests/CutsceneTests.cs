@@ -169,11 +169,6 @@ public class CutsceneTests : GameTest
     public void TransitionTriggersMovesThePlayerAndFinishes()
     {
         FirstScene.Build();
-        // What a teleport reaches besides the rig: the head bob and the footsteps controller.
-        Set(Camera.main.GetComponent<MainCameraMover>(), "headBobingController", Camera.main.gameObject.AddComponent<HeadBobingController>());
-        var footsteps = new GameObject("Footsteps");
-        footsteps.SetActive(false);
-        FirstScene.Player.GetComponent<PlayerController>().footstepsController = footsteps.AddComponent<FootStepsController>();
         var global = new GameObject("Global").AddComponent<GlobalLogicData>();
         global.transitionTexture = new GameObject("Transition", typeof(RawImage)).GetComponent<RawImage>();
         global.transitionTexture.material = new Material(Shader.Find("Standard"));
