@@ -80,29 +80,40 @@ namespace UnityEngine
             FromJsonOverwrite(json, obj);
             return obj;
         }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        public static void FromJsonOverwrite(string json, object objectToOverwrite) => FromJsonOverwrite(json, objectToOverwrite, false);
+
+        // Stand-in only: with assets (a data-folder asset file), an object written inline in an asset field is a
+        // sub-asset: a ScriptableObject read from it, or a blank placeholder for any other asset type.
+        internal static void FromJsonOverwrite(string json, object objectToOverwrite, bool assets)
         {
             using var doc = JsonDocument.Parse(json);
-            ReadInto(doc.RootElement, objectToOverwrite);
+            ReadInto(doc.RootElement, objectToOverwrite, assets);
         }
 
-        static void ReadInto(JsonElement e, object target)
+        static void ReadInto(JsonElement e, object target, bool assets = false)
         {
             if (e.ValueKind != JsonValueKind.Object) throw new ArgumentException("JSON parse error: the root must be an object.");
             foreach (var f in SerializedFields(target.GetType()))
-                if (e.TryGetProperty(f.Name, out var v)) f.SetValue(target, ReadValue(v, f.FieldType, f.GetValue(target)));
+                if (e.TryGetProperty(f.Name, out var v)) f.SetValue(target, ReadValue(v, f.FieldType, f.GetValue(target), assets));
         }
 
-        static object ReadValue(JsonElement e, Type t, object existing)
+        static object ReadValue(JsonElement e, Type t, object existing, bool assets = false)
         {
             if (t == typeof(string)) return e.ValueKind == JsonValueKind.String ? e.GetString() : e.GetRawText();
             if (t == typeof(bool)) return e.ValueKind == JsonValueKind.True || (e.ValueKind == JsonValueKind.Number && e.GetDouble() != 0);
             if (t.IsEnum) return Enum.ToObject(t, e.ValueKind == JsonValueKind.String ? Enum.Parse(t, e.GetString()) : (object)e.GetInt64());
             if (t.IsPrimitive) return Convert.ChangeType(e.GetDouble(), t, CultureInfo.InvariantCulture);
-            if (typeof(Object).IsAssignableFrom(t)) return existing;
+            if (typeof(Object).IsAssignableFrom(t))
+            {
+                if (!assets || e.ValueKind != JsonValueKind.Object || e.TryGetProperty("instanceID", out _)) return existing;
+                if (!typeof(ScriptableObject).IsAssignableFrom(t)) return AddressableAssets.Addressables.Placeholder("", t);
+                var sub = ScriptableObject.CreateInstance(t);
+                ReadInto(e, sub, true);
+                return sub;
+            }
             if (t.IsArray)
             {
-                var items = e.EnumerateArray().Select(x => ReadValue(x, t.GetElementType(), null)).ToArray();
+                var items = e.EnumerateArray().Select(x => ReadValue(x, t.GetElementType(), null, assets)).ToArray();
                 var arr = Array.CreateInstance(t.GetElementType(), items.Length);
                 for (int i = 0; i < items.Length; i++) arr.SetValue(items[i], i);
                 return arr;
@@ -110,11 +121,11 @@ namespace UnityEngine
             if (typeof(IList).IsAssignableFrom(t))
             {
                 var list = (IList)Activator.CreateInstance(t);
-                foreach (var x in e.EnumerateArray()) list.Add(ReadValue(x, ElementType(t), null));
+                foreach (var x in e.EnumerateArray()) list.Add(ReadValue(x, ElementType(t), null, assets));
                 return list;
             }
             object obj = existing ?? Activator.CreateInstance(t, true);
-            ReadInto(e, obj);
+            ReadInto(e, obj, assets);
             return obj;
         }
     }

@@ -58,7 +58,7 @@ namespace UnityEngine
             {
                 if (file == null) return null;
                 var so = ScriptableObject.CreateInstance(type);
-                JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so);
+                JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so, true);
                 so.name = System.IO.Path.GetFileNameWithoutExtension(file);
                 return so;
             }

@@ -58,7 +58,7 @@ namespace UnityEngine.AddressableAssets
             return made;
         }
 
-        static Object Placeholder(string key, Type type)
+        internal static Object Placeholder(string key, Type type)
         {
             if (type == typeof(GameObject)) { var go = new GameObject(key); go.SetActive(false); return go; }
             if (typeof(Component).IsAssignableFrom(type)) { var go = new GameObject(key); go.SetActive(false); return go.AddComponent(type); }
