@@ -125,5 +125,8 @@ public class AxeEquipTrigger : MonoBehaviour
 
     private static void SetAxe(bool enable)
     {
+        int axe = ViewmodelIndex.GetViewmodelConstant(Viewmodel.AXE_Axe);
+        if (enable) GrabsiumViewmodelController.Instance.AddViewmodelToQueue(axe, HandType.Right);
+        else GrabsiumViewmodelController.Instance.RemoveViewmodelFromQueue(axe, true);
     }
 }

@@ -53,6 +53,7 @@ public class BookInteractable : Interactable
         {
             InteractViewmodel = Viewmodel.CIV_Slap;
         }
+        viewmodelIndex = ViewmodelIndex.FindIndex(InteractViewmodel);
     }
 
     private void InteractSound()

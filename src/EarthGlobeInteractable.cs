@@ -49,7 +49,7 @@ public class EarthGlobeInteractable : Interactable
     {
         base.Interact();
 
-        if (interactSound != null)
+        if (!interactRef.IsNull)
         {
             // This reads the pitch from the previous push. If that pitch is 1 or more, this push
             // skips onInteract and the cooldown.

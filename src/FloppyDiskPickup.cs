@@ -6,6 +6,7 @@ public class FloppyDiskPickup : KeyPickup
 
     private void Start()
     {
+        ToggleObjectsToEnable(false);
         // Looked up at Start, which overwrites any reference set in the Inspector.
         floppyDiskGateController = FindAnyObjectByType<FloppyDiskGateController>();
     }
@@ -13,13 +14,6 @@ public class FloppyDiskPickup : KeyPickup
     {
         base.Interact();
         floppyDiskGateController.DisableFloppyDiskInteractable();
-        InventoryController.Instance.AddItem(keyItem, true);
-
-        if (sound != null)
-        {
-            // The sound plays at the pickup's position before the object is destroyed.
-            SoundManager.Instance.PlayAudioOnLocation(sound, transform.position, 1, 500, 1);
-        }
 
         Destroy(this.gameObject);
     }

@@ -29,7 +29,7 @@ public class GenericAddRemoveViewmodel : MonoBehaviour
     }
     public void RemoveViewmodel(Viewmodel viewmodelToAddRemove)
     {
-        GrabsiumViewmodelController.Instance.RemoveViewmodelFromQueue(viewmodelIndexToAddRemove, true);
+        GrabsiumViewmodelController.Instance.RemoveViewmodelFromQueue(ViewmodelIndex.FindIndex(viewmodelToAddRemove), true);
     }
     public void AddViewmodel()
     {
@@ -37,6 +37,6 @@ public class GenericAddRemoveViewmodel : MonoBehaviour
     }
     public void AddViewmodel(Viewmodel viewmodelToAddRemove)
     {
-        GrabsiumViewmodelController.Instance.AddViewmodelToQueue(viewmodelIndexToAddRemove, handType, 0, false, false, false);
+        GrabsiumViewmodelController.Instance.AddViewmodelToQueue(ViewmodelIndex.FindIndex(viewmodelToAddRemove), handType, 0, false, false, false);
     }
 }

@@ -52,8 +52,9 @@ public class GenericInteractable : Interactable
     [SerializeField]
     private bool removeReusableItem;
     private bool isOpened;
-    private void Start()
+    public override void Awake()
     {
+        base.Awake();
         if (useLeftHand)
             interactHand = HandType.Left;
     }

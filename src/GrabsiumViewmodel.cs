@@ -180,7 +180,7 @@ public abstract class GrabsiumViewmodel
 
         EventReference sound;
 
-        if (anim.customReverseSound != null && reversed)
+        if (!anim.customReverseSoundEvent.IsNull && reversed)
         {
             sound = anim.customReverseSoundEvent;
         }

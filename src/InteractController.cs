@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Scene singleton that turns looking and clicking into interactions. Each frame it casts a ray
 /// from the main camera: the Interactable it hits (if it and the player can interact) is outlined,
-/// handed to the viewmodel controller and its hand viewmodel queued; looking away undoes that. The
+/// handed to the viewmodel controller and its hand viewmodel queued (DCIV_Grab, which plays the
+/// locked interaction, while the player holds no hand with its key); looking away undoes that. The
 /// Interact action sends the click and the hold to the hands, whose action frames call Interact.
 /// TriggerAttack hits the Attackable in front of the camera (the axe's action frame).
 /// </summary>
@@ -19,6 +20,7 @@ public class InteractController : MonoBehaviour
 
     private Interactable hoveredInteractable;
     private ViewmodelCollection hoveredViewmodel;
+    private ViewmodelCollection queuedViewmodel;
 
     private void Awake()
     {
@@ -31,10 +33,11 @@ public class InteractController : MonoBehaviour
     }
 
     /// <summary>
-    /// The given materials with outlineMaterial added as the last slot.
+    /// The given materials with outlineMaterial added as the last slot, once.
     /// </summary>
     public Material[] GetOutlineMat(Material[] materials)
     {
+        if (materials.Contains(outlineMaterial)) return materials;
         return materials.Append(outlineMaterial).ToArray();
     }
 
@@ -103,9 +106,12 @@ public class InteractController : MonoBehaviour
         interactable.ActivateOutline();
 
         GrabsiumViewmodelController controller = GrabsiumViewmodelController.Instance;
+        int keyNum = interactable.GetKeyNum();
+        int queued = keyNum != 0 && !controller.HasKeyNum(keyNum) ? ViewmodelIndex.GetViewmodelConstant(Viewmodel.DCIV_Grab) : interactable.GetViewmodel();
+        queuedViewmodel = ViewmodelIndex.GetViewmodel(queued);
         controller.AssignInteractable(interactable);
-        controller.SetKeyNum(interactable.GetKeyNum());
-        controller.AddViewmodelToQueue(interactable.GetViewmodel(), interactable.interactHand);
+        controller.SetKeyNum(keyNum);
+        controller.AddViewmodelToQueue(queued, interactable.interactHand);
         controller.InputViewmodelAdd(hoveredViewmodel);
         controller.InputHover(true);
     }
@@ -127,9 +133,10 @@ public class InteractController : MonoBehaviour
         GrabsiumViewmodelController controller = GrabsiumViewmodelController.Instance;
         controller.InputHover(false);
         controller.InputViewmodelRemove(hoveredViewmodel);
-        controller.RemoveViewmodelFromQueue(hoveredViewmodel);
+        controller.RemoveViewmodelFromQueue(queuedViewmodel);
 
         hoveredInteractable = null;
         hoveredViewmodel = null;
+        queuedViewmodel = null;
     }
 }

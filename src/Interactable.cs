@@ -50,7 +50,6 @@ public abstract class Interactable : MonoBehaviour
             OutlineInit();
         }
 
-        originalLayer = gameObject.layer;
         // These two are first mapped to DEPRICATED_CIV_Grab so the check below turns them into
         // DCIV_Grab; keep this block before that one.
         if (InteractViewmodel == Viewmodel.HIV_Grab || InteractViewmodel == Viewmodel.RAV_RightHandIdle)
@@ -121,6 +120,7 @@ public abstract class Interactable : MonoBehaviour
     private void OutlineInit()
     {
         outlineInit = true;
+        originalLayer = gameObject.layer;
 
         //get rid of empty slots
         outlineMeshes = outlineMeshes.Where(mesh => mesh != null).ToArray();
@@ -153,7 +153,7 @@ public abstract class Interactable : MonoBehaviour
             OutlineInit();
         }
 
-        // originalLayer is captured in Start.
+        // originalLayer is captured in OutlineInit.
         gameObject.layer = originalLayer;
         for (int i = 0; i < outlineMeshes.Length; i++)
         {

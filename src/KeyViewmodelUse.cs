@@ -1,7 +1,9 @@
 using UnityEngine;
+using UnityEngine.Events;
 
 public class KeyViewmodelUse : Interactable
 {
+    public UnityEvent onUnlock = new();
     [SerializeField] private bool isLocked;
     [SerializeField] private int keyNum;
     [SerializeField] private bool usableOnce;
@@ -25,6 +27,7 @@ public class KeyViewmodelUse : Interactable
                 hasBeenUsed = true;
                 CanInteract = false;
             }
+            onUnlock.Invoke();
         }
             
     }

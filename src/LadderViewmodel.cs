@@ -23,12 +23,12 @@ public class LadderViewmodel : GrabsiumViewmodel
 
     public override void RecieveInput(ViewmodelInput input)
     {
-        // Leaving the ladder finishes the viewmodel before the stored input is replaced.
+        // Leaving the ladder starts the hand's unequip before the stored input is replaced.
         // wasAttachedToLadder makes this fire only on the change from attached to detached.
         if(wasAttachedToLadder && !input.isAttachedToLadder)
         {
-            if(hand == HandType.Left) { FinishViewmodel(); }
-            else { FinishViewmodel(); }
+            if(hand == HandType.Left) { UpdateState(LadderViewmodelState.leftUnequip); }
+            else { UpdateState(LadderViewmodelState.rightUnequip); }
         }
         wasAttachedToLadder = input.isAttachedToLadder;
         storedInput = input;

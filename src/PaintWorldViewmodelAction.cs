@@ -1,12 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// Static setters for story state. Each one sets a single flag and then reassigns both the deer and
+/// Setters for story state, for persistent UnityEvent listeners. Each one sets a single flag and then reassigns both the deer and
 /// the heron skins, deer first.
 /// </summary>
 public class PaintWorldViewmodelAction : MonoBehaviour
 {
-    public static void PulledDeerArrow()
+    public void PulledDeerArrow()
     {
         // Until this flag is set, the deer keeps its arrow skin whatever the other flags say.
         PaintWorldViewmodelHandler.pulledArrow = true;
@@ -14,7 +14,7 @@ public class PaintWorldViewmodelAction : MonoBehaviour
         PaintWorldViewmodelHandler.AssignCorrectHeronViewmodel();
     }
 
-    public static void SetDeerLeft()
+    public void SetDeerLeft()
     {
         // This class has no setter that clears deerLeft, heronLeft or pulledArrow again.
         PaintWorldViewmodelHandler.deerLeft = true;
@@ -22,7 +22,7 @@ public class PaintWorldViewmodelAction : MonoBehaviour
         PaintWorldViewmodelHandler.AssignCorrectHeronViewmodel();
     }
 
-    public static void SetIsInWinterTrue()
+    public void SetIsInWinterTrue()
     {
         // isInWinter only affects the heron, and only while winterIsCold is true.
         PaintWorldViewmodelHandler.isInWinter = true;
@@ -30,35 +30,35 @@ public class PaintWorldViewmodelAction : MonoBehaviour
         PaintWorldViewmodelHandler.AssignCorrectHeronViewmodel();
     }
 
-    public static void SetIsInWinterFalse()
+    public void SetIsInWinterFalse()
     {
         PaintWorldViewmodelHandler.isInWinter = false;
         PaintWorldViewmodelHandler.AssignCorrectDeerViewmodel();
         PaintWorldViewmodelHandler.AssignCorrectHeronViewmodel();
     }
 
-    public static void SetWinterIsCold()
+    public void SetWinterIsCold()
     {
         PaintWorldViewmodelHandler.winterIsCold = true;
         PaintWorldViewmodelHandler.AssignCorrectDeerViewmodel();
         PaintWorldViewmodelHandler.AssignCorrectHeronViewmodel();
     }
 
-    public static void SetWinterIsWarm()
+    public void SetWinterIsWarm()
     {
         PaintWorldViewmodelHandler.winterIsCold = false;
         PaintWorldViewmodelHandler.AssignCorrectDeerViewmodel();
         PaintWorldViewmodelHandler.AssignCorrectHeronViewmodel();
     }
 
-    public static void SetHagerLeft()
+    public void SetHagerLeft()
     {
         PaintWorldViewmodelHandler.heronLeft = true;
         PaintWorldViewmodelHandler.AssignCorrectDeerViewmodel();
         PaintWorldViewmodelHandler.AssignCorrectHeronViewmodel();
     }
 
-    public static void SetIsInCottageTrue()
+    public void SetIsInCottageTrue()
     {
         // isInCottage only affects the deer, and only while cottageWarm is true.
         PaintWorldViewmodelHandler.isInCottage = true;
@@ -66,14 +66,14 @@ public class PaintWorldViewmodelAction : MonoBehaviour
         PaintWorldViewmodelHandler.AssignCorrectHeronViewmodel();
     }
 
-    public static void SetIsInCottageFalse()
+    public void SetIsInCottageFalse()
     {
         PaintWorldViewmodelHandler.isInCottage = false;
         PaintWorldViewmodelHandler.AssignCorrectDeerViewmodel();
         PaintWorldViewmodelHandler.AssignCorrectHeronViewmodel();
     }
 
-    public static void SetCottageWarm()
+    public void SetCottageWarm()
     {
         // This class has no setter that turns cottageWarm back to false.
         PaintWorldViewmodelHandler.cottageWarm = true;
