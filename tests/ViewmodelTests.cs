@@ -1,0 +1,86 @@
+using FMODUnity;
+using UnityEngine;
+using Xunit;
+using static InteractionTests;
+
+// The flipbook hands: the index data, the triggers and actions that add and remove viewmodels, the ladder hands.
+public class ViewmodelTests : GameTest
+{
+    [Fact]
+    public void RightHandStartsOnItsDefaultAndFlipsFrames()
+    {
+        var hands = Rig();
+        Frames(30);
+        Assert.IsType<RightHandViewmodel>(hands.rightHand);
+        Assert.NotNull(hands.RightHand.texture);
+        Assert.Null(hands.leftHand);
+    }
+
+    [Fact]
+    public void AxeTriggerEquipsTheAxeWhileThePlayerIsInsideLookingAtIt()
+    {
+        var hands = Rig();
+        PlayerData.instace.handMenuController = new GameObject("HandMenu").AddComponent<HandMenuController>();
+        var trigger = new GameObject("AxeTrigger").AddComponent<AxeEquipTrigger>();
+        trigger.transform.position = Ahead;
+        Frames(3);
+        trigger.SendMessage("OnTriggerEnter", FirstScene.Player.GetComponent<Collider>() ?? FirstScene.Player.AddComponent<CapsuleCollider>());
+        Frames(3);
+        Assert.IsType<AxeViewmodel>(hands.rightHand);
+
+        trigger.SendMessage("OnTriggerExit", FirstScene.Player.GetComponent<Collider>());
+        Frames(3);
+        Assert.IsType<RightHandViewmodel>(hands.rightHand);
+    }
+
+    [Fact]
+    public void AddRemoveActionUsesTheViewmodelItIsGiven()
+    {
+        var hands = Rig();
+        var action = new GameObject("Action").AddComponent<GenericAddRemoveViewmodel>();
+        Frames(3);
+        action.AddViewmodel(Viewmodel.SWIM_Swim);
+        Assert.IsType<SwimViewmodel>(hands.rightHand);
+        action.RemoveViewmodel(Viewmodel.SWIM_Swim);
+        Assert.IsType<RightHandViewmodel>(hands.rightHand);
+    }
+
+    [Fact]
+    public void LeavingTheLadderPlaysTheUnequipBeforeTheHandsGo()
+    {
+        var hands = Rig();
+        Frames(3);
+        hands.AttachedToLadder(true);
+        Frames(30);
+        Assert.IsType<LadderViewmodel>(hands.leftHand);
+
+        hands.AttachedToLadder(false);
+        Frames(6);
+        Assert.IsType<LadderViewmodel>(hands.leftHand);
+        Assert.True(hands.leftHand.reversed);
+        Frames(30);
+        Assert.Null(hands.leftHand);
+        Assert.IsType<RightHandViewmodel>(hands.rightHand);
+    }
+
+    [Fact]
+    public void ReversedAnimationPlaysItsFmodReverseSound()
+    {
+        var hands = Rig();
+        Frames(3);
+        var reverse = EventReference.Find("event:/SFX/Viewmodels/Test Reverse");
+        var anim = ScriptableObject.CreateInstance<ViewmodelAnimation>();
+        anim.animationFrames = new Texture2D[4];
+        anim.reverseable = anim.hasSound = true;
+        anim.viewmodelSoundEvent = EventReference.Find("event:/SFX/Viewmodels/Test");
+        anim.customReverseSoundEvent = reverse;
+        var collection = ScriptableObject.CreateInstance<ViewmodelCollection>();
+        collection.animations = new[] { anim };
+        var viewmodel = new AnimationViewmodel(hands, collection, HandType.Left);
+        viewmodel.currentFrameIndex = 3;
+        viewmodel.reversed = true;
+        viewmodel.Step();
+        RuntimeManager.GetEventDescription(reverse).getInstanceCount(out int playing);
+        Assert.Equal(1, playing);
+    }
+}
