@@ -20,17 +20,16 @@ namespace UnityEngine.Events
         public string GetPersistentMethodName(int index) => "";
         public void SetPersistentListenerState(int index, UnityEventCallState state) { }
         public abstract void RemoveAllListeners();
-        // Stand-in only: the engine's non-public call list that src/ reaches by reflection (SafeUnityEventInvocation).
-        internal System.Collections.IList PrepareInvoke() => Calls();
-        private protected virtual List<InvokableCall> Calls() => new List<InvokableCall>();
+        // Unity's non-public hook that returns the calls an Invoke would make (read by reflection in src/SafeUnityEventInvocation.cs).
+        internal System.Collections.IList PrepareInvoke() => PreparedCalls();
+        private protected virtual List<InvokableCall> PreparedCalls() => new List<InvokableCall>();
     }
 
-    // One listener of the call list, invoked with the event's arguments.
     internal sealed class InvokableCall
     {
-        readonly Action<object[]> call;
-        public InvokableCall(Action<object[]> call) { this.call = call; }
-        public void Invoke(object[] args) => call(args);
+        readonly UnityAction call;
+        internal InvokableCall(UnityAction call) => this.call = call;
+        public void Invoke(object[] args) => call();
     }
 
     [Serializable]
@@ -41,7 +40,7 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public override void RemoveAllListeners() => listeners.Clear();
         public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
-        private protected override List<InvokableCall> Calls() => listeners.ConvertAll(l => new InvokableCall(_ => l()));
+        private protected override List<InvokableCall> PreparedCalls() => listeners.ConvertAll(l => new InvokableCall(l));
     }
 
     [Serializable]
