@@ -7,18 +7,24 @@ public class InteractionTests : GameTest
 {
     internal static readonly Vector3 Ahead = new Vector3(0f, 1.84f, 1.5f);
 
-    // The start's rig, with the hand pieces it does not build yet (viewbob, 3D-animation image).
+    // The start's rig, with the hand pieces it may not build yet (viewbob, 3D-animation image).
     internal static GrabsiumViewmodelController Rig()
     {
         FirstScene.Build();
         var hands = GrabsiumViewmodelController.Instance;
         hands.RightHand.transform.SetParent(hands.transform, false);
         hands.LeftHand.transform.SetParent(hands.transform, false);
-        var viewbob = hands.gameObject.AddComponent<GrabsiumViewbob>();
-        viewbob.rightHandInfo = new ViewbobHandInfo(hands.RightHand, HandType.Right);
-        viewbob.leftHandInfo = new ViewbobHandInfo(hands.LeftHand, HandType.Left);
-        hands.viewbob = viewbob;
-        hands.extraViewmodelAnim = new GameObject("Extra", typeof(RawImage)).GetComponent<RawImage>();
+        if (hands.viewbob == null)
+        {
+            hands.viewbob = hands.gameObject.AddComponent<GrabsiumViewbob>();
+            Set(hands.viewbob, "rightHandRef", hands.RightHand);
+            Set(hands.viewbob, "leftHandRef", hands.LeftHand);
+        }
+        // The hands' Start runs before the viewbob's, which makes these.
+        hands.viewbob.rightHandInfo ??= new ViewbobHandInfo(hands.RightHand, HandType.Right);
+        hands.viewbob.leftHandInfo ??= new ViewbobHandInfo(hands.LeftHand, HandType.Left);
+        if (hands.extraViewmodelAnim == null)
+            hands.extraViewmodelAnim = new GameObject("Extra", typeof(RawImage)).GetComponent<RawImage>();
         return hands;
     }
 
