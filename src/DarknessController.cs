@@ -353,9 +353,6 @@ public class DarknessController : MonoBehaviour
         {
             DarknessLogic();
 
-            if (!playerConsumed)
-                yield return null;
-
             // KillPlayer calls ResetEffects, which zeroes amountConsumed, so this fires once per
             // fill. With triggerDeathManually set, the value stays at 1 and onFullyConsumed fires
             // on every pass until something resets it.
