@@ -134,4 +134,39 @@ public class SetPieceTests : GameTest
         Assert.InRange(steam.FindAll(v => v.sentEvents.Contains("OnPlay")).Count, 2, 4);
         Assert.False(puzzle.puzzleIsSolved);
     }
+
+    [Fact]
+    public void TheVendingMachineSellsAStockedCodeAndDropsTheGoods()
+    {
+        var machine = new GameObject("VendingMachine").AddComponent<VendingMachineInteractable>();
+        var screen = new GameObject("Screen").AddComponent<TextMeshProUGUI>();
+        var button = new GameObject("Button").AddComponent<GenericInteractable>();
+        var spawnPoint = new GameObject("Tray").transform;
+        spawnPoint.position = new Vector3(1f, 0.2f, 0f);
+        var stock = new GameObject("FrontSoda");
+        Set(machine, "tmpText", screen);
+        Set(machine, "allButtons", new List<GenericInteractable> { button });
+        Set(machine, "goodsSpawnPoint", spawnPoint);
+        Set(machine, "spawnableGoods", new[] { new SpawnableGoods { numberCombination = "12", goodsPrefab = new GameObject("Soda"), visableStock = new List<GameObject> { stock } } });
+
+        machine.PressNumberButton(1);
+        machine.PressNumberButton(2);
+        Assert.Equal("12", screen.text);
+        machine.ConfirmPurchaseAndDropGoods();
+        Assert.False(button.CanInteract);
+        EngineLoop.Run(1.1f);
+        Assert.Equal("", screen.text);
+        EngineLoop.Run(0.5f);
+        Assert.Equal("VALID", screen.text);
+
+        // After the shake the goods drop at the tray and the front stock is gone.
+        EngineLoop.Run(1.5f);
+        Assert.True(stock == null);
+        Assert.Equal(spawnPoint.position, GameObject.Find("Soda(Clone)").transform.position);
+        Assert.Equal(Vector3.zero, machine.transform.position);
+        Assert.Equal("VALID", screen.text);
+        EngineLoop.Run(2f);
+        Assert.True(button.CanInteract);
+        Assert.Equal("", screen.text);
+    }
 }
