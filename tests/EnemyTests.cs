@@ -1,0 +1,45 @@
+using UnityEngine;
+using Xunit;
+
+public class EnemyTests : GameTest
+{
+    [Fact]
+    public void TheDeathTrapCyclesWindUpActiveRecoveryAndKillsOnlyWhileActive()
+    {
+        Worlds.ResetSceneController();
+        FirstScene.Build();
+        RespawnManager.Instance.SetCurrentZone(SaveStateType.Quarry);
+        var trapObject = new GameObject("DeathTrap");
+        trapObject.SetActive(false);
+        var trap = trapObject.AddComponent<DeathTrapController>();
+        trap.deathCollider = new GameObject("DeathCollider");
+        trap.tempWindUpCollider = new GameObject("WindUp");
+        trap.tempRecoveryCollider = new GameObject("Recovery");
+        trapObject.SetActive(true);
+        EngineLoop.Step();
+
+        Assert.Contains("Winding up...", Logs);
+        Assert.False(trap.deathCollider.activeSelf);
+        Assert.True(trap.tempWindUpCollider.activeSelf);
+        trap.CheckIfPlayerDies();
+        Assert.DoesNotContain("DIED", Logs);
+
+        EngineLoop.Run(1.05f);
+        Assert.Contains("ACTIVE", Logs);
+        Assert.True(trap.deathCollider.activeSelf);
+        Assert.False(trap.tempWindUpCollider.activeSelf);
+        trap.CheckIfPlayerDies();
+        Assert.Contains("DIED", Logs);
+        // Respawned at the current save state (the quarry's).
+        Assert.True(Vector3.Distance(new Vector3(0f, 0f, -40f), FirstScene.Player.transform.position) < 0.05f);
+
+        EngineLoop.Run(1.05f);
+        Assert.Contains("Recovering...", Logs);
+        Assert.False(trap.deathCollider.activeSelf);
+        Assert.True(trap.tempRecoveryCollider.activeSelf);
+
+        Logs.Clear();
+        EngineLoop.Run(1.05f);
+        Assert.Contains("Winding up...", Logs);
+    }
+}
