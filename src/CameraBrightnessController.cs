@@ -7,8 +7,8 @@ public class CameraBrightnessController : MonoBehaviour
 
     void Start()
     {
-        // GetFloat returns 0 when the key has never been saved, which sets _Brightness to 0.
-        cameraMat.SetFloat("_Brightness", PlayerPrefs.GetFloat("Brightness"));
+        // When the key has never been saved, the material keeps its own _Brightness.
+        cameraMat.SetFloat("_Brightness", PlayerPrefs.GetFloat("Brightness", cameraMat.GetFloat("_Brightness")));
     }
 
     private void Update()

@@ -186,7 +186,7 @@ public static class GameSettings
     }
     public static void UpdateVsync()
     {
-        QualitySettings.vSyncCount = VSYNC_DISABLED;
+        QualitySettings.vSyncCount = GetVsyncNum();
     }
     public static bool GetIsVsynced()
         => Vsync;
@@ -203,8 +203,8 @@ public static class GameSettings
 
     #region Localization
     /// <summary>
-    /// Stored as the raw enum int, which includes the two leading entries that the language
-    /// dropdown skips.
+    /// Stored as the raw enum int, which starts at English = 2; the language dropdown subtracts
+    /// the 2.
     /// </summary>
     public static void SetLanguage(Localization.Languages language)
     {

@@ -31,6 +31,9 @@ public class InGameMenuManager : MonoBehaviour
     private GameObject menuPanel;
 
     [SerializeField]
+    private GameObject confirmationPanel;
+
+    [SerializeField]
     private MenuButton[] buttons;
 
     [ShowNonSerializedField]
@@ -367,7 +370,7 @@ public class InGameMenuManager : MonoBehaviour
 
     private void ShowConfirmationPanel()
     {
-
+        confirmationPanel.SetActive(true);
     }
 
     public void ConfirmButtonClicked()
@@ -429,6 +432,6 @@ public class InGameMenuManager : MonoBehaviour
 
     public void CancelButtonClicked()
     {
-
+        confirmationPanel.SetActive(false);
     }
 }

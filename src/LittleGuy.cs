@@ -166,11 +166,6 @@ public partial class LittleGuy : MonoBehaviour
         GetBounds();
     }
 
-    Bounds GetBounds()
-    {
-        return GetComponent<Renderer>().bounds;
-    }
-
     Vector3 Center
     {
         get

@@ -61,15 +61,18 @@ public class LocalizedText : MonoBehaviour
 
     private void Initialize()
     {
-        startedInit = true;
-
         if (TryGetComponent(out TextMeshProUGUI tmp))
         {
             textField = tmp;
             // The field is cleared right after reading so the raw code is never shown while
             // waiting. The code is lowercased and trimmed below to match the sheet's code column.
-            my_code = textField.text;
-            textField.text = string.Empty;
+            // A repeated Initialize keeps the code it read the first time.
+            if (!startedInit)
+            {
+                my_code = textField.text;
+                textField.text = string.Empty;
+            }
+            startedInit = true;
             StartCoroutine(InitializeFont());
 
             // An empty code still gets its font, but no subscription and no text.
@@ -160,7 +163,7 @@ public class LocalizedText : MonoBehaviour
 
     private void OnEnable()
     {
-        if (!Localization.IsSubscribed(this))
+        if (!string.IsNullOrEmpty(my_code) && !Localization.IsSubscribed(this))
         {
             Localization.Subscribe(this);
         }
@@ -222,7 +225,7 @@ public class LocalizedText : MonoBehaviour
 
     private void ForcedFallback()
     {
-        if(string.IsNullOrEmpty(my_code)) { return; } //This could be the result of an editor class error
+        if(string.IsNullOrEmpty(my_code) || !Localization.IsCodeValid(my_code)) { return; } //This could be the result of an editor class error; a code not in the sheet keeps its placeholder
         UpdateFont(Localization.GetFallbackFont());
         textField.text = Localization.GetFallbackTranslation(my_code);
         textField.text = CleanupForSpecialCharacters(textField.text); //cleaning up " quotations characters being stored in a string

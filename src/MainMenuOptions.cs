@@ -160,7 +160,7 @@ public class MainMenuOptions : MonoBehaviour
 
     public void ResetOptions()
     {
-        currentData = currentData = OptionsData.GetDefaultSettings();
+        currentData = GameSettings.optionsData = OptionsData.GetDefaultSettings();
         SaveOptionsData(currentData);
         OpenOptions();
     }

@@ -166,9 +166,9 @@ public class OptionsController : MonoBehaviour
 
     public void ResetOptions()
     {
-        currentData = OptionsData.GetDefaultSettings();
+        currentData = GameSettings.optionsData = OptionsData.GetDefaultSettings();
         SaveOptionsData(currentData);
-        // Reopening re-reads through LoadGameData, so the controls show what was just saved.
+        // The defaults replace the cached options first, so reopening shows what was just saved.
         OpenOptions();
 
     }

@@ -82,9 +82,9 @@ public class OptionsData
     public static OptionsData GetDefaultSettings()
     {
         // Defaults: fullscreen, fixed aspect, dithering and screen shake on, displayMode, Vsync
-        // and invertY off, a 60 FPS cap, all volumes and sensitivity at 1, and a field of view of
-        // 60.
-        return new OptionsData(true, true, false, 0, true, 0, true, 60, false, 1, 1, 1, 1, false, 1, 60, 119, 115, 97, 100, 306, 323, 324, 32);
+        // and invertY off, English, a 60 FPS cap, all volumes and sensitivity at 1, and a field
+        // of view of 60.
+        return new OptionsData(true, true, false, 0, true, (int)Localization.Languages.English, true, 60, false, 1, 1, 1, 1, false, 1, 60, 119, 115, 97, 100, 306, 323, 324, 32);
     }
 
     public static OptionsData LoadData()

@@ -150,7 +150,7 @@ public class OptionsMenuManager : MonoBehaviour
             newBrightness = 0;
         }
         // A value of 50 becomes 50 / 25 = 2 on the material's _Brightness.
-        SetBrightness(brightnessToChangeTo / 25);
+        SetBrightness(newBrightness / 25f);
     }
     /// <summary>
     /// This writes to the material itself, so every renderer that uses cameraMat changes with it.
@@ -217,6 +217,7 @@ public class OptionsMenuManager : MonoBehaviour
             newVolume = 0;
         }
         Debug.Log("Volume is now " + newVolume.ToString());
+        GameSettings.SetMasterVolume(newVolume / 100f);
     }
 
     /// <summary>
@@ -234,5 +235,7 @@ public class OptionsMenuManager : MonoBehaviour
             newSpeed = 0;
         }
         Debug.Log("Mouse Speed is now " + newSpeed.ToString());
+        GameSettings.SetMouseSensitivity(newSpeed / 100f);
+        PlayerData.instace.playerController.ForceMouseSensitivity(GameSettings.GetMouseSensitivity());
     }
 }

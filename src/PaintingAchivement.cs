@@ -7,8 +7,10 @@ public class PaintingAchivement : MonoBehaviour
     float timer;
     bool inRange = false;
     void OnTriggerEnter(Collider other){
+        if(other.CompareTag("Player")) StartCoroutine(LookUpdate());
     }
     void OnTriggerExit(Collider other){
+        if(other.CompareTag("Player")) inRange = false;
     }
 
     IEnumerator LookUpdate(){
@@ -21,6 +23,7 @@ public class PaintingAchivement : MonoBehaviour
                 if(timer >= timeToGet){
                     // Removing the component also stops this coroutine. Looking away resets the
                     // timer, so timeToGet must be one continuous look.
+                    AchievementsManager.GiveAchievement(Achievements.All_Achievements.Schjerfbeck);
                     Destroy(this);
                 }
             }

@@ -33,8 +33,8 @@ public class SelectBrightness : MonoBehaviour
 
     private void SliderChange(float value)
     {
-        // The stored value is 0.75 of the applied one, e.g. 2 is stored as 1.5.
-        PlayerPrefs.SetFloat("Brightness", value * 0.75f);
+        // The applied value is stored, so CameraBrightnessController restores it on the next start.
+        PlayerPrefs.SetFloat("Brightness", value);
         cameraMat.SetFloat("_Brightness", value);
     }
 }

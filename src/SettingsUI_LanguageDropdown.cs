@@ -7,7 +7,7 @@ public class SettingsUI_LanguageDropdown : MonoBehaviour
 {
     private TMP_Dropdown dropdown;
     public LocalizedText selected;
-    private const int ELEMENT_OFFSET = 2;//skipping first two values - None and Error
+    private const int ELEMENT_OFFSET = 2;//Languages starts at English = 2
 
     /// <summary>
     /// Without a dropdown the component turns itself off, because every other method here
@@ -32,8 +32,7 @@ public class SettingsUI_LanguageDropdown : MonoBehaviour
         {
             Initialize();
         }
-        // Dropdown index equals the enum value minus 2, because the options skip the first two
-        // enum names.
+        // Dropdown index equals the enum value minus 2, because the enum starts at English = 2.
         dropdown.SetValueWithoutNotify(GameSettings.LanguageIndex - ELEMENT_OFFSET);
         // The saved language is reapplied on every enable.
         Localization.SetLanguage((Localization.Languages)GameSettings.LanguageIndex);//triggers a load
@@ -43,7 +42,7 @@ public class SettingsUI_LanguageDropdown : MonoBehaviour
     {
         dropdown.ClearOptions();
         // Options follow the enum order, so dropdown index + 2 always gives the enum value.
-        dropdown.AddOptions(Enum.GetNames(typeof(Localization.Languages)).Skip(ELEMENT_OFFSET).ToList());
+        dropdown.AddOptions(Enum.GetNames(typeof(Localization.Languages)).ToList());
         initialized = true;
     }
 
