@@ -70,13 +70,17 @@ namespace UnityEngine
             WriteObject(sb, v);
         }
 
+        // As the engine does, a class without a parameterless constructor is made without running one.
+        static object New(Type t) => t.IsValueType || t.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+            ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+
         static Type ElementType(Type t) => t.IsArray ? t.GetElementType() : t.IsGenericType ? t.GetGenericArguments()[0] : typeof(object);
 
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
         public static object FromJson(string json, Type type)
         {
             if (string.IsNullOrEmpty(json)) return null;
-            object obj = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : Activator.CreateInstance(type, true);
+            object obj = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : New(type);
             FromJsonOverwrite(json, obj);
             return obj;
         }
@@ -113,7 +117,7 @@ namespace UnityEngine
                 foreach (var x in e.EnumerateArray()) list.Add(ReadValue(x, ElementType(t), null));
                 return list;
             }
-            object obj = existing ?? Activator.CreateInstance(t, true);
+            object obj = existing ?? New(t);
             ReadInto(e, obj);
             return obj;
         }
