@@ -8,12 +8,14 @@ public static class Program
 {
     public static void Main()
     {
-        // The game's own Debug messages go to standard error, so standard output holds what the console shows.
+        // The game's own messages (Debug and Console) go to standard error, so standard output holds what the console shows.
+        var shown = Console.Out;
+        Console.SetOut(Console.Error);
         Debug.Output = Console.Error;
         Start();
         string line;
         while ((line = Console.ReadLine()) != null)
-            Console.Write(Enter(line));
+            shown.Write(Enter(line));
     }
 
     // Initialize-on-load methods, the first scene, the developer console, and a half second of frames.
