@@ -11,10 +11,12 @@ public abstract class GameTest : IDisposable
 {
     protected readonly List<string> Logs = new List<string>();
 
+    readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
     protected GameTest()
     {
         EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N")));
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
         PlayerPrefs.Reload();
         Debug.Quiet = true;
         Debug.Logged += OnLogged;
@@ -26,6 +28,7 @@ public abstract class GameTest : IDisposable
     {
         Debug.Logged -= OnLogged;
         EngineLoop.Reset();
+        if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
     }
 
     protected static void Set(object target, string field, object value) => FirstScene.Set(target, field, value);
