@@ -42,8 +42,6 @@ namespace FMOD
             Data4 = BitConverter.ToInt32(b, 12);
         }
 
-        public static GUID Parse(string s) => new GUID(new Guid(s));
-
         public bool IsNull => Data1 == 0 && Data2 == 0 && Data3 == 0 && Data4 == 0;
 
         public Guid ToSystemGuid()
@@ -59,8 +57,6 @@ namespace FMOD
         public bool Equals(GUID other) => Data1 == other.Data1 && Data2 == other.Data2 && Data3 == other.Data3 && Data4 == other.Data4;
         public override bool Equals(object obj) => obj is GUID g && Equals(g);
         public override int GetHashCode() => HashCode.Combine(Data1, Data2, Data3, Data4);
-        public static bool operator ==(GUID a, GUID b) => a.Equals(b);
-        public static bool operator !=(GUID a, GUID b) => !a.Equals(b);
         public override string ToString() => ToSystemGuid().ToString("B");
     }
 
@@ -70,8 +66,6 @@ namespace FMOD
         public IntPtr handle;
 
         public System(IntPtr ptr) { handle = ptr; }
-
-        public bool isValid() => handle != IntPtr.Zero;
 
         public RESULT getChannelsPlaying(out int channels, out int realchannels)
         {

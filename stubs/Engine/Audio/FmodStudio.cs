@@ -245,19 +245,12 @@ namespace FMOD.Studio
 
         BusData Data => handle != IntPtr.Zero && FmodState.BusesByHandle.TryGetValue(handle, out BusData b) ? b : null;
 
-        public bool isValid() => Data != null;
-
         public RESULT setVolume(float volume)
         {
             BusData b = Data;
             if (b == null) return RESULT.ERR_INVALID_HANDLE;
             b.Volume = volume;
             return RESULT.OK;
-        }
-
-        public RESULT getVolume(out float volume)
-        {
-            return getVolume(out volume, out _);
         }
 
         public RESULT getVolume(out float volume, out float finalvolume)
@@ -282,15 +275,6 @@ namespace FMOD.Studio
             paused = b?.Paused ?? false;
             return b == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
         }
-
-        public RESULT stopAllEvents(STOP_MODE mode)
-        {
-            BusData b = Data;
-            if (b == null) return RESULT.ERR_INVALID_HANDLE;
-            foreach (InstanceData d in new List<InstanceData>(FmodState.Instances.Values))
-                if (FmodState.Routes(b, d.Event)) FmodState.Stop(d);
-            return RESULT.OK;
-        }
     }
 
     public struct Bank
@@ -308,8 +292,6 @@ namespace FMOD.Studio
                 return null;
             }
         }
-
-        public bool isValid() => handle != IntPtr.Zero && Name != null;
 
         public RESULT getEventList(out EventDescription[] array)
         {
@@ -330,8 +312,6 @@ namespace FMOD.Studio
         public IntPtr handle;
 
         public System(IntPtr ptr) { handle = ptr; }
-
-        public bool isValid() => handle != IntPtr.Zero;
 
         public RESULT setParameterByName(string name, float value, bool ignoreseekspeed = false)
         {

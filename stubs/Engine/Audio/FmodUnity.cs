@@ -53,20 +53,6 @@ namespace FMODUnity
         public static FMOD.Studio.System StudioSystem => new FMOD.Studio.System(new IntPtr(1));
         public static FMOD.System CoreSystem => new FMOD.System(new IntPtr(1));
 
-        public static EventReference DefineEvent(string path, int lengthMs = 0, bool looping = false, bool is3D = true,
-            string bus = "bus:/", string bank = "Master", float minDistance = 1f, float maxDistance = 20f)
-        {
-            EventData e = FmodState.Define(path, default);
-            e.LengthMs = lengthMs;
-            e.Looping = looping;
-            e.Is3D = is3D;
-            e.Bus = bus;
-            e.Bank = bank;
-            e.MinDistance = minDistance;
-            e.MaxDistance = maxDistance;
-            return new EventReference { Guid = e.Id, Path = path };
-        }
-
         static EventData Event(EventReference reference)
         {
             if (reference.IsNull) throw new EventNotFoundException(reference.ToString());
@@ -80,7 +66,6 @@ namespace FMODUnity
         }
 
         public static EventDescription GetEventDescription(EventReference reference) => new EventDescription(Event(reference).Handle);
-        public static EventDescription GetEventDescription(string path) => new EventDescription(Event(path).Handle);
 
         public static EventInstance CreateInstance(EventReference reference) => new EventInstance(FmodState.Create(Event(reference)).Handle);
         public static EventInstance CreateInstance(string path) => new EventInstance(FmodState.Create(Event(path)).Handle);
@@ -96,7 +81,6 @@ namespace FMODUnity
         }
 
         public static void PlayOneShotAttached(EventReference reference, GameObject gameObject) => PlayOneShotAttached(CreateInstance(reference), gameObject);
-        public static void PlayOneShotAttached(string path, GameObject gameObject) => PlayOneShotAttached(CreateInstance(path), gameObject);
 
         static void PlayOneShotAttached(EventInstance instance, GameObject gameObject)
         {

@@ -15,8 +15,6 @@ namespace Steamworks
         static readonly HashSet<string> achieved = new HashSet<string>();
         static readonly Dictionary<string, int> intStats = new Dictionary<string, int>();
         static readonly Dictionary<string, float> floatStats = new Dictionary<string, float>();
-
-        public static bool RequestCurrentStats() => true;
         public static bool StoreStats() => true;
 
         public static bool SetAchievement(string pchName)
@@ -28,36 +26,6 @@ namespace Steamworks
         public static bool GetAchievement(string pchName, out bool pbAchieved)
         {
             pbAchieved = achieved.Contains(pchName);
-            return true;
-        }
-
-        public static bool ClearAchievement(string pchName)
-        {
-            achieved.Remove(pchName);
-            return true;
-        }
-
-        public static bool GetStat(string pchName, out int pData)
-        {
-            intStats.TryGetValue(pchName, out pData);
-            return true;
-        }
-
-        public static bool GetStat(string pchName, out float pData)
-        {
-            floatStats.TryGetValue(pchName, out pData);
-            return true;
-        }
-
-        public static bool SetStat(string pchName, int nData)
-        {
-            intStats[pchName] = nData;
-            return true;
-        }
-
-        public static bool SetStat(string pchName, float fData)
-        {
-            floatStats[pchName] = fData;
             return true;
         }
 

@@ -12,17 +12,8 @@ namespace UnityEngine
     {
         public static bool isPlaying => true;
         public static bool isEditor => false;
-        public static bool isFocused => true;
-        public static bool isBatchMode => true;
-        public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
-        public static string version => "1.0";
-        public static string productName => "Program";
-        public static string companyName => "DefaultCompany";
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static string dataPath => Path.Combine(AppContext.BaseDirectory, "Data");
-        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
         // The folder can be set with the environment variable UNITY_PERSISTENT_DATA_PATH (tests use it).
         public static string persistentDataPath
         {
@@ -36,8 +27,6 @@ namespace UnityEngine
         }
         public static bool quitRequested { get; private set; }
         public static event Action quitting;
-        public static event Action<bool> focusChanged;
-        public static event Action<string, string, LogType> logMessageReceived;
         public static void Quit() => Quit(0);
         public static void Quit(int exitCode)
         {
@@ -55,13 +44,11 @@ namespace UnityEngine
         public int width { get; set; }
         public int height { get; set; }
         public int refreshRate { get; set; }
-        public RefreshRate refreshRateRatio { get; set; }
         public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
     }
     public struct RefreshRate
     {
         public uint numerator, denominator;
-        public double value => denominator == 0 ? 0 : (double)numerator / denominator;
     }
 
     public static class Screen
@@ -70,8 +57,6 @@ namespace UnityEngine
         public static int height { get; private set; } = 1080;
         public static bool fullScreen { get; set; } = true;
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
-        public static float dpi => 96f;
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
         public static Resolution[] resolutions => new[]
         {
             new Resolution { width = 1280, height = 720, refreshRate = 60 },
@@ -79,7 +64,6 @@ namespace UnityEngine
         };
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
         public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; }
-        public static void SetResolution(int w, int h, FullScreenMode mode, RefreshRate rate) => SetResolution(w, h, mode);
     }
 
     public static class Cursor

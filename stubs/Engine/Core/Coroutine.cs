@@ -48,7 +48,6 @@ namespace UnityEngine
         public bool isDone { get; internal set; }
         public float progress => isDone ? 1f : (allowSceneActivation ? 0.5f : 0.9f);
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal void Finish()
         {
@@ -67,7 +66,6 @@ namespace UnityEngine
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waitingFor;
         internal float waitUntil;
-        internal bool realtime;
         internal bool finished;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)

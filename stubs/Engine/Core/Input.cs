@@ -16,13 +16,10 @@ namespace UnityEngine
         public static string inputString => frameString;
         public static bool anyKey => held.Count > 0;
         public static bool anyKeyDown => down.Count > 0;
-        public static bool mousePresent => true;
 
         // Host and tests: press or release a key; it takes effect at the start of the next frame.
         public static void PressKey(KeyCode key) => pendingPress.Add(key);
         public static void ReleaseKey(KeyCode key) => pendingRelease.Add(key);
-        public static void TypeString(string text) => pendingString += text;
-        public static void SetAxis(string axisName, float value) => axes[axisName] = value;
 
         internal static void BeginFrame()
         {
@@ -37,15 +34,7 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool GetKey(string name) => GetKey(KeyFromName(name));
-        public static bool GetKeyDown(string name) => GetKeyDown(KeyFromName(name));
-        public static bool GetKeyUp(string name) => GetKeyUp(KeyFromName(name));
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-        public static bool GetButton(string name) => axes.TryGetValue(name, out var v) && v != 0f;
-        public static bool GetButtonDown(string name) => false;
-        public static bool GetButtonUp(string name) => false;
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out var v) ? v : 0f;
         public static float GetAxisRaw(string axisName) => GetAxis(axisName);
 

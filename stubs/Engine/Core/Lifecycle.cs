@@ -24,8 +24,6 @@ namespace UnityEngine
             return m;
         }
 
-        internal static bool Has(MonoBehaviour mb, string name, int argCount = 0) => Find(mb.GetType(), name, argCount) != null;
-
         internal static object Call(MonoBehaviour mb, string name, params object[] args)
         {
             var m = Find(mb.GetType(), name, args.Length);

@@ -12,7 +12,6 @@ namespace UnityEngine
         public TextAsset(string text) { content = text; }
         public string text => content;
         public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(content);
-        public long dataSize => bytes.Length;
         public override string ToString() => content;
     }
 
@@ -74,10 +73,5 @@ namespace UnityEngine
     public static class Resources
     {
         public static T Load<T>(string path) where T : Object => (T)DataFolder.Load(path, typeof(T));
-        public static Object Load(string path) => DataFolder.Load(path, typeof(Object));
-        public static Object Load(string path, Type type) => DataFolder.Load(path, type);
-        public static T[] LoadAll<T>(string path) where T : Object => new T[0];
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object => Object.FindObjectsOfType<T>(true);
-        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
     }
 }

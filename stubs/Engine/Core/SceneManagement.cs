@@ -6,18 +6,15 @@ using System.Linq;
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single, Additive }
-    public enum UnloadSceneOptions { None, UnloadAllEmbeddedSceneObjects }
 
     public struct Scene : IEquatable<Scene>
     {
         internal int id;
-        public int handle => id;
         public string name => SceneManager.Info(id)?.name;
         public string path => name == null ? null : "Assets/Scenes/" + name + ".unity";
         public int buildIndex => SceneManager.Info(id)?.buildIndex ?? -1;
         public bool isLoaded => SceneManager.Info(id)?.loaded ?? false;
         public bool IsValid() => SceneManager.Info(id) != null;
-        public int rootCount => GetRootGameObjects().Length;
         public GameObject[] GetRootGameObjects() { var self = this; return GameObject.live.Where(g => g.transform.parent == null && g.scene == self).ToArray(); }
         public bool Equals(Scene other) => id == other.id;
         public override bool Equals(object obj) => obj is Scene s && s.id == id;
@@ -70,7 +67,6 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex) => LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadScene(NameOf(sceneBuildIndex), mode);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => Finish(sceneName, mode);
 
         static Scene Finish(string sceneName, LoadSceneMode mode)
@@ -85,8 +81,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(NameOf(sceneBuildIndex), LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => LoadSceneAsync(NameOf(sceneBuildIndex), mode);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             var op = new AsyncOperation();
@@ -124,6 +118,5 @@ namespace UnityEngine.SceneManagement
     {
         public static string GetScenePathByBuildIndex(int buildIndex) =>
             buildIndex >= 0 && buildIndex < SceneManager.buildScenes.Count ? "Assets/Scenes/" + SceneManager.buildScenes[buildIndex] + ".unity" : "";
-        public static int GetBuildIndexByScenePath(string scenePath) => SceneManager.buildScenes.IndexOf(System.IO.Path.GetFileNameWithoutExtension(scenePath));
     }
 }

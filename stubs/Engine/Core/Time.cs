@@ -6,18 +6,12 @@ namespace UnityEngine
         static float scaledDelta, unscaledDelta;
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float deltaTime => inFixedTimeStep ? fixedDeltaTime : scaledDelta;
         public static float unscaledDeltaTime => unscaledDelta;
-        public static float smoothDeltaTime => scaledDelta;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
         public static float time { get; private set; }
-        public static float fixedTime => time;
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
         public static double realtimeSinceStartupAsDouble => unscaledTime;
-        public static float timeSinceLevelLoad => time;
-        public static double timeAsDouble => time;
         public static int frameCount { get; private set; }
         public static bool inFixedTimeStep { get; internal set; }
 

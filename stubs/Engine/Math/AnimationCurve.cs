@@ -64,11 +64,6 @@ namespace UnityEngine
             }
         }
 
-        public int length => m_Keys.Count;
-        public Keyframe this[int index] => m_Keys[index];
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
         public int AddKey(Keyframe key)
         {
             for (int i = 0; i < m_Keys.Count; i++)
@@ -78,22 +73,6 @@ namespace UnityEngine
             }
             m_Keys.Add(key);
             return m_Keys.Count - 1;
-        }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            m_Keys.RemoveAt(index);
-            int i = AddKey(key);
-            return i < 0 ? index : i;
-        }
-
-        public void RemoveKey(int index) => m_Keys.RemoveAt(index);
-        public void ClearKeys() => m_Keys.Clear();
-        public void CopyFrom(AnimationCurve other)
-        {
-            keys = other.keys;
-            preWrapMode = other.preWrapMode;
-            postWrapMode = other.postWrapMode;
         }
 
         public float Evaluate(float time)
@@ -133,8 +112,6 @@ namespace UnityEngine
             float m0 = a.outTangent * dt, m1 = b.inTangent * dt;
             return (2f * s3 - 3f * s2 + 1f) * a.value + (s3 - 2f * s2 + s) * m0 + (-2f * s3 + 3f * s2) * b.value + (s3 - s2) * m1;
         }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {

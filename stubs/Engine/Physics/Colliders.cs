@@ -9,24 +9,13 @@ namespace UnityEngine
     public class PhysicsMaterial : Object
     {
         public PhysicsMaterial() { }
-        public PhysicsMaterial(string name) { this.name = name; }
-        public float dynamicFriction { get; set; } = 0.6f;
-        public float staticFriction { get; set; } = 0.6f;
-        public float bounciness { get; set; }
-        public PhysicsMaterialCombine frictionCombine { get; set; }
-        public PhysicsMaterialCombine bounceCombine { get; set; }
     }
 
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
-        public float contactOffset { get; set; } = 0.01f;
         public PhysicsMaterial sharedMaterial { get; set; }
-        public PhysicsMaterial material { get => sharedMaterial; set => sharedMaterial = value; }
-        public LayerMask includeLayers { get; set; }
-        public LayerMask excludeLayers { get; set; }
-        public bool providesContacts { get; set; }
 
         public Rigidbody attachedRigidbody => gameObject == null ? null : GetComponentInParent<Rigidbody>();
         public Bounds bounds => BoundsAt(transform.position, transform.rotation);
@@ -58,14 +47,6 @@ namespace UnityEngine
 
         public virtual Vector3 ClosestPoint(Vector3 position) => ClosestPointOnBounds(position);
         public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
-
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            hitInfo = default;
-            if (!Physics.RayBox(ray.origin, ray.direction.normalized, bounds, out float d, out Vector3 n) || d > maxDistance) return false;
-            hitInfo = new RaycastHit { point = ray.origin + ray.direction.normalized * d, normal = n, distance = d, collider = this };
-            return true;
-        }
     }
 
     public class BoxCollider : Collider
@@ -148,12 +129,7 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
-        public float slopeLimit { get; set; } = 45f;
-        public float stepOffset { get; set; } = 0.3f;
         public float skinWidth { get; set; } = 0.08f;
-        public float minMoveDistance { get; set; } = 0.001f;
-        public bool detectCollisions { get; set; } = true;
-        public bool enableOverlapRecovery { get; set; } = true;
         public bool isGrounded { get; private set; }
         public Vector3 velocity { get; private set; }
         public CollisionFlags collisionFlags { get; private set; }
@@ -170,12 +146,6 @@ namespace UnityEngine
             isGrounded = motion.y <= 0f && Physics.Raycast(foot, Vector3.down, skinWidth + 0.03f, Physics.DefaultRaycastLayers, QueryTriggerInteraction.Ignore);
             collisionFlags = isGrounded ? CollisionFlags.Below : CollisionFlags.None;
             return collisionFlags;
-        }
-
-        public bool SimpleMove(Vector3 speed)
-        {
-            Move(speed * Time.deltaTime);
-            return isGrounded;
         }
     }
 }

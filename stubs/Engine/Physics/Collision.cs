@@ -36,24 +36,8 @@ namespace UnityEngine
         public Collider collider { get; }
         public Vector3 relativeVelocity { get; }
         public Vector3 impulse { get; }
-        public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public Transform transform => collider != null ? collider.transform : null;
         public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
-        public Component body => rigidbody != null ? rigidbody : (Component)collider;
         public int contactCount => contactList.Length;
-        public ContactPoint[] contacts => (ContactPoint[])contactList.Clone();
         public ContactPoint GetContact(int index) => contactList[index];
-        public int GetContacts(ContactPoint[] contacts)
-        {
-            int n = System.Math.Min(contacts.Length, contactList.Length);
-            for (int i = 0; i < n; i++) contacts[i] = contactList[i];
-            return n;
-        }
-        public int GetContacts(List<ContactPoint> contacts)
-        {
-            contacts.Clear();
-            contacts.AddRange(contactList);
-            return contactList.Length;
-        }
     }
 }

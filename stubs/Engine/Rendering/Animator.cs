@@ -13,7 +13,6 @@ namespace UnityEngine
     public class AnimatorControllerParameter
     {
         public string name { get; set; } = "";
-        public int nameHash => Animator.StringToHash(name);
         public AnimatorControllerParameterType type { get; set; } = AnimatorControllerParameterType.Float;
         public float defaultFloat { get; set; }
         public int defaultInt { get; set; }
@@ -27,9 +26,7 @@ namespace UnityEngine
         public float length { get; set; }
         public float frameRate { get; set; } = 60f;
         public WrapMode wrapMode { get; set; }
-        public bool legacy { get; set; }
         public bool isLooping { get; set; }
-        public bool empty => length <= 0f;
         // Nothing is bound to the clip's curves, so sampling changes nothing.
         public void SampleAnimation(GameObject go, float time) { }
     }
@@ -41,26 +38,16 @@ namespace UnityEngine
         public AnimatorControllerParameter[] parameters { get; set; } = new AnimatorControllerParameter[0];
     }
 
-    public class AnimatorOverrideController : RuntimeAnimatorController
-    {
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-    }
-
     public struct AnimatorStateInfo
     {
         internal string stateName;
         internal int layer;
         public int fullPathHash { get; internal set; }
         public int shortNameHash { get; internal set; }
-        public int nameHash => fullPathHash;
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
         public float speed { get; internal set; }
-        public float speedMultiplier => 1f;
-        public int tagHash { get; internal set; }
         public bool loop { get; internal set; }
-        public bool IsName(string name) => stateName != null && (name == stateName || name == Animator.LayerName(layer) + "." + stateName);
-        public bool IsTag(string tag) => false;
     }
 
     public struct AnimatorClipInfo
@@ -71,19 +58,12 @@ namespace UnityEngine
 
     public struct AnimatorTransitionInfo
     {
-        public float normalizedTime { get; internal set; }
-        public float duration { get; internal set; }
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
-        public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
     }
 
     public class Animator : Behaviour, ITicked
@@ -116,15 +96,7 @@ namespace UnityEngine
         internal static string LayerName(int layer) => layer == 0 ? "Base Layer" : "Layer " + layer;
 
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
         public AnimatorUpdateMode updateMode { get; set; }
-        public AnimatorCullingMode cullingMode { get; set; }
-        public bool keepAnimatorStateOnDisable { get; set; }
-        public bool writeDefaultValuesOnDisable { get; set; }
-        public bool fireEvents { get; set; } = true;
-        public bool isInitialized => controller != null;
-        public bool hasBoundPlayables => false;
-        public int layerCount => layers.Count == 0 ? 1 : Math.Max(1, layers.Max(l => l.index) + 1);
 
         public RuntimeAnimatorController runtimeAnimatorController
         {
@@ -142,8 +114,6 @@ namespace UnityEngine
 
         public AnimatorControllerParameter[] parameters => parameterTable
             .Select(p => new AnimatorControllerParameter { name = p.name, type = p.type, defaultFloat = p.f, defaultInt = p.i, defaultBool = p.b }).ToArray();
-        public int parameterCount => parameterTable.Count;
-        public AnimatorControllerParameter GetParameter(int index) => parameters[index];
 
         Param Get(int hash, AnimatorControllerParameterType type)
         {
@@ -155,12 +125,10 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
         public void SetFloat(int id, float value) => Get(id, AnimatorControllerParameterType.Float).f = value;
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
         public float GetFloat(string name) => GetFloat(StringToHash(name));
         public float GetFloat(int id) => Find(id)?.f ?? 0f;
         public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
         public void SetInteger(int id, int value) => Get(id, AnimatorControllerParameterType.Int).i = value;
-        public int GetInteger(string name) => GetInteger(StringToHash(name));
         public int GetInteger(int id) => Find(id)?.i ?? 0;
         public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
         public void SetBool(int id, bool value) => Get(id, AnimatorControllerParameterType.Bool).b = value;
@@ -169,7 +137,6 @@ namespace UnityEngine
         // Nothing consumes a trigger here (there is no state graph), so it stays set until reset.
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void SetTrigger(int id) => Get(id, AnimatorControllerParameterType.Trigger).b = true;
-        public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
         public void ResetTrigger(int id) { var p = Find(id); if (p != null) p.b = false; }
 
         LayerState Layer(int layer)
@@ -191,14 +158,6 @@ namespace UnityEngine
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(NameOf(stateNameHash), layer, normalizedTime);
         public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = float.NegativeInfinity)
             => Play(stateName, layer, float.IsNegativeInfinity(fixedTime) ? fixedTime : fixedTime / LengthOf(stateName));
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity)
-            => Play(stateName, layer, normalizedTimeOffset);
-        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity)
-            => Play(stateHashName, layer, normalizedTimeOffset);
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f)
-            => PlayInFixedTime(stateName, layer, fixedTimeOffset);
-        public void CrossFadeInFixedTime(int stateHashName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f)
-            => PlayInFixedTime(NameOf(stateHashName), layer, fixedTimeOffset);
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
@@ -212,9 +171,6 @@ namespace UnityEngine
                 normalizedTime = s.time, length = LengthOf(s.state), speed = speed, loop = clip != null && clip.isLooping,
             };
         }
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { layer = layerIndex };
-        public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex) => new AnimatorTransitionInfo();
-        public bool IsInTransition(int layerIndex) => false;
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {
             var s = Layer(layerIndex);
@@ -222,19 +178,6 @@ namespace UnityEngine
             return clip == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { clip = clip, weight = 1f } };
         }
         public int GetCurrentAnimatorClipInfoCount(int layerIndex) => GetCurrentAnimatorClipInfo(layerIndex).Length;
-        public AnimatorClipInfo[] GetNextAnimatorClipInfo(int layerIndex) => new AnimatorClipInfo[0];
-        public bool HasState(int layerIndex, int stateID) => ClipOf(NameOf(stateID)) != null;
-
-        public string GetLayerName(int layerIndex) => LayerName(layerIndex);
-        public int GetLayerIndex(string layerName) => layerName == "Base Layer" ? 0 : layerName.StartsWith("Layer ") && int.TryParse(layerName.Substring(6), out int i) ? i : -1;
-        public float GetLayerWeight(int layerIndex) => layerIndex == 0 ? 1f : Layer(layerIndex).weight;
-        public void SetLayerWeight(int layerIndex, float weight) => Layer(layerIndex).weight = weight;
-
-        public T GetBehaviour<T>() where T : StateMachineBehaviour => null;
-        public T[] GetBehaviours<T>() where T : StateMachineBehaviour => new T[0];
-
-        public void Rebind() { layers = new List<LayerState>(); }
-        public void WriteDefaultValues() { }
 
         // Advances every layer's state time by deltaTime at the animator's speed.
         public void Update(float deltaTime)
@@ -255,9 +198,7 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
         public float time { get; set; }
         public float length => clip != null ? clip.length : 0f;
-        public float normalizedTime { get => length > 0f ? time / length : 0f; set => time = value * length; }
         public bool enabled { get; set; }
-        public float weight { get; set; } = 1f;
     }
 
     public sealed class Animation : Behaviour, IEnumerable, ITicked
@@ -266,24 +207,10 @@ namespace UnityEngine
         AnimationClip defaultClip;
 
         public Animation() { FrameTicker.Register(this); }
-
-        public AnimationClip clip
-        {
-            get => defaultClip;
-            set { defaultClip = value; if (value != null && this[value.name] == null) AddClip(value, value.name); }
-        }
-        public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
-        public bool animatePhysics { get; set; }
         public AnimationState this[string name] => states.FirstOrDefault(s => s.name == name);
         public IEnumerator GetEnumerator() => states.ToList().GetEnumerator();
-        public int GetClipCount() => states.Count;
         public void AddClip(AnimationClip clip, string newName) => states.Add(new AnimationState { name = newName, clip = clip, wrapMode = wrapMode });
-        public void RemoveClip(string clipName) => states.RemoveAll(s => s.name == clipName);
-        public AnimationClip GetClip(string name) => this[name]?.clip;
-
-        public bool isPlaying => states.Any(s => s.enabled);
-        public bool IsPlaying(string name) => this[name]?.enabled ?? false;
         public bool Play() => defaultClip != null && Play(defaultClip.name);
         public bool Play(string animation)
         {
@@ -294,13 +221,6 @@ namespace UnityEngine
             target.time = 0f;
             return true;
         }
-        public bool Play(PlayMode mode) => Play();
-        public void CrossFade(string animation) => Play(animation);
-        public void CrossFade(string animation, float fadeLength) => Play(animation);
-        public void Stop() { foreach (var s in states) { s.enabled = false; s.time = 0f; } }
-        public void Stop(string name) { var s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; } }
-        public void Rewind() { foreach (var s in states) s.time = 0f; }
-        public void Sample() { }
 
         // Once/Clamp states stop at the clip's end; ClampForever holds the last frame and keeps playing; Loop and PingPong run on.
         void ITicked.Advance()

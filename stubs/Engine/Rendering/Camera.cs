@@ -22,17 +22,11 @@ namespace UnityEngine
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public RenderTexture targetTexture { get; set; }
-        public int targetDisplay { get; set; }
-        public bool allowHDR { get; set; } = true;
-        public bool allowMSAA { get; set; } = true;
-        public bool useOcclusionCulling { get; set; } = true;
-        public DepthTextureMode depthTextureMode { get; set; }
 
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
         public static Camera current { get; private set; }
         public static void SetupCurrent(Camera cam) => current = cam;
         public static Camera[] allCameras => Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
-        public static int allCamerasCount => allCameras.Length;
 
         int TargetWidth => targetTexture != null ? targetTexture.width : Screen.width;
         int TargetHeight => targetTexture != null ? targetTexture.height : Screen.height;
@@ -43,14 +37,11 @@ namespace UnityEngine
         }
         public int pixelWidth => Mathf.RoundToInt(pixelRect.width);
         public int pixelHeight => Mathf.RoundToInt(pixelRect.height);
-        public int scaledPixelWidth => pixelWidth;
-        public int scaledPixelHeight => pixelHeight;
         public float aspect
         {
             get => customAspect ?? (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f);
             set => customAspect = value;
         }
-        public void ResetAspect() => customAspect = null;
 
         public Matrix4x4 projectionMatrix
         {
@@ -63,8 +54,6 @@ namespace UnityEngine
             }
             set => customProjection = value;
         }
-        public void ResetProjectionMatrix() => customProjection = null;
-        public Matrix4x4 nonJitteredProjectionMatrix { get => projectionMatrix; set => projectionMatrix = value; }
 
         // Camera space looks down -z, as in OpenGL: the transform's inverse (without scale) with z flipped.
         public Matrix4x4 worldToCameraMatrix
@@ -72,7 +61,6 @@ namespace UnityEngine
             get => customWorldToCamera ?? Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse;
             set => customWorldToCamera = value;
         }
-        public void ResetWorldToCameraMatrix() => customWorldToCamera = null;
         public Matrix4x4 cameraToWorldMatrix => worldToCameraMatrix.inverse;
 
         public Vector3 WorldToViewportPoint(Vector3 position)
@@ -116,7 +104,6 @@ namespace UnityEngine
             Vector3 far = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane + 1f));
             return new Ray(near, far - near);
         }
-        public Ray ScreenPointToRay(Vector3 position) => ViewportPointToRay(ScreenToViewportPoint(position));
 
         // Replaces the near plane with a camera-space clip plane (Lengyel's oblique frustum).
         public Matrix4x4 CalculateObliqueMatrix(Vector4 clipPlane)
@@ -132,17 +119,6 @@ namespace UnityEngine
             return p;
         }
 
-        public void CopyFrom(Camera other)
-        {
-            fieldOfView = other.fieldOfView; nearClipPlane = other.nearClipPlane; farClipPlane = other.farClipPlane;
-            orthographic = other.orthographic; orthographicSize = other.orthographicSize; depth = other.depth;
-            cullingMask = other.cullingMask; clearFlags = other.clearFlags; backgroundColor = other.backgroundColor;
-            rect = other.rect; targetTexture = other.targetTexture;
-            customProjection = other.customProjection; customAspect = other.customAspect;
-            transform.position = other.transform.position; transform.rotation = other.transform.rotation;
-        }
-
         public void Render() { }
-        public bool RenderToCubemap(Cubemap cubemap) => true;
     }
 }

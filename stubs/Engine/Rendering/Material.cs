@@ -89,29 +89,15 @@ namespace UnityEngine
         public int GetPropertyCount() => properties.Count;
         public string GetPropertyName(int propertyIndex) => properties[propertyIndex].name;
         public ShaderPropertyType GetPropertyType(int propertyIndex) => properties[propertyIndex].type;
-        public int FindPropertyIndex(string propertyName) => properties.FindIndex(p => p.name == propertyName);
 
         public static void SetGlobalFloat(string name, float value) => globals.SetFloat(name, value);
         public static void SetGlobalFloat(int nameID, float value) => globals.SetFloat(NameOf(nameID), value);
-        public static void SetGlobalInt(string name, int value) => globals.SetInt(name, value);
-        public static void SetGlobalInt(int nameID, int value) => globals.SetInt(NameOf(nameID), value);
         public static void SetGlobalColor(string name, Color value) => globals.SetColor(name, value);
         public static void SetGlobalColor(int nameID, Color value) => globals.SetColor(NameOf(nameID), value);
         public static void SetGlobalVector(string name, Vector4 value) => globals.SetVector(name, value);
         public static void SetGlobalVector(int nameID, Vector4 value) => globals.SetVector(NameOf(nameID), value);
-        public static void SetGlobalTexture(string name, Texture value) => globals.textures[name] = value;
-        public static void SetGlobalTexture(int nameID, Texture value) => globals.textures[NameOf(nameID)] = value;
         public static void SetGlobalMatrix(string name, Matrix4x4 value) => globals.matrices[name] = value;
         public static void SetGlobalMatrix(int nameID, Matrix4x4 value) => globals.matrices[NameOf(nameID)] = value;
-        public static float GetGlobalFloat(string name) => globals.GetFloat(name);
-        public static float GetGlobalFloat(int nameID) => globals.GetFloat(NameOf(nameID));
-        public static int GetGlobalInt(string name) => globals.GetInt(name);
-        public static Color GetGlobalColor(string name) => globals.GetColor(name);
-        public static Vector4 GetGlobalVector(string name) => globals.GetVector(name);
-        public static Texture GetGlobalTexture(string name) => globals.GetTexture(name);
-        public static void EnableKeyword(string keyword) => globalKeywords.Add(keyword);
-        public static void DisableKeyword(string keyword) => globalKeywords.Remove(keyword);
-        public static bool IsKeywordEnabled(string keyword) => globalKeywords.Contains(keyword);
     }
 
     public class Material : Object, ICloneFixup
@@ -141,13 +127,10 @@ namespace UnityEngine
 
         public Shader shader { get => shaderValue; set => shaderValue = value; }
         public int renderQueue { get => customQueue >= 0 ? customQueue : 2000; set => customQueue = value; }
-        public bool enableInstancing { get; set; }
-        public string[] shaderKeywords { get => keywords.ToArray(); set => keywords = new HashSet<string>(value ?? new string[0]); }
 
         string Main(string a, string b) => store.Has(a) || !store.Has(b) ? a : b;
         public Color color { get => GetColor(Main("_Color", "_BaseColor")); set => SetColor(Main("_Color", "_BaseColor"), value); }
         public Texture mainTexture { get => GetTexture(Main("_MainTex", "_BaseMap")); set => SetTexture(Main("_MainTex", "_BaseMap"), value); }
-        public Vector2 mainTextureOffset { get => GetTextureOffset(Main("_MainTex", "_BaseMap")); set => SetTextureOffset(Main("_MainTex", "_BaseMap"), value); }
         public Vector2 mainTextureScale { get => GetTextureScale(Main("_MainTex", "_BaseMap")); set => SetTextureScale(Main("_MainTex", "_BaseMap"), value); }
 
         void Declare(string n, ShaderPropertyType t) => shaderValue?.Declare(n, t);
@@ -155,62 +138,27 @@ namespace UnityEngine
 
         public bool HasProperty(string name) => store.Has(name) || (shaderValue != null && shaderValue.Declares(name));
         public bool HasProperty(int nameID) => HasProperty(N(nameID));
-        public bool HasFloat(string name) => store.floats.ContainsKey(name) || store.ints.ContainsKey(name);
-        public bool HasColor(string name) => store.colors.ContainsKey(name);
-        public bool HasVector(string name) => store.vectors.ContainsKey(name);
-        public bool HasTexture(string name) => store.textures.ContainsKey(name);
 
         public void SetFloat(string name, float value) { store.SetFloat(name, value); Declare(name, ShaderPropertyType.Float); }
-        public void SetFloat(int nameID, float value) => SetFloat(N(nameID), value);
         public float GetFloat(string name) => store.GetFloat(name);
-        public float GetFloat(int nameID) => GetFloat(N(nameID));
         public void SetInt(string name, int value) { store.SetInt(name, value); Declare(name, ShaderPropertyType.Float); }
-        public void SetInt(int nameID, int value) => SetInt(N(nameID), value);
         public int GetInt(string name) => store.GetInt(name);
-        public int GetInt(int nameID) => GetInt(N(nameID));
-        public void SetInteger(string name, int value) => SetInt(name, value);
-        public int GetInteger(string name) => GetInt(name);
         public void SetColor(string name, Color value) { store.SetColor(name, value); Declare(name, ShaderPropertyType.Color); }
-        public void SetColor(int nameID, Color value) => SetColor(N(nameID), value);
         public Color GetColor(string name) => store.GetColor(name);
-        public Color GetColor(int nameID) => GetColor(N(nameID));
         public void SetVector(string name, Vector4 value) { store.SetVector(name, value); Declare(name, ShaderPropertyType.Vector); }
         public void SetVector(int nameID, Vector4 value) => SetVector(N(nameID), value);
         public Vector4 GetVector(string name) => store.GetVector(name);
-        public Vector4 GetVector(int nameID) => GetVector(N(nameID));
         public void SetTexture(string name, Texture value) { store.textures[name] = value; Declare(name, ShaderPropertyType.Texture); }
-        public void SetTexture(int nameID, Texture value) => SetTexture(N(nameID), value);
         public Texture GetTexture(string name) => store.GetTexture(name);
-        public Texture GetTexture(int nameID) => GetTexture(N(nameID));
         public void SetMatrix(string name, Matrix4x4 value) => store.matrices[name] = value;
-        public void SetMatrix(int nameID, Matrix4x4 value) => SetMatrix(N(nameID), value);
         public Matrix4x4 GetMatrix(string name) => store.GetMatrix(name);
-        public Matrix4x4 GetMatrix(int nameID) => GetMatrix(N(nameID));
         public void SetTextureOffset(string name, Vector2 value) => store.offsets[name] = value;
         public Vector2 GetTextureOffset(string name) => store.offsets.TryGetValue(name, out var v) ? v : Vector2.zero;
         public void SetTextureScale(string name, Vector2 value) => store.scales[name] = value;
         public Vector2 GetTextureScale(string name) => store.scales.TryGetValue(name, out var v) ? v : Vector2.one;
-        public string[] GetTexturePropertyNames() => store.textures.Keys.ToArray();
 
         public void EnableKeyword(string keyword) => keywords.Add(keyword);
         public void DisableKeyword(string keyword) => keywords.Remove(keyword);
-        public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
-
-        public void CopyPropertiesFromMaterial(Material mat)
-        {
-            store = mat.store.Copy();
-            keywords = new HashSet<string>(mat.keywords);
-        }
-
-        public void Lerp(Material start, Material end, float t)
-        {
-            foreach (var n in start.store.floats.Keys.Union(end.store.floats.Keys))
-                SetFloat(n, Mathf.Lerp(start.GetFloat(n), end.GetFloat(n), t));
-            foreach (var n in start.store.colors.Keys.Union(end.store.colors.Keys))
-                SetColor(n, Color.Lerp(start.GetColor(n), end.GetColor(n), t));
-            foreach (var n in start.store.vectors.Keys.Union(end.store.vectors.Keys))
-                SetVector(n, Vector4.Lerp(start.GetVector(n), end.GetVector(n), t));
-        }
     }
 
     public sealed class MaterialPropertyBlock
@@ -220,29 +168,14 @@ namespace UnityEngine
 
         public bool isEmpty => store.IsEmpty;
         public void Clear() => store.Clear();
-        public bool HasProperty(string name) => store.Has(name);
         public void SetFloat(string name, float value) => store.SetFloat(name, value);
         public void SetFloat(int nameID, float value) => store.SetFloat(N(nameID), value);
-        public float GetFloat(string name) => store.GetFloat(name);
-        public float GetFloat(int nameID) => store.GetFloat(N(nameID));
-        public void SetInt(string name, int value) => store.SetInt(name, value);
-        public void SetInt(int nameID, int value) => store.SetInt(N(nameID), value);
-        public int GetInt(string name) => store.GetInt(name);
         public void SetColor(string name, Color value) => store.SetColor(name, value);
-        public void SetColor(int nameID, Color value) => store.SetColor(N(nameID), value);
-        public Color GetColor(string name) => store.GetColor(name);
-        public Color GetColor(int nameID) => store.GetColor(N(nameID));
         public void SetVector(string name, Vector4 value) => store.SetVector(name, value);
         public void SetVector(int nameID, Vector4 value) => store.SetVector(N(nameID), value);
-        public Vector4 GetVector(string name) => store.GetVector(name);
-        public Vector4 GetVector(int nameID) => store.GetVector(N(nameID));
         public void SetTexture(string name, Texture value) => store.textures[name] = value;
         public void SetTexture(int nameID, Texture value) => store.textures[N(nameID)] = value;
-        public Texture GetTexture(string name) => store.GetTexture(name);
-        public void SetMatrix(string name, Matrix4x4 value) => store.matrices[name] = value;
         public void SetMatrix(int nameID, Matrix4x4 value) => store.matrices[N(nameID)] = value;
-        public Matrix4x4 GetMatrix(string name) => store.GetMatrix(name);
-        public Matrix4x4 GetMatrix(int nameID) => store.GetMatrix(N(nameID));
     }
 }
 

@@ -33,19 +33,13 @@ namespace UnityEngine
 
         public IndexFormat indexFormat { get; set; }
         public Bounds bounds { get; set; }
-        public bool isReadable => true;
-        public int vertexCount => verts.Length;
         public int subMeshCount
         {
             get => subMeshes.Count;
             set { while (subMeshes.Count > value) subMeshes.RemoveAt(subMeshes.Count - 1); while (subMeshes.Count < value) subMeshes.Add(new int[0]); }
         }
         public Vector3[] vertices { get => (Vector3[])verts.Clone(); set => verts = (Vector3[])value.Clone(); }
-        public Vector3[] normals { get => (Vector3[])norms.Clone(); set => norms = (Vector3[])value.Clone(); }
-        public Vector4[] tangents { get => (Vector4[])tans.Clone(); set => tans = (Vector4[])value.Clone(); }
         public Vector2[] uv { get => (Vector2[])uv0.Clone(); set => uv0 = (Vector2[])value.Clone(); }
-        public Vector2[] uv2 { get => (Vector2[])uv1.Clone(); set => uv1 = (Vector2[])value.Clone(); }
-        public Color[] colors { get => (Color[])cols.Clone(); set => cols = (Color[])value.Clone(); }
         public int[] triangles
         {
             get => subMeshes.SelectMany(t => t).ToArray();
@@ -59,16 +53,6 @@ namespace UnityEngine
             subMeshes = new List<int[]> { new int[0] };
             bounds = new Bounds(Vector3.zero, Vector3.zero);
         }
-
-        public void SetVertices(List<Vector3> inVertices) => verts = inVertices.ToArray();
-        public void SetVertices(Vector3[] inVertices) => verts = (Vector3[])inVertices.Clone();
-        public void GetVertices(List<Vector3> result) { result.Clear(); result.AddRange(verts); }
-        public void SetNormals(List<Vector3> inNormals) => norms = inNormals.ToArray();
-        public void GetNormals(List<Vector3> result) { result.Clear(); result.AddRange(norms); }
-        public void SetColors(List<Color> inColors) => cols = inColors.ToArray();
-        public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) uv0 = uvs.ToArray(); else uv1 = uvs.ToArray(); }
-        public void SetUVs(int channel, Vector2[] uvs) { if (channel == 0) uv0 = (Vector2[])uvs.Clone(); else uv1 = (Vector2[])uvs.Clone(); }
-        public void GetUVs(int channel, List<Vector2> result) { result.Clear(); result.AddRange(channel == 0 ? uv0 : uv1); }
         public void SetTriangles(int[] tris, int submesh) => SetTriangles(tris, submesh, true);
         public void SetTriangles(int[] tris, int submesh, bool calculateBounds)
         {
@@ -76,12 +60,7 @@ namespace UnityEngine
             subMeshes[submesh] = (int[])tris.Clone();
             if (calculateBounds) RecalculateBounds();
         }
-        public void SetTriangles(List<int> tris, int submesh) => SetTriangles(tris.ToArray(), submesh);
         public int[] GetTriangles(int submesh) => (int[])subMeshes[submesh].Clone();
-        public int[] GetIndices(int submesh) => GetTriangles(submesh);
-        public void MarkDynamic() { }
-        public void UploadMeshData(bool markNoLongerReadable) { }
-        public void Optimize() { }
 
         public void RecalculateBounds()
         {
@@ -105,15 +84,6 @@ namespace UnityEngine
             for (int i = 0; i < sum.Length; i++) sum[i] = sum[i].normalized;
             norms = sum;
         }
-        public void RecalculateTangents() { }
-
-        public int blendShapeCount => shapes.Count;
-        public string GetBlendShapeName(int shapeIndex) => shapes[shapeIndex].name;
         public int GetBlendShapeIndex(string blendShapeName) => shapes.FindIndex(s => s.name == blendShapeName);
-        public int GetBlendShapeFrameCount(int shapeIndex) => 1;
-        public float GetBlendShapeFrameWeight(int shapeIndex, int frameIndex) => shapes[shapeIndex].weight;
-        public void AddBlendShapeFrame(string shapeName, float frameWeight, Vector3[] deltaVertices, Vector3[] deltaNormals, Vector3[] deltaTangents)
-            => shapes.Add((shapeName, frameWeight, deltaVertices));
-        public void ClearBlendShapes() => shapes.Clear();
     }
 }

@@ -18,20 +18,15 @@ namespace UnityEngine
             public AnimationCurve curve { get; set; }
             public float curveMultiplier { get; set; }
             public MinMaxCurve(float constant) : this() { constantMax = constant; }
-            public MinMaxCurve(float min, float max) : this() { mode = ParticleSystemCurveMode.TwoConstants; constantMin = min; constantMax = max; }
-            public float Evaluate(float time) => Evaluate(time, 1f);
             public float Evaluate(float time, float lerpFactor) => mode == ParticleSystemCurveMode.TwoConstants ? Mathf.Lerp(constantMin, constantMax, lerpFactor) : mode == ParticleSystemCurveMode.Curve && curve != null ? curve.Evaluate(time) * curveMultiplier : constantMax;
             public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }
 
         public struct MinMaxGradient
         {
-            public Color color { get => colorMax; set => colorMax = value; }
             public Color colorMin { get; set; }
             public Color colorMax { get; set; }
-            public Gradient gradient { get; set; }
             public MinMaxGradient(Color color) : this() { colorMax = color; }
-            public MinMaxGradient(Color min, Color max) : this() { colorMin = min; colorMax = max; }
             public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
         }
 
@@ -50,22 +45,13 @@ namespace UnityEngine
         int count;
 
         public bool isPlaying => playing && !paused;
-        public bool isPaused => paused;
-        public bool isStopped => !playing && !paused;
-        public bool isEmitting => playing && !paused && settings.emissionEnabled;
         public float time { get; set; }
-        public int particleCount => count;
-        public bool useAutoRandomSeed { get; set; } = true;
-        public uint randomSeed { get; set; }
-
-        public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule(this);
 
         ParticleSystem[] WithChildren(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
 
         public void Play() => Play(true);
         public void Play(bool withChildren) { foreach (var p in WithChildren(withChildren)) { p.playing = true; p.paused = false; } }
-        public void Pause() => Pause(true);
         public void Pause(bool withChildren) { foreach (var p in WithChildren(withChildren)) if (p.playing) p.paused = true; }
         public void Stop() => Stop(true);
         public void Stop(bool withChildren) => Stop(withChildren, ParticleSystemStopBehavior.StopEmitting);
@@ -78,15 +64,8 @@ namespace UnityEngine
                 if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) p.count = 0;
             }
         }
-        public void Clear() => Clear(true);
         public void Clear(bool withChildren) { foreach (var p in WithChildren(withChildren)) p.count = 0; }
-        public bool IsAlive() => IsAlive(true);
         public bool IsAlive(bool withChildren) => WithChildren(withChildren).Any(p => p.playing || p.count > 0);
-        public void Emit(int count) => this.count = Mathf.Min(this.count + count, settings.maxParticles);
-
-        // Moves the system's clock on by t seconds (from zero when restart is set) and leaves it paused there, as Unity does.
-        public void Simulate(float t) => Simulate(t, true, true, true);
-        public void Simulate(float t, bool withChildren) => Simulate(t, withChildren, true, true);
         public void Simulate(float t, bool withChildren, bool restart) => Simulate(t, withChildren, restart, true);
         public void Simulate(float t, bool withChildren, bool restart, bool fixedTimeStep)
         {
@@ -105,19 +84,6 @@ namespace UnityEngine
             readonly ParticleSystem system;
             internal MainModule(ParticleSystem s) { system = s; }
             Settings S => system.settings;
-            public float duration { get => S.duration; set => S.duration = value; }
-            public bool loop { get => S.loop; set => S.loop = value; }
-            public bool playOnAwake { get => S.playOnAwake; set => S.playOnAwake = value; }
-            public float simulationSpeed { get => S.simulationSpeed; set => S.simulationSpeed = value; }
-            public int maxParticles { get => S.maxParticles; set => S.maxParticles = value; }
-            public MinMaxCurve startLifetime { get => S.startLifetime; set => S.startLifetime = value; }
-            public MinMaxCurve startSpeed { get => S.startSpeed; set => S.startSpeed = value; }
-            public MinMaxCurve startSize { get => S.startSize; set => S.startSize = value; }
-            public MinMaxCurve startDelay { get => S.startDelay; set => S.startDelay = value; }
-            public MinMaxCurve startRotation { get => S.startRotation; set => S.startRotation = value; }
-            public MinMaxGradient startColor { get => S.startColor; set => S.startColor = value; }
-            public MinMaxCurve gravityModifier { get => S.gravityModifier; set => S.gravityModifier = value.constant; }
-            public ParticleSystemSimulationSpace simulationSpace { get => S.simulationSpace; set => S.simulationSpace = value; }
         }
 
         public struct EmissionModule
@@ -126,9 +92,6 @@ namespace UnityEngine
             internal EmissionModule(ParticleSystem s) { system = s; }
             Settings S => system.settings;
             public bool enabled { get => S.emissionEnabled; set => S.emissionEnabled = value; }
-            public MinMaxCurve rateOverTime { get => S.rateOverTime; set => S.rateOverTime = value; }
-            public MinMaxCurve rateOverDistance { get => S.rateOverDistance; set => S.rateOverDistance = value; }
-            public float rateOverTimeMultiplier { get => S.rateOverTime.constant; set { var c = S.rateOverTime; c.constant = value; S.rateOverTime = c; } }
         }
     }
 }

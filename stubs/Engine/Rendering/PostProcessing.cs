@@ -28,35 +28,22 @@ namespace UnityEngine.Rendering.PostProcessing
     {
         public T value;
         public ParameterOverride() : this(default, false) { }
-        public ParameterOverride(T value) : this(value, false) { }
         public ParameterOverride(T value, bool overrideState) { this.value = value; this.overrideState = overrideState; }
-        public void Override(T x) { overrideState = true; value = x; }
         public static implicit operator T(ParameterOverride<T> prop) => prop.value;
     }
 
     [Serializable] public sealed class FloatParameter : ParameterOverride<float> { }
-    [Serializable] public sealed class IntParameter : ParameterOverride<int> { }
     [Serializable] public sealed class BoolParameter : ParameterOverride<bool> { }
-    [Serializable] public sealed class ColorParameter : ParameterOverride<Color> { }
-    [Serializable] public sealed class Vector2Parameter : ParameterOverride<Vector2> { }
-    [Serializable] public sealed class Vector3Parameter : ParameterOverride<Vector3> { }
-    [Serializable] public sealed class Vector4Parameter : ParameterOverride<Vector4> { }
     [Serializable] public sealed class TextureParameter : ParameterOverride<Texture> { }
 
     [Serializable]
     public class PostProcessEffectSettings : ScriptableObject
     {
-        public bool active = true;
         public BoolParameter enabled = new BoolParameter { value = false, overrideState = true };
-        public virtual bool IsEnabledAndSupported(PostProcessRenderContext context) => enabled.value;
     }
 
     public abstract class PostProcessEffectRenderer
     {
-        public virtual void Init() { }
-        public virtual DepthTextureMode GetCameraFlags() => DepthTextureMode.None;
-        public virtual void ResetHistory() { }
-        public virtual void Release() { }
         public abstract void Render(PostProcessRenderContext context);
     }
 
@@ -70,15 +57,11 @@ namespace UnityEngine.Rendering.PostProcessing
         internal PropertySheet(Material material) { this.material = material; properties = new MaterialPropertyBlock(); }
         public MaterialPropertyBlock properties { get; }
         public Material material { get; }
-        public void ClearKeywords() { }
-        public void EnableKeyword(string keyword) => material.EnableKeyword(keyword);
-        public void DisableKeyword(string keyword) => material.DisableKeyword(keyword);
     }
 
     public sealed class PropertySheetFactory
     {
         readonly System.Collections.Generic.Dictionary<Shader, PropertySheet> sheets = new System.Collections.Generic.Dictionary<Shader, PropertySheet>();
-        public PropertySheet Get(string shaderName) => Get(Shader.Find(shaderName));
         public PropertySheet Get(Shader shader)
         {
             if (!sheets.TryGetValue(shader, out var sheet)) sheets[shader] = sheet = new PropertySheet(new Material(shader));
@@ -94,7 +77,6 @@ namespace UnityEngine.Rendering.PostProcessing
         public RenderTargetIdentifier destination { get; set; }
         public int width { get; set; }
         public int height { get; set; }
-        public bool isSceneView { get; set; }
         public PropertySheetFactory propertySheets { get; set; } = new PropertySheetFactory();
     }
 
@@ -103,9 +85,7 @@ namespace UnityEngine.Rendering.PostProcessing
         static Texture2D black, white;
         static Texture3D white3D, black3D;
         public static Texture2D blackTexture => black ??= Texture2D.blackTexture;
-        public static Texture2D whiteTexture => white ??= Texture2D.whiteTexture;
         public static Texture3D whiteTexture3D => white3D ??= Solid3D(new Color(1f, 1f, 1f, 1f), "White Texture 3D");
-        public static Texture3D blackTexture3D => black3D ??= Solid3D(new Color(0f, 0f, 0f, 0f), "Black Texture 3D");
         static Texture3D Solid3D(Color c, string n)
         {
             var t = new Texture3D(1, 1, 1, TextureFormat.ARGB32, false) { name = n };
@@ -113,6 +93,5 @@ namespace UnityEngine.Rendering.PostProcessing
             return t;
         }
         public static void BlitFullscreenTriangle(this CommandBuffer cmd, RenderTargetIdentifier source, RenderTargetIdentifier destination, PropertySheet propertySheet, int pass, bool clear = false) { }
-        public static void BlitFullscreenTriangle(this CommandBuffer cmd, RenderTargetIdentifier source, RenderTargetIdentifier destination, bool clear = false) { }
     }
 }

@@ -13,15 +13,6 @@ namespace UnityEngine
         Bounds? boundsOverride;
 
         public bool enabled { get; set; } = true;
-        public bool isVisible => enabled && gameObject != null && gameObject.activeInHierarchy;
-        public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
-        public bool receiveShadows { get; set; } = true;
-        public bool forceRenderingOff { get; set; }
-        public uint renderingLayerMask { get; set; } = 1;
-        public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public int lightmapIndex { get; set; } = -1;
 
 
         public Material sharedMaterial
@@ -54,31 +45,19 @@ namespace UnityEngine
             get { for (int i = 0; i < slots.Length; i++) Instance(i); return (Material[])slots.Clone(); }
             set => sharedMaterials = value;
         }
-        public void GetMaterials(List<Material> m) { m.Clear(); m.AddRange(materials); }
-        public void GetSharedMaterials(List<Material> m) { m.Clear(); m.AddRange(slots); }
-        public void SetMaterials(List<Material> m) => sharedMaterials = m.ToArray();
-        public void SetSharedMaterials(List<Material> m) => sharedMaterials = m.ToArray();
-
-        public bool HasPropertyBlock() => block != null && !block.isEmpty;
         public void GetPropertyBlock(MaterialPropertyBlock properties)
         {
             properties.Clear();
             block?.store.CopyInto(properties.store);
         }
-        public void GetPropertyBlock(MaterialPropertyBlock properties, int materialIndex) => GetPropertyBlock(properties);
         public void SetPropertyBlock(MaterialPropertyBlock properties)
         {
             if (properties == null) { block = null; return; }
             block = new MaterialPropertyBlock();
             properties.store.CopyInto(block.store);
         }
-        public void SetPropertyBlock(MaterialPropertyBlock properties, int materialIndex) => SetPropertyBlock(properties);
 
         internal virtual Mesh BoundsMesh => GetComponent<MeshFilter>()?.sharedMesh;
-        public Bounds localBounds
-        {
-            get { Mesh m = BoundsMesh; return m != null ? m.bounds : new Bounds(Vector3.zero, Vector3.zero); }
-        }
         // World-space box around the mesh bounds under the object's transform.
         public Bounds bounds
         {
@@ -99,12 +78,10 @@ namespace UnityEngine
             }
             set => boundsOverride = value;
         }
-        public void ResetBounds() => boundsOverride = null;
     }
 
     public class MeshRenderer : Renderer
     {
-        public Mesh additionalVertexStreams { get; set; }
     }
 
     public enum SkinQuality { Auto = 0, Bone1 = 1, Bone2 = 2, Bone4 = 4 }
@@ -113,10 +90,6 @@ namespace UnityEngine
     {
         float[] weights = new float[0];
         public Mesh sharedMesh { get; set; }
-        public Transform rootBone { get; set; }
-        public Transform[] bones { get; set; } = new Transform[0];
-        public bool updateWhenOffscreen { get; set; }
-        public SkinQuality quality { get; set; }
         internal override Mesh BoundsMesh => sharedMesh;
 
 
@@ -126,16 +99,11 @@ namespace UnityEngine
             weights[index] = value;
         }
         public float GetBlendShapeWeight(int index) => index < weights.Length ? weights[index] : 0f;
-        public void BakeMesh(Mesh mesh) => mesh.CopyFrom(sharedMesh);
     }
 
     public sealed class SpriteRenderer : Renderer
     {
-        public Sprite sprite { get; set; }
         public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
-        public Vector2 size { get; set; } = Vector2.one;
     }
 
     public enum LineAlignment { View = 0, TransformZ = 1 }
@@ -150,19 +118,10 @@ namespace UnityEngine
             set { while (points.Count > value) points.RemoveAt(points.Count - 1); while (points.Count < value) points.Add(Vector3.zero); }
         }
         public void SetPosition(int index, Vector3 position) => points[index] = position;
-        public Vector3 GetPosition(int index) => points[index];
         public void SetPositions(Vector3[] positions) { for (int i = 0; i < positions.Length && i < points.Count; i++) points[i] = positions[i]; }
-        public int GetPositions(Vector3[] positions) { int n = Math.Min(positions.Length, points.Count); for (int i = 0; i < n; i++) positions[i] = points[i]; return n; }
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
-        public float widthMultiplier { get; set; } = 1f;
-        public Color startColor { get; set; } = new Color(1f, 1f, 1f, 1f);
-        public Color endColor { get; set; } = new Color(1f, 1f, 1f, 1f);
         public bool useWorldSpace { get; set; } = true;
-        public bool loop { get; set; }
-        public LineAlignment alignment { get; set; }
-        public int numCornerVertices { get; set; }
-        public int numCapVertices { get; set; }
     }
 
     public sealed class MeshFilter : Component
@@ -186,7 +145,6 @@ namespace UnityEngine
 
     public sealed class LODGroup : Component
     {
-        public bool enabled { get; set; } = true;
     }
 }
 

@@ -21,7 +21,6 @@ namespace UnityEngine
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
         public int anisoLevel { get; set; } = 1;
-        public float mipMapBias { get; set; }
         public virtual GraphicsFormat graphicsFormat { get; set; } = GraphicsFormat.R8G8B8A8_UNorm;
     }
 
@@ -37,7 +36,6 @@ namespace UnityEngine
             pixels = new Color[Math.Max(0, width * height)];
             for (int i = 0; i < pixels.Length; i++) pixels[i] = new Color(1f, 1f, 1f, 1f);
         }
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear) : this(width, height, textureFormat, mipChain) { }
 
         void ICloneFixup.AfterClone() { pixels = (Color[])pixels.Clone(); }
 
@@ -54,29 +52,12 @@ namespace UnityEngine
         }
 
         public Color GetPixel(int x, int y) => pixels.Length == 0 ? new Color(0f, 0f, 0f, 0f) : pixels[Index(x, y)];
-        public Color GetPixelBilinear(float u, float v) => GetPixel(Mathf.FloorToInt(u * w), Mathf.FloorToInt(v * h));
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = color; }
         public Color[] GetPixels() => (Color[])pixels.Clone();
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            var result = new Color[blockWidth * blockHeight];
-            for (int j = 0; j < blockHeight; j++)
-                for (int i = 0; i < blockWidth; i++) result[j * blockWidth + i] = pixels[(y + j) * w + x + i];
-            return result;
-        }
         public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-        {
-            for (int j = 0; j < blockHeight; j++)
-                for (int i = 0; i < blockWidth; i++) pixels[(y + j) * w + x + i] = colors[j * blockWidth + i];
-        }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-        public bool Reinitialize(int width, int height) { w = width; h = height; pixels = new Color[width * height]; return true; }
         // Nothing is rendered, so reading back the active render texture leaves the pixels as they are.
         public void ReadPixels(Rect source, int destX, int destY) { }
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
 
         public byte[] EncodeToPNG()
         {
@@ -136,14 +117,8 @@ namespace UnityEngine
         void ICloneFixup.AfterClone() { pixels = (Color[])pixels.Clone(); }
         public int depth { get; private set; }
         public Color[] GetPixels() => (Color[])pixels.Clone();
-        public Color[] GetPixels(int miplevel) => GetPixels();
         public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
-        public void SetPixels(Color[] colors, int miplevel) => SetPixels(colors);
-        public Color GetPixel(int x, int y, int z) => pixels[(z * h + y) * w + x];
-        public void SetPixel(int x, int y, int z, Color color) => pixels[(z * h + y) * w + x] = color;
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
     }
 
     public sealed class Cubemap : Texture
@@ -161,9 +136,7 @@ namespace UnityEngine
         public RenderTextureFormat colorFormat { get; set; }
         public GraphicsFormat graphicsFormat { get; set; }
         public bool enableRandomWrite { get; set; }
-        public bool useMipMap { get; set; }
         public bool autoGenerateMips { get; set; }
-        public RenderTextureDescriptor(int width, int height) : this(width, height, RenderTextureFormat.Default, 0) { }
         public RenderTextureDescriptor(int width, int height, RenderTextureFormat colorFormat, int depthBufferBits) : this()
         {
             this.width = width; this.height = height; this.colorFormat = colorFormat; this.depthBufferBits = depthBufferBits;
@@ -177,20 +150,16 @@ namespace UnityEngine
 
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { w = width; h = height; this.depth = depth; this.format = format; }
-        public RenderTexture(int width, int height, int depth, GraphicsFormat format) { w = width; h = height; this.depth = depth; graphicsFormat = format; }
         public RenderTexture(RenderTextureDescriptor desc) : this(desc.width, desc.height, desc.depthBufferBits, desc.colorFormat)
         {
             antiAliasing = desc.msaaSamples; enableRandomWrite = desc.enableRandomWrite; volumeDepth = desc.volumeDepth;
         }
-        public RenderTexture(RenderTexture textureToCopy) : this(textureToCopy.descriptor) { }
 
         public static RenderTexture active { get; set; }
         public int depth { get; set; }
         public RenderTextureFormat format { get; set; }
         public int antiAliasing { get; set; } = 1;
         public bool enableRandomWrite { get; set; }
-        public bool useMipMap { get; set; }
-        public bool autoGenerateMips { get; set; } = true;
         public int volumeDepth { get; set; } = 1;
         public RenderTextureDescriptor descriptor
         {
@@ -199,15 +168,10 @@ namespace UnityEngine
         }
 
         public bool Create() { created = true; return true; }
-        public bool IsCreated() => created;
         public void Release() { created = false; }
-        public void DiscardContents() { }
 
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default)
             => new RenderTexture(width, height, depthBuffer, format) { name = "TempBuffer" };
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite)
-            => GetTemporary(width, height, depthBuffer, format);
-        public static RenderTexture GetTemporary(RenderTextureDescriptor desc) => new RenderTexture(desc) { name = "TempBuffer" };
         public static void ReleaseTemporary(RenderTexture temp) { temp?.Release(); }
     }
 
@@ -215,13 +179,9 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect => rect;
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
         public Vector4 border { get; private set; }
-        public Bounds bounds => new Bounds(new Vector3((rect.width / 2f - pivot.x) / pixelsPerUnit, (rect.height / 2f - pivot.y) / pixelsPerUnit, 0f), new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f));
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude = 0, SpriteMeshType meshType = SpriteMeshType.Tight)
             => Create(texture, rect, pivot, pixelsPerUnit, extrude, meshType, Vector4.zero);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)

@@ -26,51 +26,31 @@ namespace UnityEngine.Rendering.Universal
     public sealed class UniversalAdditionalCameraData : MonoBehaviour
     {
         public bool renderPostProcessing { get; set; }
-        public bool renderShadows { get; set; } = true;
-        public bool stopNaN { get; set; }
-        public bool dithering { get; set; }
-        public CameraRenderType renderType { get; set; }
-        public List<Camera> cameraStack { get; } = new List<Camera>();
-        public LayerMask volumeLayerMask { get; set; } = 1;
-        public Transform volumeTrigger { get; set; }
-        public bool requiresColorTexture { get; set; }
-        public bool requiresDepthTexture { get; set; }
-        public void SetRenderer(int index) { }
     }
 
     public abstract class ScriptableRenderer
     {
         readonly List<ScriptableRenderPass> queue = new List<ScriptableRenderPass>();
         public RenderTargetIdentifier cameraColorTarget { get; } = new RenderTargetIdentifier(BuiltinRenderTextureType.CameraTarget);
-        public RenderTargetIdentifier cameraDepthTarget { get; } = new RenderTargetIdentifier(BuiltinRenderTextureType.Depth);
-        public void EnqueuePass(ScriptableRenderPass pass) => queue.Add(pass);
     }
 
     public struct CameraData
     {
-        public Camera camera;
         public ScriptableRenderer renderer;
         public RenderTextureDescriptor cameraTargetDescriptor;
-        public bool postProcessEnabled;
-        public bool isSceneViewCamera;
     }
 
     public struct RenderingData
     {
         public CameraData cameraData;
-        public bool postProcessingEnabled;
     }
 
     public abstract class ScriptableRenderPass
     {
         public RenderPassEvent renderPassEvent { get; set; } = RenderPassEvent.AfterRenderingOpaques;
         public virtual void OnCameraSetup(CommandBuffer cmd, ref RenderingData renderingData) { }
-        public virtual void Configure(CommandBuffer cmd, RenderTextureDescriptor cameraTextureDescriptor) { }
         public abstract void Execute(ScriptableRenderContext context, ref RenderingData renderingData);
         public virtual void OnCameraCleanup(CommandBuffer cmd) { }
-        public virtual void FrameCleanup(CommandBuffer cmd) { }
-        public void ConfigureTarget(RenderTargetIdentifier colorAttachment) { }
-        public void ConfigureInput(ScriptableRenderPassInput passInput) { }
         public void Blit(CommandBuffer cmd, RenderTargetIdentifier source, RenderTargetIdentifier destination, Material material = null, int passIndex = 0)
             => cmd.Blit(source, destination, material, passIndex);
     }
@@ -82,8 +62,6 @@ namespace UnityEngine.Rendering.Universal
         public bool isActive { get; private set; } = true;
         public abstract void Create();
         public abstract void AddRenderPasses(ScriptableRenderer renderer, ref RenderingData renderingData);
-        public virtual void SetupRenderPasses(ScriptableRenderer renderer, in RenderingData renderingData) { }
-        public void SetActive(bool active) => isActive = active;
         protected virtual void Dispose(bool disposing) { }
         public void Dispose() => Dispose(true);
     }
@@ -97,11 +75,7 @@ namespace UnityEngine.Rendering.Universal
 
     public sealed class Bloom : VolumeComponent, IPostProcessComponent
     {
-        public MinFloatParameter threshold = new MinFloatParameter(0.9f, 0f);
         public MinFloatParameter intensity = new MinFloatParameter(0f, 0f);
-        public ClampedFloatParameter scatter = new ClampedFloatParameter(0.7f, 0f, 1f);
-        public MinFloatParameter clamp = new MinFloatParameter(65472f, 0f);
-        public ColorParameter tint = new ColorParameter(Color.white, false, false, true);
         public bool IsActive() => intensity.value > 0f;
         public bool IsTileCompatible() => false;
     }
@@ -127,21 +101,13 @@ namespace UnityEngine.Rendering.Universal
     public sealed class DepthOfField : VolumeComponent, IPostProcessComponent
     {
         public DepthOfFieldModeParameter mode = new DepthOfFieldModeParameter(DepthOfFieldMode.Off);
-        public MinFloatParameter gaussianStart = new MinFloatParameter(10f, 0f);
-        public MinFloatParameter gaussianEnd = new MinFloatParameter(30f, 0f);
-        public MinFloatParameter focusDistance = new MinFloatParameter(10f, 0.1f);
-        public ClampedFloatParameter aperture = new ClampedFloatParameter(5.6f, 1f, 32f);
-        public ClampedFloatParameter focalLength = new ClampedFloatParameter(50f, 1f, 300f);
         public bool IsActive() => mode.value != DepthOfFieldMode.Off;
         public bool IsTileCompatible() => false;
     }
 
     public sealed class FilmGrain : VolumeComponent, IPostProcessComponent
     {
-        public FilmGrainLookupParameter type = new FilmGrainLookupParameter(FilmGrainLookup.Thin1);
         public ClampedFloatParameter intensity = new ClampedFloatParameter(0f, 0f, 1f);
-        public ClampedFloatParameter response = new ClampedFloatParameter(0.8f, 0f, 1f);
-        public TextureParameter texture = new TextureParameter(null);
         public bool IsActive() => intensity.value > 0f;
         public bool IsTileCompatible() => true;
     }
@@ -149,10 +115,6 @@ namespace UnityEngine.Rendering.Universal
     public sealed class LensDistortion : VolumeComponent, IPostProcessComponent
     {
         public ClampedFloatParameter intensity = new ClampedFloatParameter(0f, -1f, 1f);
-        public ClampedFloatParameter xMultiplier = new ClampedFloatParameter(1f, 0f, 1f);
-        public ClampedFloatParameter yMultiplier = new ClampedFloatParameter(1f, 0f, 1f);
-        public Vector2Parameter center = new Vector2Parameter(new Vector2(0.5f, 0.5f));
-        public ClampedFloatParameter scale = new ClampedFloatParameter(1f, 0.01f, 5f);
         public bool IsActive() => Mathf.Abs(intensity.value) > 0f;
         public bool IsTileCompatible() => false;
     }
@@ -169,7 +131,6 @@ namespace UnityEngine.Rendering.Universal
     public sealed class MotionBlur : VolumeComponent, IPostProcessComponent
     {
         public ClampedFloatParameter intensity = new ClampedFloatParameter(0f, 0f, 1f);
-        public ClampedFloatParameter clamp = new ClampedFloatParameter(0.05f, 0f, 0.2f);
         public bool IsActive() => intensity.value > 0f;
         public bool IsTileCompatible() => false;
     }
@@ -177,7 +138,6 @@ namespace UnityEngine.Rendering.Universal
     public sealed class PaniniProjection : VolumeComponent, IPostProcessComponent
     {
         public ClampedFloatParameter distance = new ClampedFloatParameter(0f, 0f, 1f);
-        public ClampedFloatParameter cropToFit = new ClampedFloatParameter(1f, 0f, 1f);
         public bool IsActive() => distance.value > 0f;
         public bool IsTileCompatible() => false;
     }
@@ -191,11 +151,7 @@ namespace UnityEngine.Rendering.Universal
 
     public sealed class Vignette : VolumeComponent, IPostProcessComponent
     {
-        public ColorParameter color = new ColorParameter(Color.black, false, false, true);
-        public Vector2Parameter center = new Vector2Parameter(new Vector2(0.5f, 0.5f));
         public ClampedFloatParameter intensity = new ClampedFloatParameter(0f, 0f, 1f);
-        public ClampedFloatParameter smoothness = new ClampedFloatParameter(0.2f, 0.01f, 1f);
-        public BoolParameter rounded = new BoolParameter(false);
         public bool IsActive() => intensity.value > 0f;
         public bool IsTileCompatible() => true;
     }

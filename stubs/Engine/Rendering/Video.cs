@@ -12,21 +12,16 @@ namespace UnityEngine.Video
         public double length { get; set; }
         public double frameRate { get; set; } = 30.0;
         public ulong frameCount { get => (ulong)System.Math.Round(length * frameRate); set => length = frameRate > 0 ? value / frameRate : 0; }
-        public uint width { get; set; }
-        public uint height { get; set; }
-        public string originalPath { get; set; } = "";
     }
 
     public sealed class VideoPlayer : Behaviour, ITicked
     {
         public delegate void EventHandler(VideoPlayer source);
         public delegate void ErrorEventHandler(VideoPlayer source, string message);
-        public delegate void FrameReadyEventHandler(VideoPlayer source, long frameIdx);
 
         public event EventHandler loopPointReached;
         public event EventHandler prepareCompleted;
         public event EventHandler started;
-        public event ErrorEventHandler errorReceived;
 
         readonly Dictionary<ushort, float> volumes = new Dictionary<ushort, float>();
         readonly Dictionary<ushort, AudioSource> audioTargets = new Dictionary<ushort, AudioSource>();
@@ -42,22 +37,13 @@ namespace UnityEngine.Video
         public bool playOnAwake { get; set; } = true;
         public bool waitForFirstFrame { get; set; } = true;
         public bool isLooping { get; set; }
-        public bool skipOnDrop { get; set; } = true;
         public float playbackSpeed { get; set; } = 1f;
-        public VideoRenderMode renderMode { get; set; } = VideoRenderMode.MaterialOverride;
-        public VideoAudioOutputMode audioOutputMode { get; set; } = VideoAudioOutputMode.AudioSource;
         public RenderTexture targetTexture { get; set; }
-        public Camera targetCamera { get; set; }
-        public Texture texture => targetTexture;
         public bool isPlaying => playing && !paused;
-        public bool isPaused => paused;
         public bool isPrepared => prepared;
         public double time { get; set; }
         double FrameRate => clipValue != null ? clipValue.frameRate : 30.0;
         public long frame { get => (long)System.Math.Floor(time * FrameRate); set => time = value / FrameRate; }
-        public ulong frameCount => clipValue != null ? clipValue.frameCount : 0;
-        public double length => clipValue != null ? clipValue.length : 0.0;
-        public float frameRate => (float)FrameRate;
 
         public void Prepare()
         {
@@ -74,13 +60,9 @@ namespace UnityEngine.Video
         }
         public void Pause() { if (!prepared) Prepare(); playing = true; paused = true; }
         public void Stop() { playing = paused = false; prepared = false; time = 0.0; }
-        public void StepForward() => frame = frame + 1;
 
         public void SetTargetAudioSource(ushort trackIndex, AudioSource source) => audioTargets[trackIndex] = source;
-        public AudioSource GetTargetAudioSource(ushort trackIndex) => audioTargets.TryGetValue(trackIndex, out var s) ? s : null;
         public void SetDirectAudioVolume(ushort trackIndex, float volume) => volumes[trackIndex] = volume;
-        public float GetDirectAudioVolume(ushort trackIndex) => volumes.TryGetValue(trackIndex, out var v) ? v : 1f;
-        public void SetDirectAudioMute(ushort trackIndex, bool mute) { }
 
         // The play head follows unscaled time, as the engine's default DSP clock does. On reaching the clip's end: loopPointReached fires; a looping player starts over, any other stops with the play head at the end.
         void ITicked.Advance()

@@ -21,7 +21,6 @@ namespace UnityEngine.Rendering
         public VolumeParameter() : this(default, false) { }
         protected VolumeParameter(T value, bool overrideState) { m_Value = value; this.overrideState = overrideState; }
         public virtual T value { get => m_Value; set => m_Value = value; }
-        public void Override(T x) { overrideState = true; value = x; }
         public override void SetValue(VolumeParameter parameter) => m_Value = ((VolumeParameter<T>)parameter).m_Value;
         // Steps to the target unless the parameter kind interpolates.
         public virtual void Interp(T from, T to, float t) => m_Value = t > 0f ? to : from;
@@ -111,7 +110,6 @@ namespace UnityEngine.Rendering
     {
         ReadOnlyCollection<VolumeParameter> list;
         public bool active { get; set; } = true;
-        public string displayName { get; protected set; } = "";
 
         IEnumerable<FieldInfo> ParameterFields() => GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .Where(f => typeof(VolumeParameter).IsAssignableFrom(f.FieldType)).OrderBy(f => f.MetadataToken);
@@ -163,27 +161,13 @@ namespace UnityEngine.Rendering
             isDirty = true;
             return c;
         }
-        public void Remove<T>() where T : VolumeComponent => Remove(typeof(T));
         public void Remove(Type type) { components.RemoveAll(c => c.GetType() == type); isDirty = true; }
-        public bool Has<T>() where T : VolumeComponent => Has(typeof(T));
         public bool Has(Type type) => components.Any(c => c.GetType() == type);
-        public bool HasSubclassOf(Type type) => components.Any(c => type.IsInstanceOfType(c));
         public bool TryGet<T>(out T component) where T : VolumeComponent => TryGet(typeof(T), out component);
         public bool TryGet<T>(Type type, out T component) where T : VolumeComponent
         {
             component = (T)components.FirstOrDefault(c => c.GetType() == type);
             return component != null;
-        }
-        public bool TryGetSubclassOf<T>(Type type, out T component) where T : VolumeComponent
-        {
-            component = (T)components.FirstOrDefault(c => type.IsInstanceOfType(c));
-            return component != null;
-        }
-        public bool TryGetAllSubclassOf<T>(Type type, List<T> result) where T : VolumeComponent
-        {
-            int before = result.Count;
-            result.AddRange(components.Where(c => type.IsInstanceOfType(c)).Cast<T>());
-            return result.Count > before;
         }
         public void Reset() { components.Clear(); isDirty = true; }
     }
@@ -193,10 +177,8 @@ namespace UnityEngine.Rendering
         VolumeProfile instance;
         public bool isGlobal = true;
         public float priority;
-        public float blendDistance;
         [Range(0f, 1f)] public float weight = 1f;
         public VolumeProfile sharedProfile;
-        public bool runInEditMode;
 
         // As in Unity, reading profile gives this volume its own copy of the shared profile.
         public VolumeProfile profile
@@ -212,7 +194,6 @@ namespace UnityEngine.Rendering
             }
             set => instance = value;
         }
-        public bool HasInstantiatedProfile() => instance != null;
         internal VolumeProfile EffectiveProfile => instance ?? sharedProfile;
     }
 
@@ -248,6 +229,5 @@ namespace UnityEngine.Rendering
         static VolumeManager inst;
         public static VolumeManager instance => inst ??= new VolumeManager();
         public VolumeStack stack { get; set; } = new VolumeStack();
-        public VolumeStack CreateStack() => new VolumeStack();
     }
 }

@@ -45,7 +45,6 @@ namespace UnityEngine.EventSystems
     public class AxisEventData : BaseEventData
     {
         public AxisEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public MoveDirection moveDir { get; set; }
     }
 
     // The first enabled EventSystem is current; selecting sends OnDeselect/OnSelect to the handlers
@@ -62,7 +61,6 @@ namespace UnityEngine.EventSystems
         }
 
         public GameObject firstSelectedGameObject { get; set; }
-        public GameObject currentSelectedGameObject => selected;
         public bool alreadySelecting { get; private set; }
 
         void OnEnable() { if (!systems.Contains(this)) systems.Add(this); }

@@ -18,15 +18,12 @@ namespace TMPro
 
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-        public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
         public LineType lineType { get; set; } = LineType.SingleLine;
-        public bool multiLine => lineType != LineType.SingleLine;
         public TMP_Text textComponent { get; set; }
         public Graphic placeholder { get; set; }
         public bool isFocused { get; private set; }
 
         public string text { get => m_Text; set => SetText(value, true); }
-        public void SetTextWithoutNotify(string input) => SetText(input, false);
 
         public int caretPosition { get => m_Caret; set => m_Caret = Math.Clamp(value, 0, m_Text.Length); }
 

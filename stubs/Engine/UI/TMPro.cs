@@ -37,8 +37,6 @@ namespace TMPro
         public bool enableWordWrapping { get; set; } = true;
         public Vector4 margin { get; set; }
         public FontStyles fontStyle { get; set; } = FontStyles.Normal;
-
-        public void SetText(string sourceText) => text = sourceText;
     }
 
     public class TextMeshProUGUI : TMP_Text { }

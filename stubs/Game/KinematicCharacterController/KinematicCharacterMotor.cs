@@ -31,8 +31,6 @@ namespace KinematicCharacterController
         public Quaternion InitialSimulationRotation { get; private set; } = Quaternion.identity;
 
         public Vector3 CharacterUp => TransientRotation * Vector3.up;
-        public Vector3 CharacterForward => TransientRotation * Vector3.forward;
-        public Vector3 CharacterRight => TransientRotation * Vector3.right;
 
         float extraHeight;
         bool mustUnground;

@@ -46,12 +46,6 @@ namespace KinematicCharacterController
             TransientRotation = InitialSimulationRotation = rotation;
         }
 
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-        {
-            SetPosition(position);
-            SetRotation(rotation);
-        }
-
         internal void Simulate(float deltaTime, int step)
         {
             simulatedStep = step;

@@ -39,7 +39,6 @@ namespace NaughtyAttributes
     public class EnableIfAttribute : ConditionAttributeBase
     {
         public EnableIfAttribute(string condition) : base(false, EConditionOperator.And, new[] { condition }) { }
-        public EnableIfAttribute(EConditionOperator conditionOperator, params string[] conditions) : base(false, conditionOperator, conditions) { }
     }
 
     public class DisableIfAttribute : ConditionAttributeBase

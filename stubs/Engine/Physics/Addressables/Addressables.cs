@@ -83,16 +83,6 @@ namespace UnityEngine.AddressableAssets
                 return asset != null ? (true, asset, null) : (false, null, new InvalidKeyException(key, typeof(TObject)));
             });
 
-        public static AsyncOperationHandle<IList<TObject>> LoadAssetsAsync<TObject>(object key, Action<TObject> callback)
-            => Start<IList<TObject>>(key?.ToString(), () =>
-            {
-                var asset = Resolve(key, typeof(TObject));
-                if (asset == null) return (false, null, new InvalidKeyException(key, typeof(TObject)));
-                var list = new List<TObject> { (TObject)(object)asset };
-                callback?.Invoke(list[0]);
-                return (true, list, null);
-            });
-
         public static AsyncOperationHandle<IList<IResourceLocation>> LoadResourceLocationsAsync(object key, Type type = null)
             => Start<IList<IResourceLocation>>(key?.ToString(), () =>
             {
@@ -103,31 +93,7 @@ namespace UnityEngine.AddressableAssets
                 if (known) list.Add(new DataLocation(k, File(k) ?? k, type ?? typeof(Object)));
                 return (true, list, null);
             });
-
-        public static AsyncOperationHandle<GameObject> InstantiateAsync(object key, Transform parent = null, bool instantiateInWorldSpace = false)
-            => Start<GameObject>(key?.ToString(), () =>
-            {
-                var prefab = Resolve(key, typeof(GameObject)) as GameObject;
-                if (prefab == null) return (false, null, new InvalidKeyException(key, typeof(GameObject)));
-                var go = Object.Instantiate(prefab, parent, instantiateInWorldSpace);
-                go.SetActive(true);
-                return (true, go, null);
-            });
-
-        public static AsyncOperationHandle<GameObject> InstantiateAsync(object key, Vector3 position, Quaternion rotation, Transform parent = null)
-            => Start<GameObject>(key?.ToString(), () =>
-            {
-                var prefab = Resolve(key, typeof(GameObject)) as GameObject;
-                if (prefab == null) return (false, null, new InvalidKeyException(key, typeof(GameObject)));
-                var go = parent == null ? Object.Instantiate(prefab, position, rotation) : Object.Instantiate(prefab, position, rotation, parent);
-                go.SetActive(true);
-                return (true, go, null);
-            });
-
-        public static void Release<TObject>(TObject obj) { }
         public static void Release<TObject>(AsyncOperationHandle<TObject> handle) { if (handle.op != null) handle.op.Released = true; }
-        public static void Release(AsyncOperationHandle handle) { if (handle.op != null) handle.op.Released = true; }
         public static bool ReleaseInstance(GameObject instance) { if (instance == null) return false; Object.Destroy(instance); return true; }
-        public static bool ReleaseInstance(AsyncOperationHandle handle) => handle.Result is GameObject go && ReleaseInstance(go);
     }
 }

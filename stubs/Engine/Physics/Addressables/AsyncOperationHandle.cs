@@ -62,22 +62,8 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
     {
         internal readonly AddressableOperation op;
         internal AsyncOperationHandle(AddressableOperation op) { this.op = op; }
-
-        public AsyncOperationStatus Status => op?.Status ?? AsyncOperationStatus.None;
         public object Result => op?.Result;
         public bool IsDone => op != null && op.IsDone;
-        public float PercentComplete => IsDone ? 1f : 0f;
-        public Exception OperationException => op?.Error;
-        public string DebugName => op?.Name;
-        public bool IsValid() => op != null && !op.Released;
-        public object WaitForCompletion() { op.Finish(); return op.Result; }
-        public Task<object> Task => op.Task;
-
-        public event Action<AsyncOperationHandle> Completed
-        {
-            add { var self = this; var cb = value; op.OnCompleted(_ => cb(self)); }
-            remove { }
-        }
     }
 
     public struct AsyncOperationHandle<TObject>
@@ -88,11 +74,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         public AsyncOperationStatus Status => op?.Status ?? AsyncOperationStatus.None;
         public TObject Result => op?.Result is TObject t ? t : default;
         public bool IsDone => op != null && op.IsDone;
-        public float PercentComplete => IsDone ? 1f : 0f;
-        public Exception OperationException => op?.Error;
-        public string DebugName => op?.Name;
-        public bool IsValid() => op != null && !op.Released;
-        public TObject WaitForCompletion() { op.Finish(); return Result; }
 
         public Task<TObject> Task
         {
@@ -108,8 +89,5 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
             add { var self = this; var cb = value; op.OnCompleted(_ => cb(self)); }
             remove { }
         }
-
-        public static implicit operator AsyncOperationHandle(AsyncOperationHandle<TObject> handle) => new AsyncOperationHandle(handle.op);
-        public AsyncOperationHandle<T> Convert<T>() => new AsyncOperationHandle<T>(op);
     }
 }

@@ -15,19 +15,8 @@ namespace UnityEngine.InputSystem
             readonly InputAction owner;
             readonly InputActionPhase contextPhase;
             internal CallbackContext(InputAction action, InputActionPhase phase) { owner = action; contextPhase = phase; }
-
-            public InputAction action => owner;
-            public InputActionPhase phase => contextPhase;
-            public bool started => contextPhase == InputActionPhase.Started;
-            public bool performed => contextPhase == InputActionPhase.Performed;
-            public bool canceled => contextPhase == InputActionPhase.Canceled;
-            public InputControl control => owner?.lastControl;
             public double time => Time.realtimeSinceStartupAsDouble;
             public double startTime => owner?.startTime ?? 0;
-            public double duration => time - startTime;
-            public TValue ReadValue<TValue>() where TValue : struct => owner == null ? default : Convert<TValue>(owner.value);
-            public object ReadValueAsObject() => owner?.value;
-            public bool ReadValueAsButton() => owner != null && Magnitude(owner.value) >= InputSystem.pressPoint;
             public override string ToString() => $"{owner?.name} {contextPhase}";
         }
 
@@ -57,8 +46,6 @@ namespace UnityEngine.InputSystem
         public string interactions { get; }
         public string processors { get; }
         public InputActionMap actionMap => map;
-        public ReadOnlyArray<InputBinding> bindings => new ReadOnlyArray<InputBinding>(bindingList.ToArray());
-        public ReadOnlyArray<InputControl> controls => new ReadOnlyArray<InputControl>(lastControl == null ? new InputControl[0] : new[] { lastControl });
         public bool enabled { get; private set; }
         public InputActionPhase phase { get; private set; } = InputActionPhase.Disabled;
         public bool inProgress => phase == InputActionPhase.Started || phase == InputActionPhase.Performed;
@@ -86,14 +73,10 @@ namespace UnityEngine.InputSystem
         }
 
         public TValue ReadValue<TValue>() where TValue : struct => enabled ? Convert<TValue>(value) : default;
-        public object ReadValueAsObject() => enabled ? value : null;
-        public float GetControlMagnitude() => enabled ? Magnitude(value) : 0f;
         public bool IsPressed() => enabled && pressed;
-        public bool IsInProgress() => enabled && inProgress;
         public bool WasPressedThisFrame() => enabled && pressFrame == Time.frameCount;
         public bool WasReleasedThisFrame() => enabled && releaseFrame == Time.frameCount;
         public bool WasPerformedThisFrame() => enabled && performFrame == Time.frameCount;
-        public bool triggered => WasPerformedThisFrame();
 
         // Stand-in only: set the action's value (float, bool, Vector2, ...), optionally from a control of a device.
         // A change made between frames N and N+1 (or during frame N) is seen by WasPressedThisFrame and the

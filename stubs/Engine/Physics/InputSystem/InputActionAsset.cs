@@ -14,8 +14,6 @@ namespace UnityEngine.InputSystem.Utilities
         public ReadOnlyArray(TValue[] array) { items = array ?? new TValue[0]; }
         public int Count => items?.Length ?? 0;
         public TValue this[int index] => items[index];
-        public TValue[] ToArray() => items == null ? new TValue[0] : (TValue[])items.Clone();
-        public int IndexOf(Predicate<TValue> predicate) => items == null ? -1 : Array.FindIndex(items, predicate);
         public IEnumerator<TValue> GetEnumerator() => ((IEnumerable<TValue>)(items ?? new TValue[0])).GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
         public static implicit operator ReadOnlyArray<TValue>(TValue[] array) => new ReadOnlyArray<TValue>(array);
@@ -46,9 +44,6 @@ namespace UnityEngine.InputSystem
         public bool isPartOfComposite { get; set; }
         public string effectivePath => overridePath ?? path;
         public bool hasOverrides => overridePath != null || overrideInteractions != null || overrideProcessors != null;
-
-        public static InputBinding MaskByGroup(string group) => new InputBinding { groups = group };
-        public static InputBinding MaskByGroups(params string[] groups) => new InputBinding { groups = string.Join(";", groups) };
 
         // A mask matches when each of its set fields matches (groups: any shared group).
         public bool Matches(InputBinding binding)
@@ -158,21 +153,10 @@ namespace UnityEngine.InputSystem
     {
         internal readonly List<InputActionMap> mapList = new List<InputActionMap>();
         internal readonly List<InputControlScheme> schemeList = new List<InputControlScheme>();
-
-        public ReadOnlyArray<InputActionMap> actionMaps => new ReadOnlyArray<InputActionMap>(mapList.ToArray());
         public ReadOnlyArray<InputControlScheme> controlSchemes => new ReadOnlyArray<InputControlScheme>(schemeList.ToArray());
         public IEnumerable<InputBinding> bindings => mapList.SelectMany(m => m.bindings);
-        public bool enabled => mapList.Any(m => m.enabled);
         public InputBinding? bindingMask { get; set; }
         public ReadOnlyArray<InputDevice>? devices { get; set; }
-
-        // Builds the maps, actions, bindings and control schemes of an .inputactions JSON text.
-        public static InputActionAsset FromJson(string json)
-        {
-            var asset = CreateInstance<InputActionAsset>();
-            asset.LoadFromJson(json);
-            return asset;
-        }
 
         public void LoadFromJson(string json)
         {
@@ -252,7 +236,6 @@ namespace UnityEngine.InputSystem
         }
 
         public int FindControlSchemeIndex(string name) => schemeList.FindIndex(s => string.Equals(s.name, name, StringComparison.OrdinalIgnoreCase));
-        public InputControlScheme? FindControlScheme(string name) { int i = FindControlSchemeIndex(name); return i < 0 ? (InputControlScheme?)null : schemeList[i]; }
 
         public bool Contains(InputAction action) => mapList.Any(m => m.Contains(action));
         public void Enable() { foreach (var m in mapList) m.Enable(); }

@@ -10,7 +10,6 @@ namespace UnityEngine.InputSystem
     {
         internal InputDevice owner;
         public string name { get; internal set; }
-        public string displayName => name;
         public string path => owner == null || owner == this ? $"/{name}" : $"/{owner.name}/{name}";
         public InputDevice device => owner;
         public abstract object ReadValueAsObject();
@@ -90,7 +89,6 @@ namespace UnityEngine.InputSystem
 
         internal static readonly List<InputAction> enabledActions = new List<InputAction>();
         public static float pressPoint => 0.5f;
-        public static IReadOnlyList<InputDevice> devices => deviceList;
 
         public static event Action<InputEventPtr, InputDevice> onEvent;
         public static event Action<InputDevice, InputDeviceChange> onDeviceChange;
@@ -103,13 +101,6 @@ namespace UnityEngine.InputSystem
             d.MakeCurrent();
             onDeviceChange?.Invoke(d, InputDeviceChange.Added);
             return d;
-        }
-
-        public static void RemoveDevice(InputDevice device)
-        {
-            if (!deviceList.Remove(device)) return;
-            device.added = false;
-            onDeviceChange?.Invoke(device, InputDeviceChange.Removed);
         }
 
         // Each frame, after the key state: the enabled actions read their bindings.
@@ -173,10 +164,8 @@ namespace UnityEngine.InputSystem.LowLevel
     public struct InputEventPtr
     {
         public InputEventPtr(int deviceId, bool handled = false) { this.deviceId = deviceId; this.handled = handled; }
-        public bool valid => deviceId != 0;
         public int deviceId { get; }
         public bool handled { get; set; }
-        public double time => Time.realtimeSinceStartupAsDouble;
     }
 }
 

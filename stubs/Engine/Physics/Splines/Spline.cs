@@ -18,7 +18,6 @@ namespace UnityEngine.Splines
         public quaternion Rotation;
 
         public BezierKnot(float3 position) : this(position, new float3(0f, 0f, 0f), new float3(0f, 0f, 0f), quaternion.identity) { }
-        public BezierKnot(float3 position, float3 tangentIn, float3 tangentOut) : this(position, tangentIn, tangentOut, quaternion.identity) { }
         public BezierKnot(float3 position, float3 tangentIn, float3 tangentOut, quaternion rotation)
         {
             Position = position; TangentIn = tangentIn; TangentOut = tangentOut; Rotation = rotation;
@@ -73,11 +72,9 @@ namespace UnityEngine.Splines
         public bool Closed { get => closed; set { closed = value; Changed(); } }
         public int Count => knots.Count;
         public bool IsReadOnly => false;
-        public IEnumerable<BezierKnot> Knots { get => knots; set { knots.Clear(); knots.AddRange(value); Changed(); } }
         public BezierKnot this[int index] { get => knots[index]; set { knots[index] = value; Changed(); } }
 
         public void Add(BezierKnot item) { knots.Add(item); Changed(); }
-        public void Add(BezierKnot item, TangentMode mode) => Add(item);
         public void Insert(int index, BezierKnot knot) { knots.Insert(index, knot); Changed(); }
         public void RemoveAt(int index) { knots.RemoveAt(index); Changed(); }
         public bool Remove(BezierKnot item) { bool r = knots.Remove(item); Changed(); return r; }
@@ -86,9 +83,6 @@ namespace UnityEngine.Splines
         public int IndexOf(BezierKnot item) => knots.IndexOf(item);
         public void CopyTo(BezierKnot[] array, int arrayIndex) => knots.CopyTo(array, arrayIndex);
         public BezierKnot[] ToArray() => knots.ToArray();
-        public void SetKnot(int index, BezierKnot value) => this[index] = value;
-        public void SetTangentMode(TangentMode mode) { }
-        public void SetTangentMode(int index, TangentMode mode) { }
         public IEnumerator<BezierKnot> GetEnumerator() => knots.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => knots.GetEnumerator();
 

@@ -21,30 +21,14 @@ namespace UnityEngine.Splines
             }
         }
 
-        public Spline this[int index] => splines[index];
-
-        public Spline AddSpline()
-        {
-            var s = new Spline();
-            var list = new List<Spline>(splines) { s };
-            splines = list.ToArray();
-            return s;
-        }
-
         public float3 EvaluatePosition(float t) => EvaluatePosition(Spline, t);
-        public float3 EvaluatePosition(int splineIndex, float t) => EvaluatePosition(splines[splineIndex], t);
         public float3 EvaluatePosition<T>(T spline, float t) where T : ISpline => transform.TransformPoint(SplineUtility.LocalPosition(spline, t));
 
         public float3 EvaluateTangent(float t) => EvaluateTangent(Spline, t);
-        public float3 EvaluateTangent(int splineIndex, float t) => EvaluateTangent(splines[splineIndex], t);
         public float3 EvaluateTangent<T>(T spline, float t) where T : ISpline => transform.TransformVector(SplineUtility.LocalTangent(spline, t));
-
-        public float3 EvaluateUpVector(float t) => EvaluateUpVector(Spline, t);
-        public float3 EvaluateUpVector(int splineIndex, float t) => EvaluateUpVector(splines[splineIndex], t);
         public float3 EvaluateUpVector<T>(T spline, float t) where T : ISpline => transform.TransformVector(SplineUtility.LocalUp(spline, t));
 
         public bool Evaluate(float t, out float3 position, out float3 tangent, out float3 upVector) => Evaluate(Spline, t, out position, out tangent, out upVector);
-        public bool Evaluate(int splineIndex, float t, out float3 position, out float3 tangent, out float3 upVector) => Evaluate(splines[splineIndex], t, out position, out tangent, out upVector);
         public bool Evaluate<T>(T spline, float t, out float3 position, out float3 tangent, out float3 upVector) where T : ISpline
         {
             if (!SplineUtility.Evaluate(spline, t, out position, out tangent, out upVector)) return false;

@@ -7,8 +7,6 @@ namespace UnityEngine.Splines
     public static class SplineUtility
     {
         public const int PickResolutionDefault = 4;
-        public const int PickResolutionMin = 2;
-        public const int PickResolutionMax = 64;
 
         public static int CurveCount<T>(this T spline) where T : ISpline
             => spline.Count < 2 ? 0 : (spline.Closed ? spline.Count : spline.Count - 1);
@@ -193,26 +191,5 @@ namespace UnityEngine.Splines
             nearest = LocalPosition(spline, bestT);
             return Mathf.Sqrt(bestD);
         }
-
-        public static float ConvertIndexUnit<T>(this T spline, float t, PathIndexUnit fromUnit, PathIndexUnit targetUnit) where T : ISpline
-        {
-            float normalized;
-            switch (fromUnit)
-            {
-                case PathIndexUnit.Distance: normalized = spline.GetLength() > 0f ? t / spline.GetLength() : 0f; break;
-                case PathIndexUnit.Knot: normalized = spline.CurveToSplineT(t); break;
-                default: normalized = t; break;
-            }
-            switch (targetUnit)
-            {
-                case PathIndexUnit.Distance: return normalized * spline.GetLength();
-                case PathIndexUnit.Knot:
-                    int i = spline.SplineToCurveT(normalized, out float ct);
-                    return i + ct;
-                default: return normalized;
-            }
-        }
-
-        public static float GetCurveLength<T>(T spline, int index) where T : ISpline => spline.GetCurveLength(index);
     }
 }
