@@ -253,14 +253,6 @@ namespace FMOD.Studio
             return RESULT.OK;
         }
 
-        public RESULT getVolume(out float volume, out float finalvolume)
-        {
-            BusData b = Data;
-            volume = b?.Volume ?? 0f;
-            finalvolume = volume;
-            return b == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
-        }
-
         public RESULT setPaused(bool paused)
         {
             BusData b = Data;

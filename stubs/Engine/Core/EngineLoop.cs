@@ -91,7 +91,6 @@ namespace UnityEngine
         internal static void AddInvoke(MonoBehaviour target, string method, float delay, float repeat)
             => invokes.Add(new InvokeEntry { target = target, method = method, due = Time.time + delay, repeat = repeat });
         internal static void CancelInvokes(MonoBehaviour target, string method) => invokes.RemoveAll(i => i.target == target && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour target, string method) => invokes.Any(i => i.target == target && (method == null || i.method == method));
 
         static void RunInvokes()
         {

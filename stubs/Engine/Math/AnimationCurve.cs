@@ -64,17 +64,6 @@ namespace UnityEngine
             }
         }
 
-        public int AddKey(Keyframe key)
-        {
-            for (int i = 0; i < m_Keys.Count; i++)
-            {
-                if (m_Keys[i].time == key.time) return -1;
-                if (m_Keys[i].time > key.time) { m_Keys.Insert(i, key); return i; }
-            }
-            m_Keys.Add(key);
-            return m_Keys.Count - 1;
-        }
-
         public float Evaluate(float time)
         {
             int n = m_Keys.Count;

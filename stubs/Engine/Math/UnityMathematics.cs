@@ -11,11 +11,6 @@ namespace Unity.Mathematics
     {
         public float x, y;
         public float2(float x, float y) { this.x = x; this.y = y; }
-        public float2(float v) { x = v; y = v; }
-
-        public static float2 operator +(float2 a, float2 b) => new float2(a.x + b.x, a.y + b.y);
-        public static float2 operator -(float2 a, float2 b) => new float2(a.x - b.x, a.y - b.y);
-        public static float2 operator *(float2 a, float b) => new float2(a.x * b, a.y * b);
 
         public bool Equals(float2 o) => x == o.x && y == o.y;
         public override bool Equals(object o) => o is float2 v && Equals(v);
@@ -30,12 +25,7 @@ namespace Unity.Mathematics
         public float3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public float3(float v) { x = v; y = v; z = v; }
         public static readonly float3 zero = default;
-
-        public static float3 operator +(float3 a, float3 b) => new float3(a.x + b.x, a.y + b.y, a.z + b.z);
-        public static float3 operator -(float3 a, float3 b) => new float3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static float3 operator *(float3 a, float b) => new float3(a.x * b, a.y * b, a.z * b);
-
-        public static implicit operator float3(float v) => new float3(v);
         public static implicit operator float3(Vector3 v) => new float3(v.x, v.y, v.z);
         public static implicit operator Vector3(float3 v) => new Vector3(v.x, v.y, v.z);
 
@@ -50,13 +40,8 @@ namespace Unity.Mathematics
     {
         public float x, y, z, w;
         public float4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-        public float4(float3 xyz, float w) { x = xyz.x; y = xyz.y; z = xyz.z; this.w = w; }
-        public float4(float v) { x = v; y = v; z = v; w = v; }
-
-        public float3 xyz { get => new float3(x, y, z); set { x = value.x; y = value.y; z = value.z; } }
 
         public static float4 operator +(float4 a, float4 b) => new float4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w);
-        public static float4 operator -(float4 a, float4 b) => new float4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w);
         public static float4 operator *(float4 a, float b) => new float4(a.x * b, a.y * b, a.z * b, a.w * b);
         public static implicit operator float4(Vector4 v) => new float4(v.x, v.y, v.z, v.w);
         public static implicit operator Vector4(float4 v) => new Vector4(v.x, v.y, v.z, v.w);
@@ -97,15 +82,11 @@ namespace Unity.Mathematics
         public float4 value;
 
         public quaternion(float x, float y, float z, float w) { value = new float4(x, y, z, w); }
-        public quaternion(float4 value) { this.value = value; }
 
         public static readonly quaternion identity = new quaternion(0f, 0f, 0f, 1f);
 
         public static implicit operator Quaternion(quaternion q) => new Quaternion(q.value.x, q.value.y, q.value.z, q.value.w);
         public static implicit operator quaternion(Quaternion q) => new quaternion(q.x, q.y, q.z, q.w);
-
-        public static quaternion AxisAngle(float3 axis, float angle) => Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis);
-        public static quaternion EulerZXY(float3 xyz) => Quaternion.Euler(xyz.x * Mathf.Rad2Deg, xyz.y * Mathf.Rad2Deg, xyz.z * Mathf.Rad2Deg);
 
         public bool Equals(quaternion o) => value.Equals(o.value);
         public override bool Equals(object o) => o is quaternion q && Equals(q);
@@ -120,9 +101,6 @@ namespace Unity.Mathematics
 
         public float4x4(float4 c0, float4 c1, float4 c2, float4 c3) { this.c0 = c0; this.c1 = c1; this.c2 = c2; this.c3 = c3; }
 
-        public static implicit operator float4x4(Matrix4x4 m) => new float4x4(m.GetColumn(0), m.GetColumn(1), m.GetColumn(2), m.GetColumn(3));
-        public static implicit operator Matrix4x4(float4x4 m) => new Matrix4x4(m.c0, m.c1, m.c2, m.c3);
-
         public bool Equals(float4x4 o) => c0.Equals(o.c0) && c1.Equals(o.c1) && c2.Equals(o.c2) && c3.Equals(o.c3);
         public override bool Equals(object o) => o is float4x4 m && Equals(m);
         public override int GetHashCode() => HashCode.Combine(c0, c1, c2, c3);
@@ -130,29 +108,13 @@ namespace Unity.Mathematics
 
     public static class math
     {
-        public const float TODEGREES = 57.29578f;
-        public const float TORADIANS = 0.017453292f;
 
         public static float dot(float2 a, float2 b) => a.x * b.x + a.y * b.y;
         public static float dot(float3 a, float3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static float dot(float4 a, float4 b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-        public static float3 cross(float3 a, float3 b) => new float3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-
-        public static float lengthsq(float2 v) => dot(v, v);
-        public static float lengthsq(float3 v) => dot(v, v);
-        public static float length(float2 v) => MathF.Sqrt(dot(v, v));
-        public static float length(float3 v) => MathF.Sqrt(dot(v, v));
         public static float3 normalize(float3 v) => v * (1f / MathF.Sqrt(dot(v, v)));
-        public static float4 normalize(float4 v) => v * (1f / MathF.Sqrt(dot(v, v)));
-
-        public static float lerp(float a, float b, float t) => a + (b - a) * t;
-        public static float unlerp(float a, float b, float x) => (x - a) / (b - a);
         public static float3 min(float3 a, float3 b) => new float3(MathF.Min(a.x, b.x), MathF.Min(a.y, b.y), MathF.Min(a.z, b.z));
         public static float3 max(float3 a, float3 b) => new float3(MathF.Max(a.x, b.x), MathF.Max(a.y, b.y), MathF.Max(a.z, b.z));
         public static float clamp(float x, float a, float b) => MathF.Max(a, MathF.Min(b, x));
-        public static float3 clamp(float3 x, float3 a, float3 b) => max(a, min(b, x));
-        public static float saturate(float x) => clamp(x, 0f, 1f);
-
-        public static float4 mul(float4x4 m, float4 v) => m.c0 * v.x + m.c1 * v.y + m.c2 * v.z + m.c3 * v.w;
     }
 }

@@ -4,7 +4,6 @@ using System;
 namespace UnityEngine
 {
     public enum CollisionFlags { None = 0, Sides = 1, CollidedSides = 1, Above = 2, CollidedAbove = 2, Below = 4, CollidedBelow = 4 }
-    public enum PhysicsMaterialCombine { Average = 0, Multiply = 1, Minimum = 2, Maximum = 3 }
 
     public class PhysicsMaterial : Object
     {
@@ -15,7 +14,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
-        public PhysicsMaterial sharedMaterial { get; set; }
 
         public Rigidbody attachedRigidbody => gameObject == null ? null : GetComponentInParent<Rigidbody>();
         public Bounds bounds => BoundsAt(transform.position, transform.rotation);

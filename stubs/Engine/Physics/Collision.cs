@@ -36,7 +36,6 @@ namespace UnityEngine
         public Collider collider { get; }
         public Vector3 relativeVelocity { get; }
         public Vector3 impulse { get; }
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
         public int contactCount => contactList.Length;
         public ContactPoint GetContact(int index) => contactList[index];
     }

@@ -4,8 +4,6 @@ using System;
 namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-    public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
-    public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2, ContinuousSpeculative = 3 }
 
     [Flags]
     public enum RigidbodyConstraints
@@ -26,12 +24,10 @@ namespace UnityEngine
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
         public float mass { get; set; } = 1f;
-        public float linearDamping { get; set; }
         public float angularDamping { get; set; } = 0.05f;
         public float angularDrag { get => angularDamping; set => angularDamping = value; }
         public RigidbodyConstraints constraints { get; set; }
         public Vector3 centerOfMass { get; set; }
-        public Vector3 inertiaTensor { get; set; } = Vector3.one;
         public Vector3 worldCenterOfMass => transform.TransformPoint(centerOfMass);
 
         public bool freezeRotation
@@ -68,8 +64,6 @@ namespace UnityEngine
             angularVelocity += Change(torque, mode, mass);
             sleeping = false;
         }
-
-        public Vector3 GetPointVelocity(Vector3 worldPoint) => linearVelocity + Vector3.Cross(angularVelocity, worldPoint - worldCenterOfMass);
     }
 
     public class Joint : Component

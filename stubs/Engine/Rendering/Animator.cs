@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
     public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
-    public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
 
     public class AnimatorControllerParameter
     {
@@ -56,10 +55,6 @@ namespace UnityEngine
         public float weight { get; internal set; }
     }
 
-    public struct AnimatorTransitionInfo
-    {
-    }
-
     public abstract class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
@@ -70,7 +65,7 @@ namespace UnityEngine
     {
         // Serializable lists, so that Instantiate copies them.
         [Serializable] class Param { public int hash; public string name; public AnimatorControllerParameterType type; public float f; public int i; public bool b; }
-        [Serializable] class LayerState { public int index; public string state; public float time; public float weight = 1f; }
+        [Serializable] class LayerState { public int index; public string state; public float time; }
 
         static readonly Dictionary<int, string> hashNames = new Dictionary<int, string>();
         List<Param> parameterTable = new List<Param>();
@@ -129,7 +124,6 @@ namespace UnityEngine
         public float GetFloat(int id) => Find(id)?.f ?? 0f;
         public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
         public void SetInteger(int id, int value) => Get(id, AnimatorControllerParameterType.Int).i = value;
-        public int GetInteger(int id) => Find(id)?.i ?? 0;
         public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
         public void SetBool(int id, bool value) => Get(id, AnimatorControllerParameterType.Bool).b = value;
         public bool GetBool(string name) => GetBool(StringToHash(name));
@@ -137,7 +131,6 @@ namespace UnityEngine
         // Nothing consumes a trigger here (there is no state graph), so it stays set until reset.
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void SetTrigger(int id) => Get(id, AnimatorControllerParameterType.Trigger).b = true;
-        public void ResetTrigger(int id) { var p = Find(id); if (p != null) p.b = false; }
 
         LayerState Layer(int layer)
         {
@@ -155,9 +148,6 @@ namespace UnityEngine
             s.state = stateName;
             s.time = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
         }
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(NameOf(stateNameHash), layer, normalizedTime);
-        public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = float.NegativeInfinity)
-            => Play(stateName, layer, float.IsNegativeInfinity(fixedTime) ? fixedTime : fixedTime / LengthOf(stateName));
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
@@ -210,7 +200,6 @@ namespace UnityEngine
         public WrapMode wrapMode { get; set; }
         public AnimationState this[string name] => states.FirstOrDefault(s => s.name == name);
         public IEnumerator GetEnumerator() => states.ToList().GetEnumerator();
-        public void AddClip(AnimationClip clip, string newName) => states.Add(new AnimationState { name = newName, clip = clip, wrapMode = wrapMode });
         public bool Play() => defaultClip != null && Play(defaultClip.name);
         public bool Play(string animation)
         {
@@ -238,6 +227,4 @@ namespace UnityEngine
             }
         }
     }
-
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine.Rendering
         public Texture texture { get; }
         public RenderTargetIdentifier(BuiltinRenderTextureType type) : this() { this.type = type; }
         public RenderTargetIdentifier(int nameID) : this() { type = BuiltinRenderTextureType.PropertyName; this.nameID = nameID; }
-        public RenderTargetIdentifier(string name) : this(Shader.PropertyToID(name)) { }
         public RenderTargetIdentifier(Texture tex) : this() { type = BuiltinRenderTextureType.RenderTexture; texture = tex; }
         public static implicit operator RenderTargetIdentifier(RenderTexture tex) => new RenderTargetIdentifier(tex);
         public static bool operator ==(RenderTargetIdentifier a, RenderTargetIdentifier b) => a.type == b.type && a.nameID == b.nameID && ReferenceEquals(a.texture, b.texture);

@@ -22,8 +22,6 @@ namespace UnityEngine
     public class GUIContent
     {
         public string text { get; set; } = "";
-        public Texture image { get; set; }
-        public string tooltip { get; set; } = "";
         public GUIContent() { }
         public GUIContent(string text) { this.text = text ?? ""; }
     }
@@ -41,8 +39,6 @@ namespace UnityEngine
         public TextAnchor alignment { get; set; }
         public FontStyle fontStyle { get; set; }
         public int fontSize { get; set; }
-        public bool wordWrap { get; set; }
-        public bool richText { get; set; } = true;
         public GUIStyleState normal { get; set; } = new GUIStyleState();
 
         // No font is loaded; the size is estimated from the character count at the style's font size (13 by default).

@@ -89,15 +89,6 @@ namespace UnityEngine
         public int GetPropertyCount() => properties.Count;
         public string GetPropertyName(int propertyIndex) => properties[propertyIndex].name;
         public ShaderPropertyType GetPropertyType(int propertyIndex) => properties[propertyIndex].type;
-
-        public static void SetGlobalFloat(string name, float value) => globals.SetFloat(name, value);
-        public static void SetGlobalFloat(int nameID, float value) => globals.SetFloat(NameOf(nameID), value);
-        public static void SetGlobalColor(string name, Color value) => globals.SetColor(name, value);
-        public static void SetGlobalColor(int nameID, Color value) => globals.SetColor(NameOf(nameID), value);
-        public static void SetGlobalVector(string name, Vector4 value) => globals.SetVector(name, value);
-        public static void SetGlobalVector(int nameID, Vector4 value) => globals.SetVector(NameOf(nameID), value);
-        public static void SetGlobalMatrix(string name, Matrix4x4 value) => globals.matrices[name] = value;
-        public static void SetGlobalMatrix(int nameID, Matrix4x4 value) => globals.matrices[NameOf(nameID)] = value;
     }
 
     public class Material : Object, ICloneFixup
@@ -150,23 +141,16 @@ namespace UnityEngine
         public Vector4 GetVector(string name) => store.GetVector(name);
         public void SetTexture(string name, Texture value) { store.textures[name] = value; Declare(name, ShaderPropertyType.Texture); }
         public Texture GetTexture(string name) => store.GetTexture(name);
-        public void SetMatrix(string name, Matrix4x4 value) => store.matrices[name] = value;
-        public Matrix4x4 GetMatrix(string name) => store.GetMatrix(name);
-        public void SetTextureOffset(string name, Vector2 value) => store.offsets[name] = value;
-        public Vector2 GetTextureOffset(string name) => store.offsets.TryGetValue(name, out var v) ? v : Vector2.zero;
         public void SetTextureScale(string name, Vector2 value) => store.scales[name] = value;
         public Vector2 GetTextureScale(string name) => store.scales.TryGetValue(name, out var v) ? v : Vector2.one;
 
         public void EnableKeyword(string keyword) => keywords.Add(keyword);
-        public void DisableKeyword(string keyword) => keywords.Remove(keyword);
     }
 
     public sealed class MaterialPropertyBlock
     {
         internal PropertyStore store = new PropertyStore();
         static string N(int id) => Shader.NameOf(id);
-
-        public bool isEmpty => store.IsEmpty;
         public void Clear() => store.Clear();
         public void SetFloat(string name, float value) => store.SetFloat(name, value);
         public void SetFloat(int nameID, float value) => store.SetFloat(N(nameID), value);

@@ -53,14 +53,12 @@ namespace UnityEngine
             subMeshes = new List<int[]> { new int[0] };
             bounds = new Bounds(Vector3.zero, Vector3.zero);
         }
-        public void SetTriangles(int[] tris, int submesh) => SetTriangles(tris, submesh, true);
         public void SetTriangles(int[] tris, int submesh, bool calculateBounds)
         {
             if (submesh >= subMeshes.Count) subMeshCount = submesh + 1;
             subMeshes[submesh] = (int[])tris.Clone();
             if (calculateBounds) RecalculateBounds();
         }
-        public int[] GetTriangles(int submesh) => (int[])subMeshes[submesh].Clone();
 
         public void RecalculateBounds()
         {

@@ -12,19 +12,16 @@ namespace UnityEngine
         public struct MinMaxCurve
         {
             public ParticleSystemCurveMode mode { get; set; }
-            public float constant { get => constantMax; set => constantMax = value; }
             public float constantMin { get; set; }
             public float constantMax { get; set; }
             public AnimationCurve curve { get; set; }
             public float curveMultiplier { get; set; }
             public MinMaxCurve(float constant) : this() { constantMax = constant; }
-            public float Evaluate(float time, float lerpFactor) => mode == ParticleSystemCurveMode.TwoConstants ? Mathf.Lerp(constantMin, constantMax, lerpFactor) : mode == ParticleSystemCurveMode.Curve && curve != null ? curve.Evaluate(time) * curveMultiplier : constantMax;
             public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }
 
         public struct MinMaxGradient
         {
-            public Color colorMin { get; set; }
             public Color colorMax { get; set; }
             public MinMaxGradient(Color color) : this() { colorMax = color; }
             public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
@@ -33,12 +30,8 @@ namespace UnityEngine
         [System.Serializable]
         internal class Settings
         {
-            public float duration = 5f, simulationSpeed = 1f, gravityModifier;
-            public bool loop = true, playOnAwake = true, emissionEnabled = true;
-            public int maxParticles = 1000;
-            public MinMaxCurve startLifetime = 5f, startSpeed = 5f, startSize = 1f, startDelay = 0f, startRotation = 0f, rateOverTime = 10f, rateOverDistance = 0f;
-            public MinMaxGradient startColor = new Color(1f, 1f, 1f, 1f);
-            public ParticleSystemSimulationSpace simulationSpace;
+            public float duration = 5f, simulationSpeed = 1f;
+            public bool loop = true, emissionEnabled = true;
         }
         internal Settings settings = new Settings();
         bool playing, paused;
@@ -52,7 +45,6 @@ namespace UnityEngine
 
         public void Play() => Play(true);
         public void Play(bool withChildren) { foreach (var p in WithChildren(withChildren)) { p.playing = true; p.paused = false; } }
-        public void Pause(bool withChildren) { foreach (var p in WithChildren(withChildren)) if (p.playing) p.paused = true; }
         public void Stop() => Stop(true);
         public void Stop(bool withChildren) => Stop(withChildren, ParticleSystemStopBehavior.StopEmitting);
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
@@ -64,8 +56,6 @@ namespace UnityEngine
                 if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) p.count = 0;
             }
         }
-        public void Clear(bool withChildren) { foreach (var p in WithChildren(withChildren)) p.count = 0; }
-        public bool IsAlive(bool withChildren) => WithChildren(withChildren).Any(p => p.playing || p.count > 0);
         public void Simulate(float t, bool withChildren, bool restart) => Simulate(t, withChildren, restart, true);
         public void Simulate(float t, bool withChildren, bool restart, bool fixedTimeStep)
         {

@@ -39,7 +39,6 @@ namespace UnityEngine.Rendering.PostProcessing
     [Serializable]
     public class PostProcessEffectSettings : ScriptableObject
     {
-        public BoolParameter enabled = new BoolParameter { value = false, overrideState = true };
     }
 
     public abstract class PostProcessEffectRenderer

@@ -84,8 +84,6 @@ namespace UnityEngine
     {
     }
 
-    public enum SkinQuality { Auto = 0, Bone1 = 1, Bone2 = 2, Bone4 = 4 }
-
     public class SkinnedMeshRenderer : Renderer
     {
         float[] weights = new float[0];
@@ -105,8 +103,6 @@ namespace UnityEngine
     {
         public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
     }
-
-    public enum LineAlignment { View = 0, TransformZ = 1 }
 
     public sealed class LineRenderer : Renderer
     {
@@ -150,6 +146,5 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
     public enum IndexFormat { UInt16 = 0, UInt32 = 1 }
 }

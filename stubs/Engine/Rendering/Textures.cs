@@ -10,7 +10,6 @@ namespace UnityEngine
     public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, R16 = 9, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14, RHalf = 15, RGHalf = 16, RGBAHalf = 17, RFloat = 18, RGFloat = 19, RGBAFloat = 20, R8 = 63 }
     public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Shadowmap = 3, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7, ARGB2101010 = 8, DefaultHDR = 9, ARGB64 = 10, ARGBFloat = 11, RGFloat = 12, RGHalf = 13, RFloat = 14, RHalf = 15, R8 = 16, ARGBInt = 17, RGInt = 18, RInt = 19 }
-    public enum RenderTextureReadWrite { Default = 0, Linear = 1, sRGB = 2 }
     public enum SpriteMeshType { FullRect = 0, Tight = 1 }
 
     public class Texture : Object
@@ -40,7 +39,6 @@ namespace UnityEngine
         void ICloneFixup.AfterClone() { pixels = (Color[])pixels.Clone(); }
 
         public TextureFormat format { get; private set; }
-        public static Texture2D whiteTexture => white ??= Solid(new Color(1f, 1f, 1f, 1f), "white");
         public static Texture2D blackTexture => black ??= Solid(new Color(0f, 0f, 0f, 1f), "black");
         static Texture2D Solid(Color c, string n) { var t = new Texture2D(4, 4) { name = n }; for (int i = 0; i < 16; i++) t.pixels[i] = c; return t; }
 
@@ -150,10 +148,6 @@ namespace UnityEngine
 
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { w = width; h = height; this.depth = depth; this.format = format; }
-        public RenderTexture(RenderTextureDescriptor desc) : this(desc.width, desc.height, desc.depthBufferBits, desc.colorFormat)
-        {
-            antiAliasing = desc.msaaSamples; enableRandomWrite = desc.enableRandomWrite; volumeDepth = desc.volumeDepth;
-        }
 
         public static RenderTexture active { get; set; }
         public int depth { get; set; }
@@ -161,11 +155,6 @@ namespace UnityEngine
         public int antiAliasing { get; set; } = 1;
         public bool enableRandomWrite { get; set; }
         public int volumeDepth { get; set; } = 1;
-        public RenderTextureDescriptor descriptor
-        {
-            get => new RenderTextureDescriptor(w, h, format, depth) { msaaSamples = antiAliasing, enableRandomWrite = enableRandomWrite, volumeDepth = volumeDepth, graphicsFormat = graphicsFormat };
-            set { w = value.width; h = value.height; format = value.colorFormat; depth = value.depthBufferBits; antiAliasing = value.msaaSamples; enableRandomWrite = value.enableRandomWrite; volumeDepth = value.volumeDepth; }
-        }
 
         public bool Create() { created = true; return true; }
         public void Release() { created = false; }

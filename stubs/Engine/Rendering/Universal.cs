@@ -21,8 +21,6 @@ namespace UnityEngine.Rendering.Universal
         AfterRendering = 1000,
     }
 
-    public enum CameraRenderType { Base = 0, Overlay = 1 }
-
     public sealed class UniversalAdditionalCameraData : MonoBehaviour
     {
         public bool renderPostProcessing { get; set; }
@@ -55,11 +53,8 @@ namespace UnityEngine.Rendering.Universal
             => cmd.Blit(source, destination, material, passIndex);
     }
 
-    [Flags] public enum ScriptableRenderPassInput { None = 0, Depth = 1, Normal = 2, Color = 4, Motion = 8 }
-
     public abstract class ScriptableRendererFeature : ScriptableObject, IDisposable
     {
-        public bool isActive { get; private set; } = true;
         public abstract void Create();
         public abstract void AddRenderPasses(ScriptableRenderer renderer, ref RenderingData renderingData);
         protected virtual void Dispose(bool disposing) { }

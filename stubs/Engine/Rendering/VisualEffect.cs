@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine.VFX
 {
-    public class VisualEffectAsset : Object { }
 
     public class VisualEffect : Behaviour
     {

@@ -161,7 +161,6 @@ namespace UnityEngine.Rendering
             isDirty = true;
             return c;
         }
-        public void Remove(Type type) { components.RemoveAll(c => c.GetType() == type); isDirty = true; }
         public bool Has(Type type) => components.Any(c => c.GetType() == type);
         public bool TryGet<T>(out T component) where T : VolumeComponent => TryGet(typeof(T), out component);
         public bool TryGet<T>(Type type, out T component) where T : VolumeComponent

@@ -16,7 +16,6 @@ namespace TMPro
             public OptionData() { }
             public OptionData(string text) { this.text = text; }
             public string text { get; set; }
-            public Sprite image { get; set; }
         }
 
         [Serializable] public class DropdownEvent : UnityEvent<int> { }

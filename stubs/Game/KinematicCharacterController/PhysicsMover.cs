@@ -34,12 +34,6 @@ namespace KinematicCharacterController
         void OnEnable() => KinematicCharacterSystem.RegisterPhysicsMover(this);
         void OnDisable() => KinematicCharacterSystem.UnregisterPhysicsMover(this);
 
-        public void SetPosition(Vector3 position)
-        {
-            transform.position = position;
-            TransientPosition = InitialSimulationPosition = position;
-        }
-
         public void SetRotation(Quaternion rotation)
         {
             transform.rotation = rotation;

@@ -94,6 +94,5 @@ namespace UnityEngine.AddressableAssets
                 return (true, list, null);
             });
         public static void Release<TObject>(AsyncOperationHandle<TObject> handle) { if (handle.op != null) handle.op.Released = true; }
-        public static bool ReleaseInstance(GameObject instance) { if (instance == null) return false; Object.Destroy(instance); return true; }
     }
 }

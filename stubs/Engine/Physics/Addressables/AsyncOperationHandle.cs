@@ -62,8 +62,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
     {
         internal readonly AddressableOperation op;
         internal AsyncOperationHandle(AddressableOperation op) { this.op = op; }
-        public object Result => op?.Result;
-        public bool IsDone => op != null && op.IsDone;
     }
 
     public struct AsyncOperationHandle<TObject>
@@ -73,7 +71,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 
         public AsyncOperationStatus Status => op?.Status ?? AsyncOperationStatus.None;
         public TObject Result => op?.Result is TObject t ? t : default;
-        public bool IsDone => op != null && op.IsDone;
 
         public Task<TObject> Task
         {

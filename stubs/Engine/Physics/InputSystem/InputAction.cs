@@ -15,8 +15,6 @@ namespace UnityEngine.InputSystem
             readonly InputAction owner;
             readonly InputActionPhase contextPhase;
             internal CallbackContext(InputAction action, InputActionPhase phase) { owner = action; contextPhase = phase; }
-            public double time => Time.realtimeSinceStartupAsDouble;
-            public double startTime => owner?.startTime ?? 0;
             public override string ToString() => $"{owner?.name} {contextPhase}";
         }
 
@@ -76,7 +74,6 @@ namespace UnityEngine.InputSystem
         public bool IsPressed() => enabled && pressed;
         public bool WasPressedThisFrame() => enabled && pressFrame == Time.frameCount;
         public bool WasReleasedThisFrame() => enabled && releaseFrame == Time.frameCount;
-        public bool WasPerformedThisFrame() => enabled && performFrame == Time.frameCount;
 
         // Stand-in only: set the action's value (float, bool, Vector2, ...), optionally from a control of a device.
         // A change made between frames N and N+1 (or during frame N) is seen by WasPressedThisFrame and the

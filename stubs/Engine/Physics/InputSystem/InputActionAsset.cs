@@ -108,7 +108,6 @@ namespace UnityEngine.InputSystem
         public InputActionAsset asset { get; internal set; }
         public ReadOnlyArray<InputAction> actions => new ReadOnlyArray<InputAction>(actionList.ToArray());
         public IEnumerable<InputBinding> bindings => actionList.SelectMany(a => a.bindingList);
-        public bool enabled => actionList.Any(a => a.enabled);
         public InputBinding? bindingMask { get; set; }
         public ReadOnlyArray<InputDevice>? devices { get; set; }
         public ReadOnlyArray<InputControlScheme> controlSchemes => asset != null ? asset.controlSchemes : new ReadOnlyArray<InputControlScheme>(null);
@@ -158,49 +157,6 @@ namespace UnityEngine.InputSystem
         public InputBinding? bindingMask { get; set; }
         public ReadOnlyArray<InputDevice>? devices { get; set; }
 
-        public void LoadFromJson(string json)
-        {
-            mapList.Clear();
-            schemeList.Clear();
-            using var doc = JsonDocument.Parse(json, new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip });
-            var root = doc.RootElement;
-            name = Str(root, "name") ?? "";
-            if (root.TryGetProperty("maps", out var maps))
-                foreach (var m in maps.EnumerateArray())
-                {
-                    var map = new InputActionMap(Str(m, "name")) { asset = this };
-                    if (Guid.TryParse(Str(m, "id"), out var mapId)) map.id = mapId;
-                    if (m.TryGetProperty("actions", out var actions))
-                        foreach (var a in actions.EnumerateArray())
-                        {
-                            Enum.TryParse(Str(a, "type") ?? "Value", true, out InputActionType type);
-                            var action = map.AddAction(Str(a, "name"), type, null, Str(a, "interactions"), Str(a, "processors"), Str(a, "expectedControlType"));
-                            if (Guid.TryParse(Str(a, "id"), out var actionId)) action.id = actionId;
-                        }
-                    if (m.TryGetProperty("bindings", out var bindings))
-                        foreach (var b in bindings.EnumerateArray())
-                        {
-                            var binding = new InputBinding(Str(b, "path"), Str(b, "action"), Str(b, "groups"), Str(b, "processors"), Str(b, "interactions"), Str(b, "name"))
-                            {
-                                isComposite = Bool(b, "isComposite"),
-                                isPartOfComposite = Bool(b, "isPartOfComposite"),
-                            };
-                            if (Guid.TryParse(Str(b, "id"), out var bindingId)) binding.id = bindingId;
-                            map.FindAction(binding.action ?? "")?.bindingList.Add(binding);
-                        }
-                    mapList.Add(map);
-                }
-            if (root.TryGetProperty("controlSchemes", out var schemes))
-                foreach (var s in schemes.EnumerateArray())
-                {
-                    var devices = new List<InputControlScheme.DeviceRequirement>();
-                    if (s.TryGetProperty("devices", out var devs))
-                        foreach (var d in devs.EnumerateArray())
-                            devices.Add(new InputControlScheme.DeviceRequirement { controlPath = Str(d, "devicePath"), isOptional = Bool(d, "isOptional"), isOR = Bool(d, "isOR") });
-                    schemeList.Add(new InputControlScheme(Str(s, "name"), devices, Str(s, "bindingGroup")));
-                }
-        }
-
         static string Str(JsonElement e, string property) => e.TryGetProperty(property, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : null;
         static bool Bool(JsonElement e, string property) => e.TryGetProperty(property, out var v) && v.ValueKind == JsonValueKind.True;
 
@@ -234,8 +190,6 @@ namespace UnityEngine.InputSystem
             action = null;
             return -1;
         }
-
-        public int FindControlSchemeIndex(string name) => schemeList.FindIndex(s => string.Equals(s.name, name, StringComparison.OrdinalIgnoreCase));
 
         public bool Contains(InputAction action) => mapList.Any(m => m.Contains(action));
         public void Enable() { foreach (var m in mapList) m.Enable(); }

@@ -6,8 +6,6 @@ using Unity.Mathematics;
 
 namespace UnityEngine.Splines
 {
-    public enum TangentMode { AutoSmooth = 0, Linear = 1, Mirrored = 2, Continuous = 3, Broken = 4 }
-    public enum PathIndexUnit { Distance = 0, Normalized = 1, Knot = 2 }
 
     [Serializable]
     public struct BezierKnot

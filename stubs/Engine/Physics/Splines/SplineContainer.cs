@@ -26,7 +26,6 @@ namespace UnityEngine.Splines
 
         public float3 EvaluateTangent(float t) => EvaluateTangent(Spline, t);
         public float3 EvaluateTangent<T>(T spline, float t) where T : ISpline => transform.TransformVector(SplineUtility.LocalTangent(spline, t));
-        public float3 EvaluateUpVector<T>(T spline, float t) where T : ISpline => transform.TransformVector(SplineUtility.LocalUp(spline, t));
 
         public bool Evaluate(float t, out float3 position, out float3 tangent, out float3 upVector) => Evaluate(Spline, t, out position, out tangent, out upVector);
         public bool Evaluate<T>(T spline, float t, out float3 position, out float3 tangent, out float3 upVector) where T : ISpline

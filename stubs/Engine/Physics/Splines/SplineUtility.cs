@@ -32,20 +32,6 @@ namespace UnityEngine.Splines
             return curves - 1;
         }
 
-        public static float CurveToSplineT<T>(this T spline, float curve) where T : ISpline
-        {
-            int curves = spline.CurveCount();
-            if (curves == 0 || curve <= 0f) return 0f;
-            if (curve >= curves) return 1f;
-            int index = (int)curve;
-            float frac = curve - index;
-            float before = 0f;
-            for (int i = 0; i < index; i++) before += spline.GetCurveLength(i);
-            float within = CurveDistance(spline.GetCurve(index), frac);
-            float total = spline.GetLength();
-            return total > 0f ? (before + within) / total : 0f;
-        }
-
         static float CurveDistance(BezierCurve curve, float t)
         {
             float d = 0f;
