@@ -27,8 +27,6 @@ namespace UnityEngine
         public float angularDamping { get; set; } = 0.05f;
         public float angularDrag { get => angularDamping; set => angularDamping = value; }
         public RigidbodyConstraints constraints { get; set; }
-        public Vector3 centerOfMass { get; set; }
-        public Vector3 worldCenterOfMass => transform.TransformPoint(centerOfMass);
 
         public bool freezeRotation
         {

@@ -197,7 +197,6 @@ namespace UnityEngine
         AnimationClip defaultClip;
 
         public Animation() { FrameTicker.Register(this); }
-        public WrapMode wrapMode { get; set; }
         public AnimationState this[string name] => states.FirstOrDefault(s => s.name == name);
         public IEnumerator GetEnumerator() => states.ToList().GetEnumerator();
         public bool Play() => defaultClip != null && Play(defaultClip.name);

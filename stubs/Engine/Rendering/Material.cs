@@ -29,7 +29,6 @@ namespace UnityEngine
         }
 
         public bool Has(string n) => floats.ContainsKey(n) || ints.ContainsKey(n) || colors.ContainsKey(n) || vectors.ContainsKey(n) || textures.ContainsKey(n) || matrices.ContainsKey(n);
-        public bool IsEmpty => !(floats.Count > 0 || ints.Count > 0 || colors.Count > 0 || vectors.Count > 0 || textures.Count > 0 || matrices.Count > 0);
         public void Clear() { floats.Clear(); ints.Clear(); colors.Clear(); vectors.Clear(); textures.Clear(); matrices.Clear(); offsets.Clear(); scales.Clear(); }
 
         // Unity keeps floats and ints in one slot, and colours and vectors in one slot.
@@ -42,7 +41,6 @@ namespace UnityEngine
         public void SetColor(string n, Color c) { vectors.Remove(n); colors[n] = c; }
         public void SetVector(string n, Vector4 v) { colors.Remove(n); vectors[n] = v; }
         public Texture GetTexture(string n) => textures.TryGetValue(n, out var t) ? t : null;
-        public Matrix4x4 GetMatrix(string n) => matrices.TryGetValue(n, out var m) ? m : Matrix4x4.identity;
 
         public void CopyInto(PropertyStore target)
         {
@@ -60,7 +58,6 @@ namespace UnityEngine
         static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
         static readonly List<string> idNames = new List<string>();
         static readonly Dictionary<string, Shader> byName = new Dictionary<string, Shader>();
-        internal static readonly PropertyStore globals = new PropertyStore();
         static readonly HashSet<string> globalKeywords = new HashSet<string>();
         internal readonly List<(string name, ShaderPropertyType type)> properties = new List<(string, ShaderPropertyType)>();
 

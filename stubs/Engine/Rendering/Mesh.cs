@@ -33,11 +33,6 @@ namespace UnityEngine
 
         public IndexFormat indexFormat { get; set; }
         public Bounds bounds { get; set; }
-        public int subMeshCount
-        {
-            get => subMeshes.Count;
-            set { while (subMeshes.Count > value) subMeshes.RemoveAt(subMeshes.Count - 1); while (subMeshes.Count < value) subMeshes.Add(new int[0]); }
-        }
         public Vector3[] vertices { get => (Vector3[])verts.Clone(); set => verts = (Vector3[])value.Clone(); }
         public Vector2[] uv { get => (Vector2[])uv0.Clone(); set => uv0 = (Vector2[])value.Clone(); }
         public int[] triangles
@@ -52,12 +47,6 @@ namespace UnityEngine
             verts = new Vector3[0]; norms = new Vector3[0]; tans = new Vector4[0]; uv0 = new Vector2[0]; uv1 = new Vector2[0]; cols = new Color[0];
             subMeshes = new List<int[]> { new int[0] };
             bounds = new Bounds(Vector3.zero, Vector3.zero);
-        }
-        public void SetTriangles(int[] tris, int submesh, bool calculateBounds)
-        {
-            if (submesh >= subMeshes.Count) subMeshCount = submesh + 1;
-            subMeshes[submesh] = (int[])tris.Clone();
-            if (calculateBounds) RecalculateBounds();
         }
 
         public void RecalculateBounds()

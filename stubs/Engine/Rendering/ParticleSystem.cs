@@ -4,27 +4,19 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
-    public enum ParticleSystemSimulationSpace { Local = 0, World = 1, Custom = 2 }
-    public enum ParticleSystemCurveMode { Constant = 0, Curve = 1, TwoCurves = 2, TwoConstants = 3 }
 
     public sealed class ParticleSystem : Component
     {
         public struct MinMaxCurve
         {
-            public ParticleSystemCurveMode mode { get; set; }
-            public float constantMin { get; set; }
             public float constantMax { get; set; }
-            public AnimationCurve curve { get; set; }
-            public float curveMultiplier { get; set; }
             public MinMaxCurve(float constant) : this() { constantMax = constant; }
-            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }
 
         public struct MinMaxGradient
         {
             public Color colorMax { get; set; }
             public MinMaxGradient(Color color) : this() { colorMax = color; }
-            public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
         }
 
         [System.Serializable]

@@ -132,8 +132,6 @@ namespace UnityEngine
         public int volumeDepth { get; set; }
         public int depthBufferBits { get; set; }
         public RenderTextureFormat colorFormat { get; set; }
-        public GraphicsFormat graphicsFormat { get; set; }
-        public bool enableRandomWrite { get; set; }
         public bool autoGenerateMips { get; set; }
         public RenderTextureDescriptor(int width, int height, RenderTextureFormat colorFormat, int depthBufferBits) : this()
         {
@@ -154,7 +152,6 @@ namespace UnityEngine
         public RenderTextureFormat format { get; set; }
         public int antiAliasing { get; set; } = 1;
         public bool enableRandomWrite { get; set; }
-        public int volumeDepth { get; set; } = 1;
 
         public bool Create() { created = true; return true; }
         public void Release() { created = false; }

@@ -63,9 +63,6 @@ namespace UnityEngine.InputSystem
     {
         public struct DeviceRequirement
         {
-            public string controlPath { get; set; }
-            public bool isOptional { get; set; }
-            public bool isOR { get; set; }
         }
 
         public InputControlScheme(string name, IEnumerable<DeviceRequirement> devices = null, string bindingGroup = null)
