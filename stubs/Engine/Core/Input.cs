@@ -36,23 +36,5 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out var v) ? v : 0f;
         public static float GetAxisRaw(string axisName) => GetAxis(axisName);
-
-        static KeyCode KeyFromName(string name)
-        {
-            name = name.Trim().ToLowerInvariant();
-            switch (name)
-            {
-                case "space": return KeyCode.Space;
-                case "return": case "enter": return KeyCode.Return;
-                case "escape": return KeyCode.Escape;
-                case "left shift": return KeyCode.LeftShift;
-                case "up": return KeyCode.UpArrow;
-                case "down": return KeyCode.DownArrow;
-                case "left": return KeyCode.LeftArrow;
-                case "right": return KeyCode.RightArrow;
-            }
-            if (name.Length == 1) return (KeyCode)name[0];
-            return System.Enum.GetValues(typeof(KeyCode)).Cast<KeyCode>().FirstOrDefault(k => k.ToString().ToLowerInvariant() == name);
-        }
     }
 }

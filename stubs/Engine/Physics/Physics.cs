@@ -24,11 +24,6 @@ namespace UnityEngine
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
         public static bool queriesHitTriggers { get; set; } = true;
 
-        // Ignore rules are kept so they can be read back; the queries, like Unity's, do not use them.
-        static readonly HashSet<(int, int)> ignoredPairs = new HashSet<(int, int)>();
-        static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
-        static (int, int) Key(int a, int b) => a < b ? (a, b) : (b, a);
-
         // ---- shared machinery ----
 
         static List<Collider> Candidates(int layerMask, QueryTriggerInteraction q)
@@ -194,11 +189,6 @@ namespace UnityEngine
             => Sweep(CapsulePoints(point1, point2), Vector3.one * radius, direction, maxDistance, layerMask, q);
         public static RaycastHit[] CapsuleCastAll(Vector3 point1, Vector3 point2, float radius, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
             => CapsuleHits(point1, point2, radius, direction, maxDistance, layerMask, queryTriggerInteraction).ToArray();
-
-        // ---- BoxCast ----
-
-        static List<RaycastHit> BoxHits(Vector3 center, Vector3 halfExtents, Vector3 direction, Quaternion orientation, float maxDistance, int layerMask, QueryTriggerInteraction q)
-            => Sweep(new[] { center }, RotatedHalfExtents(halfExtents, orientation), direction, maxDistance, layerMask, q);
 
         // ---- Overlaps ----
 

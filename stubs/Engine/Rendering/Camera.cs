@@ -3,7 +3,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-
     public sealed class Camera : Behaviour
     {
         Matrix4x4? customProjection, customWorldToCamera;

@@ -9,7 +9,6 @@ namespace UnityEngine
         readonly List<string> kernels = new List<string>();
         internal readonly PropertyStore store = new PropertyStore();
         readonly Dictionary<(int, string), Texture> kernelTextures = new Dictionary<(int, string), Texture>();
-        readonly Dictionary<(int, string), ComputeBuffer> kernelBuffers = new Dictionary<(int, string), ComputeBuffer>();
 
         public int FindKernel(string name)
         {

@@ -22,7 +22,6 @@ namespace UnityEngine
     public static class QualitySettings
     {
         public static int vSyncCount { get; set; } = 1;
-        static int level;
     }
 
     public static class Graphics

@@ -58,7 +58,6 @@ namespace UnityEngine
         static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
         static readonly List<string> idNames = new List<string>();
         static readonly Dictionary<string, Shader> byName = new Dictionary<string, Shader>();
-        static readonly HashSet<string> globalKeywords = new HashSet<string>();
         internal readonly List<(string name, ShaderPropertyType type)> properties = new List<(string, ShaderPropertyType)>();
 
         Shader(string shaderName) { name = shaderName; }

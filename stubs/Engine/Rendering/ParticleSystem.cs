@@ -65,7 +65,6 @@ namespace UnityEngine
         {
             readonly ParticleSystem system;
             internal MainModule(ParticleSystem s) { system = s; }
-            Settings S => system.settings;
         }
 
         public struct EmissionModule

@@ -80,8 +80,8 @@ namespace UnityEngine.Rendering.PostProcessing
 
     public static class RuntimeUtilities
     {
-        static Texture2D black, white;
-        static Texture3D white3D, black3D;
+        static Texture2D black;
+        static Texture3D white3D;
         public static Texture2D blackTexture => black ??= Texture2D.blackTexture;
         public static Texture3D whiteTexture3D => white3D ??= Solid3D(new Color(1f, 1f, 1f, 1f), "White Texture 3D");
         static Texture3D Solid3D(Color c, string n)

@@ -26,7 +26,7 @@ namespace UnityEngine
     public sealed class Texture2D : Texture, ICloneFixup
     {
         Color[] pixels;
-        static Texture2D white, black;
+        static Texture2D black;
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)

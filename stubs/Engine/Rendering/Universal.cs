@@ -28,7 +28,6 @@ namespace UnityEngine.Rendering.Universal
 
     public abstract class ScriptableRenderer
     {
-        readonly List<ScriptableRenderPass> queue = new List<ScriptableRenderPass>();
         public RenderTargetIdentifier cameraColorTarget { get; } = new RenderTargetIdentifier(BuiltinRenderTextureType.CameraTarget);
     }
 

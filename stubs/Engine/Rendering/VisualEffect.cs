@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine.VFX
 {
-
     public class VisualEffect : Behaviour
     {
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
@@ -18,9 +17,6 @@ namespace UnityEngine.VFX
             if (eventName == "OnPlay") isPlaying = true;
             else if (eventName == "OnStop") isPlaying = false;
         }
-
-        T Get<T>(string name) => values.TryGetValue(name, out var v) && v is T t ? t : default;
-        bool Has<T>(string name) => values.TryGetValue(name, out var v) && v is T;
         public void SetVector3(string name, Vector3 v) => values[name] = v;
     }
 }

@@ -35,7 +35,6 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
-        float m_FillAmount = 1f;
 
         public Sprite sprite { get; set; }
         public Type type { get; set; } = Type.Simple;

@@ -5,7 +5,6 @@ namespace DG.Tweening
 {
     public static class TweenExtensions
     {
-
         public static void Restart(this Tween t, bool includeDelay = true, float changeDelayTo = -1f) =>
             t.Restart(includeDelay, changeDelayTo);
 

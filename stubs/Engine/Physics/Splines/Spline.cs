@@ -6,7 +6,6 @@ using Unity.Mathematics;
 
 namespace UnityEngine.Splines
 {
-
     [Serializable]
     public struct BezierKnot
     {

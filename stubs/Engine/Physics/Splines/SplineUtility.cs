@@ -32,20 +32,6 @@ namespace UnityEngine.Splines
             return curves - 1;
         }
 
-        static float CurveDistance(BezierCurve curve, float t)
-        {
-            float d = 0f;
-            Vector3 prev = curve.Position(0f);
-            int steps = Math.Max(1, (int)Math.Ceiling(t * Spline.LutSegments));
-            for (int s = 1; s <= steps; s++)
-            {
-                Vector3 p = curve.Position(t * s / steps);
-                d += (p - prev).magnitude;
-                prev = p;
-            }
-            return d;
-        }
-
         static Vector3 Up(quaternion q) => (Quaternion)q * Vector3.up;
 
         internal static Vector3 LocalPosition<T>(T spline, float t) where T : ISpline
