@@ -114,6 +114,7 @@ namespace UnityEngine
                     pendingDestroys.Remove(d);
                     d.obj.DestroyNow();
                 }
+            Lifecycle.all.RemoveAll(m => m.destroyed);
         }
 
         // Destroys every object and clears the loop's state (used between tests).
