@@ -86,6 +86,9 @@ public class SaveTests : GameTest
         AssertNear(new Vector3(0f, 0f, -40f), FirstScene.Player.transform.position);
         Assert.Equal(new Vector3(300f, -20f, 150f), respawnPoint.position);
         Assert.True(Worlds.Loaded("Hospital_Gameplay"));
+        // The wake-up sequence: the eyelids open and the player stays still until it ends.
+        Assert.True(Object.FindObjectOfType<EyelidsReferenceScript>().GetComponent<Animator>().GetBool("wakeUp"));
+        Assert.False(PlayerData.instace.canMove);
 
         EngineLoop.Run(3.5f);
         Assert.True(AchievementsManager.HasAchievement(Achievements.All_Achievements.What_a_Curious_Feeling));
