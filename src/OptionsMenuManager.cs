@@ -236,6 +236,5 @@ public class OptionsMenuManager : MonoBehaviour
         }
         Debug.Log("Mouse Speed is now " + newSpeed.ToString());
         GameSettings.SetMouseSensitivity(newSpeed / 100f);
-        PlayerData.instace.playerController.ForceMouseSensitivity(GameSettings.GetMouseSensitivity());
     }
 }

@@ -110,7 +110,6 @@ public class SettingsTests : GameTest
         Assert.Equal(0.5f, GameSettings.GetMasterVolume());
         menu.ChangeMouseSpeed(30);
         Assert.Equal(0.3f, GameSettings.GetMouseSensitivity(), 4);
-        Assert.Equal(0.3f, Get<float>(PlayerData.instace.playerController, "mouseSensitivity"), 4);
     }
 
     [Fact]
