@@ -160,8 +160,6 @@ public class GenericDoor : GenericInteractable
             hasUsed = true;
         }
 
-        // Invoke onInteract event.
-        onInteract?.Invoke();
         base.Interact();
     }
 

@@ -34,6 +34,21 @@ public class DoorTests : GameTest
     }
 
     [Fact]
+    public void GenericDoorRunsItsOnInteractOncePerClick()
+    {
+        InteractionTests.Rig();
+        var pivot = new GameObject("Pivot");
+        pivot.transform.position = InteractionTests.Ahead;
+        var door = InteractionTests.Place<GenericDoor>(InteractionTests.Ahead, d => d.transform.SetParent(pivot.transform, true));
+        int fired = 0;
+        door.onInteract.AddListener(() => fired++);
+        InteractionTests.Frames(10);
+
+        InteractionTests.Click();
+        Assert.Equal(1, fired);
+    }
+
+    [Fact]
     public void DrawerSlidesOutAndBackIn()
     {
         var drawer = new GameObject("Drawer").AddComponent<DrawerInteract>();
