@@ -111,7 +111,12 @@ public class InteractController : MonoBehaviour
         queuedViewmodel = ViewmodelIndex.GetViewmodel(queued);
         controller.AssignInteractable(interactable);
         controller.SetKeyNum(keyNum);
-        controller.AddViewmodelToQueue(queued, interactable.interactHand);
+        // The axe, the fire hand and the stigmata are picked from the hand menu while the player lacks them.
+        bool menuTool = queued == ViewmodelIndex.GetViewmodelConstant(Viewmodel.AXE_Axe) || queued == ViewmodelIndex.GetViewmodelConstant(Viewmodel.AV_FireHand) || queued == ViewmodelIndex.GetViewmodelConstant(Viewmodel.AV_Stigmata);
+        if (!menuTool || controller.HasViewmodel(queued))
+        {
+            controller.AddViewmodelToQueue(queued, interactable.interactHand);
+        }
         controller.InputViewmodelAdd(hoveredViewmodel);
         controller.InputHover(true);
     }

@@ -194,4 +194,19 @@ public class InteractionTests : GameTest
         book.Interact();
         Assert.Equal(ViewmodelIndex.FindIndex(Viewmodel.CIV_Slap), book.GetViewmodel());
     }
+
+    [Fact]
+    public void AxeObjectWithoutTheAxeLeavesTheHandBareAndHoldingOpensTheHandMenu()
+    {
+        var hands = Rig();
+        var menu = HandMenuController.instance;
+        Set(menu, "menuOptions", new System.Collections.Generic.List<HandMenuOption> { new HandMenuOption { optionType = HandMenuOptionType.Axe } });
+        menu.SetMenuOptionState(HandMenuOptionType.Axe, true);
+        Place<GenericInteractable>(Ahead, t => t.viewmodelIndex = ViewmodelIndex.GetViewmodelConstant(Viewmodel.AXE_Axe));
+        Frames(30);
+        Assert.IsType<RightHandViewmodel>(hands.rightHand);
+        Input.PressKey(KeyCode.Mouse0);
+        Frames(60);
+        Assert.IsType<HandMenuViewmodel>(hands.rightHand);
+    }
 }
