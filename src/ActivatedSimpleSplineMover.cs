@@ -190,7 +190,7 @@ public class ActivatedSimpleSplineMover : MonoBehaviour
     // Public methods to control movement
     public void Activate() => canMove = true;
     /// <summary>
-    /// Deactivate stops the object at once because Update returns before any easing.
+    /// Deactivate lets the velocity ease to zero in Update, so the object stops smoothly.
     /// </summary>
     public void Deactivate() => canMove = false;
 }

@@ -41,6 +41,7 @@ public class CutsceneController : MonoBehaviour {
     private int currentFrameIndex = -1;
     private int stopSnapshotFrameIndex = -1;
     private bool isPlaying;
+    private bool isWaitingToStart;
     private float cutsceneStartTime;
     private bool hasStoppedSnapshot;
 
@@ -62,13 +63,14 @@ public class CutsceneController : MonoBehaviour {
     }
 
     public void PlayCutscene() {
-        // A second call while a cutscene is running is ignored, so audio instances are never
-        // created twice.
-        if (isPlaying) return;
+        // A second call while a cutscene is running or waiting out its delay is ignored, so audio
+        // instances are never created twice.
+        if (isPlaying || isWaitingToStart) return;
         if (!ValidateCutsceneRequirements()) return;
 
         PrepareCutscene();
 
+        isWaitingToStart = true;
         StartCoroutine(StartCutsceneWithDelay());
     }
 
@@ -177,6 +179,7 @@ public class CutsceneController : MonoBehaviour {
 
         // The frame clock starts here. Frame index is elapsed unscaled seconds times frameRate.
         cutsceneStartTime = Time.unscaledTime;
+        isWaitingToStart = false;
         isPlaying = true;
         canSkip = true;
     }

@@ -165,7 +165,7 @@ public class MirrorWorldSequence : MonoBehaviour
             Debug.Log($"Playing sequence {index} (direct transform movement, PhysicsMover for player follow)", this);
         }
         
-        // Turned back on only after a transition finishes and its final pose is applied.
+        // Turned back on after a transition finishes and its final pose is applied, or when it is stopped partway.
         if (PlayerData.instace != null)
         {
             PlayerData.instace.rotateCameraWithPhysics = false;

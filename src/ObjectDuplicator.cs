@@ -93,7 +93,7 @@ public class ObjectDuplicator : MonoBehaviour
                 {
                     // The source's position in portal 1's local space is negated, scaled per axis,
                     // and placed in portal 2's space. Example: with multiples of 1 and not upside
-                    // down, local (1,2,3) becomes (-1,-2,-3); upside down it becomes (1,-2,-3).
+                    // down, local (1,2,3) becomes (-1,-2,3); upside down it becomes (1,-2,-3).
                     Vector3 dimensionChanger = portal.isUpsideDown ? new Vector3(-1, 1, 1) : new Vector3(1, 1, -1);
                     Vector3 localSpacePosition = relativePositionTransform1.InverseTransformPoint(objectsToDuplicate[i].transform.position);
                     localSpacePosition = Vector3.Scale(-localSpacePosition, new Vector3(xMultiple * dimensionChanger.x, yMultiple * dimensionChanger.y, zMultiple * dimensionChanger.z));

@@ -34,7 +34,7 @@ public class TowerReveal : MonoBehaviour
         if (tower == null || glow == null ||
             startPosition == null || endPosition == null)
         {
-            // Any missing reference disables the component, so Update never runs for it.
+            // Any missing reference but the player disables the component, so Update never runs for it.
             enabled = false;
         }
     }

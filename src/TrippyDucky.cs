@@ -62,7 +62,7 @@ public class TrippyDucky : MonoBehaviour
             Spin();
         }
 
-        // The big duck ignores trigger contacts and bursts only on the E key, destroying itself.
+        // The big duck bursts only on the E key, destroying itself; its trigger contacts only launch it off clay.
         if(Input.GetKeyDown(KeyCode.E) && isBigDuck){
             if (explosionSound != null)
             {

@@ -144,6 +144,26 @@ public class CutsceneTests : GameTest
     }
 
     [Fact]
+    public void SecondPlayDuringTheDelayIsIgnored()
+    {
+        FirstScene.Build();
+        int completed = 0;
+        var done = new UnityEvent();
+        done.AddListener(() => completed++);
+        var cutscene = FrameCutscene(10, 1f, done);
+        var data = Get<CutsceneData>(cutscene, "cutsceneData");
+        data.CutsceneSnapshot = FMODUnity.EventReference.Find("snapshot:/Cutscene");
+        data.audioClips = new[] { FMODUnity.EventReference.Find("event:/Cutscene/Test") };
+
+        cutscene.PlayCutscene();
+        EngineLoop.Run(0.5f);
+        cutscene.PlayCutscene();
+        EngineLoop.Run(3f);
+        Assert.Single(Get<System.Collections.Generic.List<FMOD.Studio.EventInstance>>(cutscene, "audioInstances"));
+        Assert.Equal(1, completed);
+    }
+
+    [Fact]
     public void CreditsFadeInFromBlackOverTheRollDelay()
     {
         var canvas = new GameObject("Credits", typeof(Canvas));
@@ -163,6 +183,14 @@ public class CutsceneTests : GameTest
         Assert.InRange(credits.fadeIn.color.a, 0.45f, 0.55f);
         EngineLoop.Run(1.1f);
         Assert.Equal(0f, credits.fadeIn.color.a);
+    }
+
+    [Fact]
+    public void CreditsListEachRoleWithItsNames()
+    {
+        var credits = Place<CreditsSystem>(("creditsText", new GameObject("Text", typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>()), ("spacingBetweenNames", ", "));
+        EngineLoop.Step();
+        Assert.Equal("PLACEHOLDER ROLES:\n Placeholder name 1, Placeholder name 2\nANOTHER PLACEHOLDER ROLE:\n Placeholder name 3\n", Get<TMPro.TextMeshProUGUI>(credits, "creditsText").text);
     }
 
     [Fact]
