@@ -126,13 +126,37 @@ public class DebugGame : MonoBehaviour
 
 
     /// <summary>
-    /// Each frame this runs, it clears isDebug and deactivates the object. A deactivated object
-    /// gets no further Update calls, so none of the handlers below are driven from here.
+    /// Clears isDebug, flies the noclip camera while noclip is on, and reads the debug keys: V
+    /// toggles noclip when the bind is enabled, Tab toggles the time scale between 1 and tabSpeed
+    /// (both ignored while the console is open, where they are typed), F9 toggles photo mode.
     /// </summary>
     private void Update()
     {
         isDebug = false;
-        gameObject.SetActive(false);
+        if (noClipMode)
+        {
+            NoClipUpdate();
+        }
+        if (enableNoclipBind && Input.GetKeyDown(KeyCode.V) && !DeveloperConsole.instance.GetIsOpen)
+        {
+            ToggleNoClip();
+        }
+        if (Input.GetKeyDown(KeyCode.Tab) && !DeveloperConsole.instance.GetIsOpen)
+        {
+            Time.timeScale = Time.timeScale == 1 ? tabSpeed : 1;
+        }
+        if (Input.GetKeyDown(KeyCode.F9))
+        {
+            inCameraMode = !inCameraMode;
+            if (inCameraMode)
+            {
+                cameraModeScript.Initialize(Camera.main);
+            }
+            else
+            {
+                cameraModeScript.Cleanup();
+            }
+        }
     }
 
     /// <summary>

@@ -41,4 +41,35 @@ public class DebugToolTests : GameTest
         var lines = File.ReadAllText(Assert.Single(files)).Trim().Split('\n');
         Assert.Contains("FPS: 60", Assert.Single(lines));
     }
+
+    [Fact]
+    public void NoclipFliesForwardOnWAndBReturnsThePlayer()
+    {
+        Program.Start();
+        Assert.Contains("Noclip enabled", Program.Enter("noclip"));
+        var cam = DebugGame.Instance.NoclipCamera.transform;
+        var start = cam.position;
+        Input.PressKey(KeyCode.W);
+        EngineLoop.Run(1f);
+        Input.ReleaseKey(KeyCode.W);
+        Assert.InRange(Vector3.Dot(cam.position - start, cam.forward), 4.5f, 5.5f);
+        Program.Press(KeyCode.B);
+        Assert.True(FirstScene.Player.activeSelf);
+        Assert.Null(DebugGame.Instance.NoclipCamera);
+    }
+
+    [Fact]
+    public void PhotoModeAddsCameraPointsAndGivesThePlayerCameraBack()
+    {
+        Program.Start();
+        var camera = Camera.main;
+        Program.Press(KeyCode.F9);
+        Program.Press(KeyCode.U);
+        Program.Press(KeyCode.O);
+        Assert.True(camera.orthographic);
+        Assert.Equal(1, CameraMode.Instance.PointCount);
+        Program.Press(KeyCode.F9);
+        Assert.False(camera.orthographic);
+        Assert.Equal(0, CameraMode.Instance.PointCount);
+    }
 }
