@@ -36,6 +36,21 @@ public class SaveTests : GameTest
         Assert.Equal(HospitalVariation.Chasm, HospitalVariationHandler.hospitalVariation);
     }
 
+    public static TheoryData<SaveStateType> AllSaves => new(System.Enum.GetValues<SaveStateType>());
+
+    [Theory, MemberData(nameof(AllSaves))]
+    public void ContinueFromEverySavePointWakesUpInTheHospital(SaveStateType type)
+    {
+        SaveManager.Save(type);
+        PlayerPrefs.Reload();
+        SaveManager.LoadSave();
+        EngineLoop.Run(0.1f);
+
+        Assert.Equal(type, RespawnManager.Instance.GetCurrentSaveStateType);
+        AssertNear(SaveManager.GetSaveState(type).hospitalPosition, FirstScene.Player.transform.position);
+        Assert.DoesNotContain(Logs, l => l.StartsWith("Could not"));
+    }
+
     [Fact]
     public void LoadSaveWithoutASaveStartsTheFirstForest()
     {
@@ -51,7 +66,7 @@ public class SaveTests : GameTest
     public void LoadSpecificSaveWithoutASaveStateLogsAndChangesNothing()
     {
         int scenes = UnityEngine.SceneManagement.SceneManager.sceneCount;
-        SaveManager.LoadSpecificSave(SaveStateType.Halo);
+        SaveManager.LoadSpecificSave(default);
         EngineLoop.Run(0.1f);
 
         Assert.Contains("Could not find Specific Save", Logs);
