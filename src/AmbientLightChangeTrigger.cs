@@ -42,6 +42,9 @@ public class AmbientLightChangeTrigger : MonoBehaviour
 
     Light FindEnabledDirectionalLight()
     {
+        foreach (var light in FindObjectsOfType<Light>())
+            if (light.enabled && light.type == LightType.Directional)
+                return light;
         return null;
     }
 
@@ -61,6 +64,13 @@ public class AmbientLightChangeTrigger : MonoBehaviour
                 RenderSettings.ambientLight = targetAmbientColor;
                 isAmbientLightTransitioning = false;
             }
+        }
+
+        if (isDirectionalLightTransitioning)
+        {
+            directionalLightTransitionTimer += Time.deltaTime;
+            LerpDirectionalLight(directionalLightTransitionTimer / directionalLightTransitionTime);
+            isDirectionalLightTransitioning = directionalLightTransitionTimer < directionalLightTransitionTime;
         }
     }
 
@@ -83,9 +93,26 @@ public class AmbientLightChangeTrigger : MonoBehaviour
         isAmbientLightTransitioning = true;
     }
 
+    /// <summary>
+    /// Moves the scene's directional light from its current colour, intensity and rotation to
+    /// directionalLight's, at once when the time is zero or negative.
+    /// </summary>
     public void ChangeDirectionalLight()
     {
-        
+        initialDirectionalColor = mainDirLight.color;
+        initialDirectionalIntensity = mainDirLight.intensity;
+        initialDirectionalRot = mainDirLight.transform.rotation;
+        directionalLightTransitionTimer = 0f;
+        isDirectionalLightTransitioning = directionalLightTransitionTime > 0;
+        if (!isDirectionalLightTransitioning)
+            LerpDirectionalLight(1f);
+    }
+
+    void LerpDirectionalLight(float t)
+    {
+        mainDirLight.color = Color.Lerp(initialDirectionalColor, directionalLight.color, t);
+        mainDirLight.intensity = Mathf.Lerp(initialDirectionalIntensity, directionalLight.intensity, t);
+        mainDirLight.transform.rotation = Quaternion.Lerp(initialDirectionalRot, directionalLight.transform.rotation, t);
     }
     
     /// <summary>
@@ -125,6 +152,8 @@ public class AmbientLightChangeTrigger : MonoBehaviour
 
             if (changeAmbientColor)
                 ChangeAmbientLightColor();
+            if (changeDirectionalLight)
+                ChangeDirectionalLight();
         }
     }
 }

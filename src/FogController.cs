@@ -128,7 +128,7 @@ public class FogController : MonoBehaviour
     internal void SetTargetFogColor(ColorParameter newFogColor)
     {
         targetColor = newFogColor;
-        prevColor = Fog.fogColor;
+        prevColor = new ColorParameter(Fog.fogColor.value);
         fogTimer = 0;
     }
 }

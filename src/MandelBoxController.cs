@@ -139,7 +139,7 @@ public class MandelBoxController : MonoBehaviour
 
         // directions
         float dirX = quadTransform.position.x / scaleFactor + cameraTransform.right.x*scaleFactor * .5f - cameraTransform.position.x / scaleFactor;
-        float dirY = quadTransform.position.y/ scaleFactor + cameraTransform.up.x*scaleFactor * .5f - cameraTransform.position.y/scaleFactor;
+        float dirY = quadTransform.position.y/ scaleFactor + cameraTransform.up.y*scaleFactor * .5f - cameraTransform.position.y/scaleFactor;
         float dirZ = quadTransform.position.z/scaleFactor + cameraTransform.forward.z*scaleFactor* .5f - cameraTransform.position.z/scaleFactor;
 
         shader.SetFloat("_DirX", dirX);

@@ -24,6 +24,7 @@ public class MushroomShaderController : MonoBehaviour
     {
         this.duration = duration;
         this.strengthCurve = strengthCurve;
+        currentTime = 0;
         shader.SetTexture(0, "Result", screenTex);
         lastFrame = new RenderTexture(screenTex.width, screenTex.height, screenTex.depth);
         lastFrame.graphicsFormat = UnityEngine.Experimental.Rendering.GraphicsFormat.R8G8B8A8_UNorm;

@@ -23,9 +23,9 @@ public class WarningLightController : MonoBehaviour
     {
         if(outerObject != null)
         {
-            // Chained assignment: the material gets the serialized light color, which is also
-            // stored as the "original" color; the Light's color then becomes the lit color.
-            outerPlasticOriginalColor = outerObject.GetComponent<MeshRenderer>().material.color = outerPlasticLightColor;
+            // The material's own color is kept as the "original" color; the Light's color then
+            // becomes the lit color.
+            outerPlasticOriginalColor = outerObject.GetComponent<MeshRenderer>().material.color;
             outerPlasticLightColor = myLight.GetComponent<Light>().color;
             outerObject.GetComponent<MeshRenderer>().material.color = outerPlasticLightColor;
         }

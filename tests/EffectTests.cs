@@ -34,4 +34,26 @@ public class EffectTests : GameTest
         Assert.Equal(1f, music.pitch);
         Assert.Equal(0f, colour.saturation.value);
     }
+
+    [Fact]
+    public void FogColourIsMidGreyHalfwayThroughAOneSecondWhiteToBlackFade()
+    {
+        var profile = ScriptableObject.CreateInstance<VolumeProfile>();
+        var fog = profile.Add<CustomPPFog>();
+        var go = new GameObject("Fog");
+        go.SetActive(false);
+        var controller = go.AddComponent<FogController>();
+        controller.profile = profile;
+        go.SetActive(true);
+        var action = new GameObject("FogAction").AddComponent<UpdateFogAction>();
+        Set(action, "fogController", controller);
+        Set(action, "time", 1f);
+        action.set_new_fog_color = true;
+        action.newFogColor = new ColorParameter(Color.black);
+
+        action.UpdateFogValues();
+        EngineLoop.Run(0.5f);
+        Assert.Equal(0.5f, fog.fogColor.value.r, 0.02f);
+        Assert.Equal(0.5f, fog.fogColor.value.b, 0.02f);
+    }
 }

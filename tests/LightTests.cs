@@ -41,4 +41,31 @@ public class LightTests : GameTest
         Assert.False(PlayerSpeed.HasAdjuster("DarknessController"));
         Assert.True(Worlds.Loaded("Hospital_Gameplay"));
     }
+
+    [Fact]
+    public void DirectionalLightTriggerMovesTheSceneLightToTheTargetOverItsTime()
+    {
+        var sun = new GameObject("Sun").AddComponent<Light>();
+        sun.type = LightType.Directional;
+        var target = new GameObject("Target").AddComponent<Light>();
+        target.type = LightType.Directional;
+        target.enabled = false;
+        target.color = Color.red;
+        target.intensity = 3f;
+        target.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+        var trigger = new GameObject("Trigger", typeof(BoxCollider)).AddComponent<AmbientLightChangeTrigger>();
+        Set(trigger, "changeDirectionalLight", true);
+        Set(trigger, "directionalLight", target);
+        Set(trigger, "directionalLightTransitionTime", 1f);
+        EngineLoop.Step();
+
+        trigger.SendMessage("OnTriggerEnter", new GameObject("Player", typeof(BoxCollider)) { tag = "Player" }.GetComponent<Collider>());
+        EngineLoop.Run(0.5f);
+        Assert.Equal(0.5f, sun.color.g, 0.02f);
+        Assert.Equal(2f, sun.intensity, 0.05f);
+        EngineLoop.Run(0.6f);
+        Assert.Equal(Color.red, sun.color);
+        Assert.Equal(3f, sun.intensity, 0.001f);
+        Assert.True(Quaternion.Angle(target.transform.rotation, sun.transform.rotation) < 0.1f);
+    }
 }
