@@ -1,5 +1,6 @@
 using FMODUnity;
 using UnityEngine;
+using UnityEngine.Events;
 using Xunit;
 using static InteractionTests;
 
@@ -82,5 +83,34 @@ public class ViewmodelTests : GameTest
         viewmodel.Step();
         RuntimeManager.GetEventDescription(reverse).getInstanceCount(out int playing);
         Assert.Equal(1, playing);
+    }
+
+    [Fact]
+    public void PuttingTheFireHandAwayEndsItRestoresTheSpeedAndFadesTheLight()
+    {
+        var hands = Rig();
+        var light = new GameObject("FireLight").AddComponent<Light>();
+        Set(new GameObject("FireHandLight").AddComponent<FireHandLightController>(), "fireHandLight", light);
+        int deactivated = 0;
+        var action = new NamedAction { name = "OnFireHandDeactive", onActivate = new UnityEvent() };
+        action.onActivate.AddListener(() => deactivated++);
+        CrossSceneActionHandler.Instance.AddNamedAction(action);
+        Frames(3);
+        foreach (var rightButton in new[] { false, true })
+        {
+            HandMenuController.instance.ForceEquipAndLockFireHand();
+            HandMenuController.instance.UnlockFireHand();
+            Frames(60);
+            Assert.IsType<FireHandViewmodel>(hands.rightHand);
+            Assert.Equal(0.8f, PlayerSpeed.GetAdjusterValue("HandMenu_Speed"));
+            if (rightButton) InputManager.Instance.Input.Player.CancelHandMenu.Press(); else hands.RetractHandMenu();
+            Frames(10);
+            InputManager.Instance.Input.Player.CancelHandMenu.Release();
+            Frames(60);
+            Assert.IsType<RightHandViewmodel>(hands.rightHand);
+            Assert.Equal(rightButton ? 2 : 1, deactivated);
+            Assert.Equal(1f, PlayerSpeed.GetAdjusterValue("HandMenu_Speed"));
+            Assert.Equal(0f, light.intensity);
+        }
     }
 }
