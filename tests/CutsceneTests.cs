@@ -71,7 +71,6 @@ public class CutsceneTests : GameTest
     {
         FirstScene.Build();
         PlayerPrefs.SetInt(CutsceneManager.LAST_CUTSCENE_KEY, 2);
-        new GameObject("Menu").AddComponent<InGameMenuManager>();
         var video = new GameObject("Video", typeof(AudioSource)) { tag = "CutscenePlayer" }.AddComponent<VideoPlayer>();
         video.targetTexture = new RenderTexture(16, 16, 0);
         int graveAfter = 0, wellAfter = 0;

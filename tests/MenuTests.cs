@@ -9,7 +9,7 @@ public class MenuTests : GameTest
     public void EscapePausesTheGameAndEscapeAgainResumesIt()
     {
         FirstScene.Build();
-        var menu = new GameObject("InGameMenu").AddComponent<InGameMenuManager>();
+        var menu = InGameMenuManager.Instance;
         var panel = new GameObject("MenuPanel");
         panel.SetActive(false);
         var button = new GameObject("Continue").AddComponent<MenuButton>();
@@ -57,5 +57,27 @@ public class MenuTests : GameTest
         EngineLoop.Step();
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal("MainMenuReal", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void FromTheStartHoldingTheMouseOpensTheHandMenuAndEscapePausesAndResumes()
+    {
+        Program.Start();
+        HandMenuController.instance.SetMenuOptionState(HandMenuOptionType.Axe, true);
+        Logs.Clear();
+        Input.PressKey(KeyCode.Mouse0);
+        EngineLoop.Run(1f);
+        Assert.True(Get<bool>(HandMenuController.instance, "isMenuEnabled"));
+        Input.ReleaseKey(KeyCode.Mouse0);
+        EngineLoop.Run(1f);
+        Assert.False(Get<bool>(HandMenuController.instance, "isMenuEnabled"));
+        Assert.DoesNotContain(Logs, l => l.Contains("Exception"));
+
+        Program.Press(KeyCode.Escape);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(PlayerData.instace.isPaused);
+        Program.Press(KeyCode.Escape);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(PlayerData.instace.isPaused);
     }
 }

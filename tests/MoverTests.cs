@@ -129,7 +129,6 @@ public class MoverTests : GameTest
     public void ElevatorFallIsCappedAtMaxFallSpeed()
     {
         FirstScene.Build();
-        new GameObject("Shake").AddComponent<ScreenShake>();
         var go = new GameObject("Elevator");
         go.SetActive(false);
         go.AddComponent<KinematicCharacterController.PhysicsMover>();
