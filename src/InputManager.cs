@@ -106,6 +106,26 @@ public class InputManager : MonoBehaviour
         PlayerPrefs.SetString("InputBindings", rebinds);
     }
 
+    // A key chosen in the options menus (a KeyCode) goes on the matching keyboard-and-mouse binding
+    // (Move's Up/Down/Left/Right parts are its bindings 1-4) as the Input System's path of that key.
+    public void RebindKey(string control, int key)
+    {
+        KeyCode code = (KeyCode)key;
+        string name = code.ToString().Replace("Alpha", "").Replace("Keypad", "Numpad").Replace("Control", "Ctrl").Replace("Return", "Enter");
+        string path = code >= KeyCode.Mouse0 && code <= KeyCode.Mouse2 ? "<Mouse>/" + new[] { "leftButton", "rightButton", "middleButton" }[code - KeyCode.Mouse0]
+            : "<Keyboard>/" + char.ToLowerInvariant(name[0]) + name.Substring(1);
+        var (action, index) = control switch
+        {
+            "control_forward" => (Input.Player.Move, 1), "control_backwards" => (Input.Player.Move, 2),
+            "control_left" => (Input.Player.Move, 3), "control_right" => (Input.Player.Move, 4),
+            "control_crouch" => (Input.Player.Crouch, 0), "control_Interact" => (Input.Player.Interact, 0),
+            "control_jump" => (Input.Player.Jump, 0), _ => (null, 0)
+        };
+        if (action == null) return;
+        action.ApplyBindingOverride(index, path);
+        SaveRebinds();
+    }
+
     public void ResetToDefaults()
     {
         Input.RemoveAllBindingOverrides();

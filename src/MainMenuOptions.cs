@@ -161,6 +161,7 @@ public class MainMenuOptions : MonoBehaviour
     public void ResetOptions()
     {
         currentData = GameSettings.optionsData = OptionsData.GetDefaultSettings();
+        InputManager.Instance.ResetToDefaults();
         SaveOptionsData(currentData);
         OpenOptions();
     }
@@ -270,6 +271,8 @@ public class MainMenuOptions : MonoBehaviour
     public void UpdateKeyBindings(string keytype, int key)
     {
         intValue = key;
+        // Before UpdateOptions, whose save flushes PlayerPrefs.
+        InputManager.Instance.RebindKey(keytype, key);
         UpdateOptions(keytype);
     }
 

@@ -167,6 +167,7 @@ public class OptionsController : MonoBehaviour
     public void ResetOptions()
     {
         currentData = GameSettings.optionsData = OptionsData.GetDefaultSettings();
+        InputManager.Instance.ResetToDefaults();
         SaveOptionsData(currentData);
         // The defaults replace the cached options first, so reopening shows what was just saved.
         OpenOptions();
@@ -242,6 +243,8 @@ public class OptionsController : MonoBehaviour
     public void UpdateKeyBindings(string keytype, int key)
     {
         intValue=key;
+        // Before UpdateOptions, whose save flushes PlayerPrefs.
+        InputManager.Instance.RebindKey(keytype, key);
         UpdateOptions(keytype);
     }
 

@@ -62,26 +62,34 @@ public class SettingsTests : GameTest
         Assert.Equal(Localization.Languages.Japanese, Localization.Language);
     }
 
-    [Fact]
-    public void ResetOptionsShowsAndKeepsTheDefaults()
+    // The options screen as the scene wires it: its key buttons report to it.
+    static OptionsController OptionsMenu()
     {
         GameSettings.ReloadSettings();
         var go = new GameObject("Options");
         go.SetActive(false);
         var options = go.AddComponent<OptionsController>();
-        var invertY = Make<Toggle>("InvertY");
-        foreach (var field in new[] { "fullscreenToggle", "forceAspectToggle" }) Set(options, field, Make<Toggle>(field));
-        Set(options, "invertYToggle", invertY);
+        foreach (var field in new[] { "fullscreenToggle", "forceAspectToggle", "invertYToggle" }) Set(options, field, Make<Toggle>(field));
         Set(options, "AudioVolume", Make<Slider>("Volume"));
         Set(options, "Sensitivity", Make<Slider>("Sensitivity"));
         foreach (var field in new[] { "control_forward", "control_backwards", "control_left", "control_right", "control_crouch", "control_Interact", "control_jump" })
         {
             var key = Make<KeyButton>(field);
             Set(key, "keyText", Make<TextMeshProUGUI>(field + "Text"));
+            Set(key, "buttonType", field);
+            Set(key, "optionsController", options);
             Set(options, field, key);
         }
         Set(options, "optionsmenu", new GameObject("OptionsMenu"));
         go.SetActive(true);
+        return options;
+    }
+
+    [Fact]
+    public void ResetOptionsShowsAndKeepsTheDefaults()
+    {
+        var options = OptionsMenu();
+        var invertY = Get<Toggle>(options, "invertYToggle");
 
         GameSettings.InvertY = true;
         GameSettings.SaveSettings();
@@ -93,6 +101,43 @@ public class SettingsTests : GameTest
         Assert.False(GameSettings.IsMouseInverted());
         GameSettings.ReloadSettings();
         Assert.False(GameSettings.IsMouseInverted());
+    }
+
+    // Whether a one-frame press of the key lifts the player off the floor (it lands again before this returns).
+    static bool Jumps(PlayerController player, KeyCode key)
+    {
+        float groundY = player.transform.position.y;
+        Input.PressKey(key);
+        EngineLoop.Step();
+        Input.ReleaseKey(key);
+        EngineLoop.Run(0.2f);
+        bool rose = player.transform.position.y > groundY + 0.5f;
+        EngineLoop.Run(1.5f);
+        return rose;
+    }
+
+    [Fact]
+    public void JumpReboundToJInTheOptionsJumpsOnJAfterARestartUntilTheOptionsReset()
+    {
+        var player = PlayerRig.Build();
+        var options = OptionsMenu();
+        options.OpenOptions();
+        Get<KeyButton>(options, "control_jump").ListenToKey();
+        Input.PressKey(KeyCode.J);
+        EngineLoop.Step();
+        Input.ReleaseKey(KeyCode.J);
+        Assert.False(Jumps(player, KeyCode.Space));
+        Assert.True(Jumps(player, KeyCode.J));
+
+        EngineLoop.Reset();
+        PlayerPrefs.Reload();
+        player = PlayerRig.Build();
+        Assert.False(Jumps(player, KeyCode.Space));
+        Assert.True(Jumps(player, KeyCode.J));
+
+        OptionsMenu().ResetOptions();
+        Assert.True(Jumps(player, KeyCode.Space));
+        Assert.False(Jumps(player, KeyCode.J));
     }
 
     [Fact]
