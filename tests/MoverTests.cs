@@ -159,4 +159,33 @@ public class MoverTests : GameTest
         EngineLoop.Run(1f);
         Assert.Equal(2f, lowered.transform.position.y, 1);
     }
+    [Fact]
+    public void MinecartRollsAlongJoinedRailsAndTheSwitchPicksTheBranch()
+    {
+        FirstScene.Build();
+        PlayerData.instace.playerTransform = new GameObject("Pusher").transform;
+        PlayerData.instace.playerTransform.position = new Vector3(-5f, 0f, 0f);
+        Rail Place(float x, float z) { var r = new GameObject("Rail").AddComponent<Rail>(); r.transform.position = new Vector3(x, 0f, z); return r; }
+        Rail start = Place(0f, 0f), mid = Place(10f, 0f), a = Place(20f, 0f);
+        var b = Object.Instantiate(a, new Vector3(20f, 0f, 10f), Quaternion.identity);
+        start.afterRails = new[] { mid };
+        mid.afterRails = new[] { a, b };
+        var cart = new GameObject("Cart").AddComponent<Minecart>();
+        cart.currentRail = start;
+        cart.travelSpeed = 0.5f;
+        Set(cart, "audioSource", new GameObject("Sound").AddComponent<AudioSource>());
+        var lever = new GameObject("Switch").AddComponent<RailSwitch>();
+        lever.railToSwitch = mid;
+        Set(lever, "leverObject", new GameObject("Lever"));
+        EngineLoop.Step();
+
+        lever.Interact();
+        cart.Interact();
+        EngineLoop.Run(2.5f);
+        Assert.Same(mid, cart.currentRail);
+        EngineLoop.Run(3f);
+        Assert.Same(b, cart.currentRail);
+        Assert.Equal(b.transform.position, cart.transform.position);
+        Assert.False(cart.moving);
+    }
 }

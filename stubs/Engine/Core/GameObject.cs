@@ -62,7 +62,7 @@ namespace UnityEngine
                 return Transform.PromoteToRect(this);
             }
             if (type == typeof(Transform)) return transform;
-            var c = (Component)Activator.CreateInstance(type, true);
+            var c = (Component)JsonUtility.New(type);
             AddInternal(c);
             Lifecycle.Added(c);
             return c;

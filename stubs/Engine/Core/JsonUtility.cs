@@ -70,9 +70,15 @@ namespace UnityEngine
             WriteObject(sb, v);
         }
 
-        // As the engine does, a class without a parameterless constructor is made without running one.
-        static object New(Type t) => t.IsValueType || t.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-            ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+        // As the engine does, a class without a parameterless constructor is made without running one; the engine's own part (its nearest engine base class) is still set up.
+        static ConstructorInfo Plain(Type t) => t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+        internal static object New(Type t)
+        {
+            if (t.IsValueType || Plain(t) != null) return Activator.CreateInstance(t, true);
+            var o = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+            for (var b = t.BaseType; b != null; b = b.BaseType) if (b.Assembly == typeof(Object).Assembly) { Plain(b).Invoke(o, null); break; }
+            return o;
+        }
 
         static Type ElementType(Type t) => t.IsArray ? t.GetElementType() : t.IsGenericType ? t.GetGenericArguments()[0] : typeof(object);
 

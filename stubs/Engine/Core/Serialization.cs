@@ -67,7 +67,7 @@ namespace UnityEngine
             created.Add(go);
             foreach (var c in source.components)
             {
-                Component nc = c is Transform t ? (t is RectTransform ? new RectTransform() : new Transform()) : (Component)Activator.CreateInstance(c.GetType(), true);
+                Component nc = c is Transform t ? (t is RectTransform ? new RectTransform() : new Transform()) : (Component)JsonUtility.New(c.GetType());
                 if (nc is Transform nt) nt.CopyLocal((Transform)c);
                 if (c is RectTransform srt) { var nrt = (RectTransform)nc; nrt.anchorMin = srt.anchorMin; nrt.anchorMax = srt.anchorMax; nrt.pivot = srt.pivot; nrt.sizeDelta = srt.sizeDelta; }
                 if (c is Behaviour b) ((Behaviour)nc).enabledSilently(b.enabled);
