@@ -199,9 +199,7 @@ public class InteractionTests : GameTest
     public void AxeObjectWithoutTheAxeLeavesTheHandBareAndHoldingOpensTheHandMenu()
     {
         var hands = Rig();
-        var menu = HandMenuController.instance;
-        Set(menu, "menuOptions", new System.Collections.Generic.List<HandMenuOption> { new HandMenuOption { optionType = HandMenuOptionType.Axe } });
-        menu.SetMenuOptionState(HandMenuOptionType.Axe, true);
+        HandMenuController.instance.SetMenuOptionState(HandMenuOptionType.Axe, true);
         Place<GenericInteractable>(Ahead, t => t.viewmodelIndex = ViewmodelIndex.GetViewmodelConstant(Viewmodel.AXE_Axe));
         Frames(30);
         Assert.IsType<RightHandViewmodel>(hands.rightHand);
