@@ -106,8 +106,8 @@ public class AcidTrip : MonoBehaviour
     void ProcrastinationMode()
     {
         timer += Time.deltaTime;
-        // This alternates between two fixed colours each interval. It writes only the
-        // single-volume override, even when useAllVolumes is set.
+        // This alternates between two fixed colours each interval. It writes every collected
+        // override when useAllVolumes is set, otherwise the single-volume override.
         if (timer > changePerSecond)
         {
             timer = 0;
@@ -116,14 +116,28 @@ public class AcidTrip : MonoBehaviour
             {
                 Debug.Log("Should change procrastinationColor");
                 procrastinationColor = new Color(0.96509254f, -0.16346686f, -0.8290401f);
-                liftGammaGain.gamma.value = new Vector4(procrastinationColor.r, procrastinationColor.g, procrastinationColor.b, -1);
+                ApplyPartyGamma(new Vector4(procrastinationColor.r, procrastinationColor.g, procrastinationColor.b, -1));
             }
             else
             {
                 Debug.Log("Should change procrastinationColor");
                 procrastinationColor = new Color(0.43371227f, -0.96285635f, -0.96285635f);
-                liftGammaGain.gamma.value = new Vector4(procrastinationColor.r, procrastinationColor.g, procrastinationColor.b, -1);
+                ApplyPartyGamma(new Vector4(procrastinationColor.r, procrastinationColor.g, procrastinationColor.b, -1));
             }
+        }
+    }
+    private void ApplyPartyGamma(Vector4 value)
+    {
+        if (useAllVolumes)
+        {
+            for (int i = 0; i < gammaGains.Count; i++)
+            {
+                gammaGains[i].gamma.value = value;
+            }
+        }
+        else
+        {
+            liftGammaGain.gamma.value = value;
         }
     }
     public void AcidPerSecond()
