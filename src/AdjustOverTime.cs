@@ -48,7 +48,7 @@ public class AdjustOverTime : MonoBehaviour
         {
             // Progress is normalized. After 0.5 s of a 2 s duration, each adjustable receives
             // 0.25.
-            x.UpdateProperty(time / maxTime);
+            x.UpdateProperty(maxTime > 0f ? time / maxTime : 1f);
         });
 
         // The exact comparison holds because Min clamps time to maxTime.
