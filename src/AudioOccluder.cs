@@ -110,6 +110,7 @@ public class AudioOccluder : MonoBehaviour {
     }
 
     private void OccludeBetween(Vector3 sound, Vector3 listener) {
+        lineCastHitCount = 0;
         Vector3 soundLeft = CalculatePoint(sound, listener, soundOcclusionWidening, true);
         Vector3 soundRight = CalculatePoint(sound, listener, soundOcclusionWidening, false);
         Vector3 soundUp = new Vector3(sound.x, sound.y + soundOcclusionWidening, sound.z);
