@@ -29,13 +29,14 @@ public class AudioSlowdownForDeathHospital : MonoBehaviour
     }
     public void ResetRadio()
     {
-        // A running slowdown is stopped and its instance released before a new one is made.
+        // A running slowdown is stopped and any previous instance released before a new one is made.
         if (logic != null)
         {
             StopCoroutine(logic);
             logic = null;
-            AudioManager.CleanUpSpecific(eventInstance);
         }
+        if (eventInstance.isValid())
+            AudioManager.CleanUpSpecific(eventInstance);
 
         eventInstance = AudioManager.CreateEventInstance(emitterInRespawnRoom.EventReference);
         AudioManager.SetEventInstancePos(eventInstance, radioPos);
