@@ -86,21 +86,28 @@ namespace BakedVolumetrics
                 propertySheet.properties.SetTexture(ShaderIDs.VolumeTexture, volume);
 
                 // Half-float ARGB keeps values above 1 and finer steps than an 8-bit target.
-                accumulationRT = RenderTexture.GetTemporary(context.width, context.height, 0, RenderTextureFormat.ARGBHalf);
-                // Pass 0 ray-marches this volume from the source into accumulationRT.
-                RuntimeUtilities.BlitFullscreenTriangle(context.command, context.source, accumulationRT, propertySheet, 0);
+                tempRT = RenderTexture.GetTemporary(context.width, context.height, 0, RenderTextureFormat.ARGBHalf);
+                // Pass 0 ray-marches this volume from the source into tempRT.
+                RuntimeUtilities.BlitFullscreenTriangle(context.command, context.source, tempRT, propertySheet, 0);
                 
-                // For the second and later volumes, pass 1 runs with the latest result bound as
-                // _PrevFogColor and writes to the destination.
+                // For the second and later volumes, pass 1 runs with the accumulated result bound as
+                // _PrevFogColor and combines it with this volume's result.
                 if (i > 0)
                 {
-                    tempRT = RenderTexture.GetTemporary(context.width, context.height, 0, RenderTextureFormat.ARGBHalf);
+                    RenderTexture combinedRT = RenderTexture.GetTemporary(context.width, context.height, 0, RenderTextureFormat.ARGBHalf);
                     propertySheet.properties.SetTexture("_PrevFogColor", accumulationRT);
-                    RuntimeUtilities.BlitFullscreenTriangle(context.command, accumulationRT, context.destination, propertySheet, 1);
+                    RuntimeUtilities.BlitFullscreenTriangle(context.command, tempRT, combinedRT, propertySheet, 1);
+                    RenderTexture.ReleaseTemporary(accumulationRT);
+                    RenderTexture.ReleaseTemporary(tempRT);
+                    tempRT = combinedRT;
                 }
+                accumulationRT = tempRT;
+            }
+            if (accumulationRT != null)
+            {
+                RuntimeUtilities.BlitFullscreenTriangle(context.command, accumulationRT, context.destination);
             }
             RenderTexture.ReleaseTemporary(accumulationRT);
-            RenderTexture.ReleaseTemporary(tempRT);
         }
     }
 
