@@ -43,10 +43,12 @@ public class BlendShapeDropdownDrawer : PropertyDrawer
     public override void OnGUI(Rect position, SerializedProperty property, GUIContent label)
     {
         var blendshapeAttribute = attribute as BlendShapeDropdownAttribute;
-        var targetProperty = property.serializedObject.FindProperty(property.propertyPath.Replace(property.name, ""));   
+        int lastDot = property.propertyPath.LastIndexOf('.');
+        string targetPath = property.propertyPath.Substring(0, lastDot + 1) + blendshapeAttribute.TargetFieldName;
+        var targetProperty = property.serializedObject.FindProperty(targetPath);
        
         // Access your target property         
-        var targetObject = targetProperty.FindPropertyRelative(blendshapeAttribute.TargetFieldName).objectReferenceValue as SkinnedMeshRenderer;
+        var targetObject = targetProperty.objectReferenceValue as SkinnedMeshRenderer;
 
         if (targetObject == null)
         {
