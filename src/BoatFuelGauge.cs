@@ -65,6 +65,7 @@ public class BoatFuelGauge : MonoBehaviour
     {
  
         boatWheel.canMove = true;
+        StopAllCoroutines();
        targetAngle = 0;
         
     }
