@@ -60,7 +60,8 @@ public class BoidLogic : MonoBehaviour
                 tooCloseNeighbouthList.Add(tooCloseNeighbors[i].transform);
         }
 
-        var count = 0;
+        // Starts at 1 for this boid's own forward and position.
+        var count = 1;
         for (int i = 0; i < neighbors.Length; i++)
         {
             if (neighbors[i].GetComponent<BoidLogic>() == null || neighbors[i].gameObject == this.gameObject)
@@ -68,7 +69,6 @@ public class BoidLogic : MonoBehaviour
                 continue;
             }
 
-            count++;
             var t = neighbors[i].transform;
 
             separation_vector += GetSeparationVector(t);
@@ -76,13 +76,14 @@ public class BoidLogic : MonoBehaviour
             // Too-close neighbours add only separation, not alignment or centring.
             if (!FindTransformInList(t, tooCloseNeighbouthList))
             {
+                count++;
                 forward_vector += t.forward;
                 avoidance_vector += t.position;
             }
         }
 
-        // Divides by every collider found, not only by the boids counted.
-        float scaler = 1.0f / neighbors.Length;
+        // Divides by the number of items summed, this boid included.
+        float scaler = 1.0f / count;
 
         forward_vector *= scaler;
         avoidance_vector *= scaler;
