@@ -464,7 +464,7 @@ public class CameraMode : MonoBehaviour
         }
 
         // Update camera path following
-        if (followingPath && cameraPathPoints.Count >= 2)
+        if (followingPath && cameraPathPoints.Count >= 2 && !isRenderingAnimation)
         {
             FollowPath();
         }
@@ -837,7 +837,7 @@ public class CameraMode : MonoBehaviour
             // Calculate segment and progress
             float exactSegment = (float)i / totalVisualizationPoints * cameraPathPoints.Count;
             int segment = Mathf.FloorToInt(exactSegment) % cameraPathPoints.Count;
-            float segmentProgress = exactSegment - segment;
+            float segmentProgress = exactSegment - Mathf.FloorToInt(exactSegment);
 
             // Handle segment end
             if (!loopPath && segment >= cameraPathPoints.Count - 1)
@@ -877,7 +877,10 @@ public class CameraMode : MonoBehaviour
                 Vector3 virtualStart =
                     cameraPathPoints[0].position - (cameraPathPoints[1].position - cameraPathPoints[0].position);
                 position = CatmullRomPosition(virtualStart, cameraPathPoints[i1].position,
-                    cameraPathPoints[i2].position, cameraPathPoints[i3].position, segmentProgress);
+                    cameraPathPoints[i2].position,
+                    i3 == -1
+                        ? cameraPathPoints[i2].position + (cameraPathPoints[i2].position - cameraPathPoints[i1].position)
+                        : cameraPathPoints[i3].position, segmentProgress);
             }
             else if (i3 == -1)
             {
