@@ -255,6 +255,7 @@ public class CellerCarousel : MonoBehaviour
                 Vector3.Distance(meat.gameObject.transform.position, meatGrinderTransform.position);
             if (distanceToGrinder < grindThreshold)
             {
+                isMoving = true;
                 StartCoroutine(GrindMeat(meat));
             }
         }
