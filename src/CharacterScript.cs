@@ -41,7 +41,7 @@ public class CharacterScript : MonoBehaviour
         float cameraCurrentZ = playerCamera.transform.eulerAngles.z;
         playerCamera.transform.Rotate(-mouseY, 0f, -cameraCurrentZ);
 
-        playerCamera.transform.rotation = new Quaternion(playerCamera.transform.rotation.x, 0, playerCamera.transform.rotation.z, playerCamera.transform.rotation.w);
+        playerCamera.transform.localRotation = Quaternion.Euler(playerCamera.transform.localEulerAngles.x, 0f, playerCamera.transform.localEulerAngles.z);
 
         // Yaw goes on the body so that forward and right follow the horizontal look. Body roll is
         // also cancelled here.
