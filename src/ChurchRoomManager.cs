@@ -13,7 +13,7 @@ public class ChurchRoomManager : MonoBehaviour
     public Color secondWindowColor;
     public Color thirdWindowColor;
     public GameObject lightPrefab;
-    private List<GameObject> createdObjects;
+    private List<GameObject> createdObjects = new();
     public Vector3 visualizeStartPos;
     public float visualizeSpacing;
     public float visualizeScale;
@@ -207,15 +207,23 @@ public class ChurchRoomManager : MonoBehaviour
     /// <param name="_y">The y position on the grid.</param>
     public void UpdateCell(int _x, int _y)
     {
-        // Only the beam of the first light found in this cell is rebuilt. Its descendants are
+        // Every beam with a light in this cell is rebuilt. Its descendants are
         // killed from the root and the path is walked again. The root must have a child, which
         // holds for the windows because their first step stays inside the grid.
-        ChurchLight light = FindLight(_x, _y);
+        List<ChurchLight> cellLights = FindAllChurchLights(_x, _y);
+        List<ChurchLight> roots = new();
+
+        for (int i = 0; i < cellLights.Count; i++)
+        {
+            ChurchLight root = cellLights[i].GetRoot();
+            if (!roots.Contains(root))
+                roots.Add(root);
+        }
 
         //Update multible lights
-        if (light != null)
+        for (int i = 0; i < roots.Count; i++)
         {
-            light = light.GetRoot();
+            ChurchLight light = roots[i];
 
             light.child.Kill();
 
