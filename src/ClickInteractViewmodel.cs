@@ -93,6 +93,7 @@ public class ClickInteractViewmodel : GrabsiumViewmodel
                     {
                         // If this is an exit animation, finish the viewmodel
                         FinishViewmodel();
+                        break;
                     }
                     // Return to looping state after interaction
                     UpdateState(ClickInteractViewmodelState.looping);
@@ -119,7 +120,7 @@ public class ClickInteractViewmodel : GrabsiumViewmodel
         // when it is false, the left only when it is true.
         bool isGrabbingViewmodel = viewmodel == ViewmodelIndex.GetViewmodel(ViewmodelIndex.GetViewmodelConstant(Viewmodel.CIV_RopePull));
         bool isConnectedToGrabbingViewmodel = ViewmodelIndex.GetViewmodel(ViewmodelIndex.GetViewmodelConstant(Viewmodel.CIV_RopePull)).connectedViewmodel == viewmodel;
-        if(isGrabbingViewmodel || isConnectedToGrabbingViewmodel)
+        if((isGrabbingViewmodel || isConnectedToGrabbingViewmodel) && storedInput.currentInteractable != null)
         {
             if(hand == HandType.Right && storedInput.currentInteractable.flipflopper)
                 return false;
