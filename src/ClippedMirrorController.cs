@@ -162,9 +162,9 @@ public class ClippedMirrorController : MonoBehaviour
     /// Material instances made here belong to this component and are destroyed together with the
     /// duplicate.
     /// </summary>
-    void OnDisable()
+    void OnDestroy()
     {
-        // Cleanup instantiated materials on disable to prevent leaks
+        // Cleanup instantiated materials on destroy to prevent leaks
         foreach (RendererData rendererData in _rendererDataList)
         {
             if (rendererData?.Materials != null)
