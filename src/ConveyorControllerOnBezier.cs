@@ -41,6 +41,7 @@ public class ConveyorControllerOnBezier : MonoBehaviour
     /// </summary>
     public void EnterTrigger()
     {
+        CancelInvoke(nameof(OnExitTrigger));
         isStandingOnBelt = true;
     
         if (isStandingOnBelt)
@@ -60,8 +61,8 @@ public class ConveyorControllerOnBezier : MonoBehaviour
     }
 
     /// <summary>
-    /// Each exit queues its own reset. Re-entering within leavingConveyorDuration does not cancel
-    /// it, because the reset checks only isStandingOnBelt.
+    /// Each exit queues its own reset. Re-entering within leavingConveyorDuration cancels any
+    /// pending reset.
     /// </summary>
     public void ExitTrigger()
     {
