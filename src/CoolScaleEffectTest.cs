@@ -38,12 +38,12 @@ public class CoolScaleEffectTest : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Both K and L are gated by the same maxScale limit. No lower limit is checked.
+        // K is gated by the maxScale limit. L stops before the x scale would reach zero.
         if (canScale && Input.GetKey(KeyCode.K) && (currentScale < maxScale) && objectScaled != null)
         {
             ScaleUp();
         }
-        if (canScale && Input.GetKey(KeyCode.L) && (currentScale < maxScale) && objectScaled != null)
+        if (canScale && Input.GetKey(KeyCode.L) && objectScaled != null && (objectScaled.transform.localScale.x > scaleSpeed * Time.deltaTime))
         {
             ScaleDown();
         }
@@ -67,21 +67,21 @@ public class CoolScaleEffectTest : MonoBehaviour
 
         if (scaleX)
         {
-            // Dividing by deltaTime makes the step grow with frame rate. At scaleSpeed 10 and 60
-            // fps, each frame adds about 600.
-            objectScaled.transform.localScale += new Vector3(scaleSpeed, 0, 0) / Time.deltaTime;
+            // Multiplying by deltaTime makes the growth rate scaleSpeed per second, independent
+            // of frame rate.
+            objectScaled.transform.localScale += new Vector3(scaleSpeed, 0, 0) * Time.deltaTime;
         }
 
 
         if(scaleY)
         {
-            objectScaled.transform.localScale += new Vector3(0, scaleSpeed, 0) / Time.deltaTime;
+            objectScaled.transform.localScale += new Vector3(0, scaleSpeed, 0) * Time.deltaTime;
         }
 
 
         if (scaleZ)
         {
-            objectScaled.transform.localScale += new Vector3(0, 0, scaleSpeed) / Time.deltaTime;
+            objectScaled.transform.localScale += new Vector3(0, 0, scaleSpeed) * Time.deltaTime;
         }
 
         transformParent.transform.position = cachedTransform.position;
@@ -94,17 +94,17 @@ public class CoolScaleEffectTest : MonoBehaviour
         currentScale = objectScaled.transform.localScale.x;
         if(scaleX)
         {
-            objectScaled.transform.localScale -= new Vector3(scaleSpeed, 0, 0) / Time.deltaTime;
+            objectScaled.transform.localScale -= new Vector3(scaleSpeed, 0, 0) * Time.deltaTime;
         }
         
         if(scaleY)
         {
-            objectScaled.transform.localScale -= new Vector3(0, scaleSpeed, 0) / Time.deltaTime;
+            objectScaled.transform.localScale -= new Vector3(0, scaleSpeed, 0) * Time.deltaTime;
         }
         
         if(scaleZ)
         {
-            objectScaled.transform.localScale -= new Vector3(0, 0, scaleSpeed) / Time.deltaTime;
+            objectScaled.transform.localScale -= new Vector3(0, 0, scaleSpeed) * Time.deltaTime;
         }
 
 
