@@ -114,6 +114,7 @@ public class CuckShedController : MonoBehaviour
     public void ResetDoor()
     {
         door.transform.localEulerAngles = initDoorRot;
+        amountDoorRotated = 0f;
         tapHandle.GetComponent<GenericInteractable>().CanInteract = true;
     }
 }
