@@ -93,6 +93,9 @@ public class CutsceneController : MonoBehaviour {
         snapshotInstance = AudioManager.CreateEventInstance(cutsceneData.CutsceneSnapshot);
         AudioManager.SetEventInstancePos(snapshotInstance, Camera.main.transform.position);
 
+        CleanupAudio();
+        audioInstances.Clear();
+
         foreach (var instance in cutsceneData.audioClips) {
             if (instance.IsNull) {
                 Debug.LogError("EventInstance is null. Skipping..");
