@@ -31,6 +31,7 @@ public class DancingProcrastination : MonoBehaviour
         }
         else
         {
+            startRotation = transform.rotation;
             GenerateRandomTargetRotation();
             elapsedRotationTime = 0f;
         }
