@@ -22,6 +22,7 @@ public class DeathTrapController : MonoBehaviour
 
     private ITrapState currentState;
     private ITrapState nextState;
+    private Coroutine stateRoutine;
 
     [Header("TEMP")]
     public GameObject tempWindUpCollider;
@@ -55,7 +56,7 @@ public class DeathTrapController : MonoBehaviour
         }
 
         currentState = newState;
-        StartCoroutine(currentState.Execute(this));
+        stateRoutine = StartCoroutine(currentState.Execute(this));
     }
 
     /// <summary>
@@ -92,6 +93,10 @@ public class DeathTrapController : MonoBehaviour
         // Resumes from the state the last phase pre-set, not from its start.
         if (active)
         {
+            if (stateRoutine != null)
+            {
+                StopCoroutine(stateRoutine);
+            }
             TransitionTo(nextState);
         }
     }
@@ -99,7 +104,7 @@ public class DeathTrapController : MonoBehaviour
     public void CheckIfPlayerDies()
     {
         // currentState is null until the first TransitionTo runs.
-        if (currentState.GetType() == typeof(ActiveState))
+        if (currentState != null && currentState.GetType() == typeof(ActiveState))
         {
             PlayerDies();
         }
