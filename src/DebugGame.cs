@@ -96,7 +96,7 @@ public class DebugGame : MonoBehaviour
     public float smoothFactor = 0.1f;
 
     private bool tpzonecooldown;
-    private GameSpeeds currentGameSpeed;
+    private GameSpeeds currentGameSpeed = GameSpeeds.X1;
 
     /// <summary>
     /// Only the first instance registers itself. Later ones log themselves and every DebugGame in
