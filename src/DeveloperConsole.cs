@@ -254,7 +254,7 @@ public class DeveloperConsole : MonoBehaviour
         RegisterCommand("help", args =>
         {
             // specific command help
-            if (args.Length == 1 && commandMap.TryGetValue(args[0], out var handler))
+            if (args.Length == 1 && args[0] != "help" && commandMap.TryGetValue(args[0], out var handler))
             {
                 // A command asked for help receives "help" as its only argument. If it throws, the
                 // full command list is shown instead.
