@@ -8,6 +8,7 @@ public class DevroomController : MonoBehaviour
     [SerializeField] private DevroomElevatorDoor elevatorDoor;
 
     private bool isOpen;
+    private bool isClosing;
     private GameObject currentRoom;
 
     private List<int> spawnedIndices = new List<int>();
@@ -23,7 +24,10 @@ public class DevroomController : MonoBehaviour
         {
             if (isOpen)
             {
-                StartCoroutine(DespawnRoom());
+                if (!isClosing)
+                {
+                    StartCoroutine(DespawnRoom());
+                }
             }
             else
             {
@@ -73,6 +77,8 @@ public class DevroomController : MonoBehaviour
 
     IEnumerator DespawnRoom()
     {
+        isClosing = true;
+
         DevroomPrefabInstance instance = currentRoom.GetComponent<DevroomPrefabInstance>();
 
         if (instance != null)
@@ -90,5 +96,6 @@ public class DevroomController : MonoBehaviour
         }
 
         isOpen = false;
+        isClosing = false;
     }
 }
