@@ -62,7 +62,7 @@ public class DevroomElevatorDoor : MonoBehaviour
 
     public void OpenDoor()
     {
-        // Calls are ignored while the doors are moving, so a close requested mid-open is dropped.
+        // Calls are ignored while the doors are moving.
         if (isMoving) return;
 
         StartCoroutine(MoveDoor(
@@ -79,11 +79,11 @@ public class DevroomElevatorDoor : MonoBehaviour
 
     public void CloseDoor()
     {
-        if (isMoving) return;
+        if (isMoving) StopAllCoroutines();
 
         StartCoroutine(MoveDoor(
-            leftDoorOpenPosition, rightDoorOpenPosition,
-            leftDoorOpenScale, rightDoorOpenScale,
+            leftDoor.localPosition, rightDoor.localPosition,
+            leftDoor.localScale, rightDoor.localScale,
 
             leftDoorClosedPosition, rightDoorClosedPosition,
             leftDoorClosedScale, rightDoorClosedScale
