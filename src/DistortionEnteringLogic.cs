@@ -217,7 +217,7 @@ public class DistortionEnteringLogic : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The map, not the flag, decides leadership. A stale flag is cleared here.
+	/// The map, not the flag, decides leadership, except for an empty uniqueId. A stale flag is cleared here.
 	/// </summary>
 	bool IsLeaderCheck()
 	{
@@ -225,7 +225,7 @@ public class DistortionEnteringLogic : MonoBehaviour
 		{
 			return false;
 		}
-		if (GetLeaderById(uniqueId) == this)
+		if (string.IsNullOrEmpty(uniqueId) || GetLeaderById(uniqueId) == this)
 		{
 			return true;
 		}
@@ -339,11 +339,12 @@ public class DistortionEnteringLogic : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		// A leader only removes its map entry. A follower detaches its handlers from the leader.
+		// A leader removes its map entry and hands its followers to a new leader. A follower detaches its handlers from the leader.
 		if (IsLeader)
 		{
 			// Delete self
 			allLeaders.Remove(uniqueId);
+			InvokeOnUpdateLeader();
 			return;
 		}
 
@@ -381,7 +382,7 @@ public class DistortionEnteringLogic : MonoBehaviour
 			{
 				if (d.gameObject.activeSelf)
 				{
-					return;
+					continue;
 				}
 
 				if (d.GetId == id)
