@@ -39,6 +39,9 @@ public class Dragonfly : MonoBehaviour
         // The center is captured once, so goals always stay around the spawn point, however far
         // the dragonfly has drifted.
         SetCenter();
+        SetStart();
+        goalPosition = startPosition;
+        goalRotation = startRotation;
     }
 
     private void SetCenter()
@@ -120,7 +123,7 @@ public class Dragonfly : MonoBehaviour
         Quaternion originalGoalRotation = transform.rotation;
 
         //calculate rotation required to face the goal position
-        goalRotation = Quaternion.FromToRotation(transform.forward, (transform.position - goalPosition).normalized);
+        goalRotation = Quaternion.FromToRotation(transform.forward, (goalPosition - transform.position).normalized);
 
         //clamp the pitch and reset the roll so no strong pitching is visible
         Vector3 rotAngles = goalRotation.eulerAngles;
