@@ -52,10 +52,10 @@ public class EarthGlobeInteractable : Interactable
         if (!interactRef.IsNull)
         {
             // This reads the pitch from the previous push. If that pitch is 1 or more, this push
-            // skips onInteract and the cooldown.
+            // skips onInteract and only starts the cooldown.
             if (calculatedPitch >= 1)
             {
-                CanInteract = false;
+                StartCoroutine(InteractCooldown());
             }
             // Pitch is taken from the speed before this push. With min 0.5, max 1.5 and 3000
             // needed, a speed of 1500 gives 1.0.
