@@ -25,6 +25,7 @@ public class EffectTimeStop : MonoBehaviour
     private ColorAdjustments colorAdjustments;
     private bool isTimeStopped = false;
     private float previousTimescale;
+    private GameObject activeReverbZone;
     List<AudioSource> slowedSources;
     List<float> audioSourceDefaultPitch;
 
@@ -171,6 +172,7 @@ public class EffectTimeStop : MonoBehaviour
         reverbZone.reverbPreset = AudioReverbPreset.Cave;
 
 
+        activeReverbZone = reverbZoneObj;
         StartCoroutine(DeleteAfterTime(reverbZoneObj, duration));
         return reverbZone;
     }
@@ -182,14 +184,19 @@ public class EffectTimeStop : MonoBehaviour
     }
 
     /// <summary>
-    /// Disabled mid-effect: only timescale, mouse sensitivity and saturation are restored here.
+    /// Disabled mid-effect: timescale, mouse sensitivity and saturation are restored and the reverb zone is removed here.
     /// </summary>
     private void OnDisable()
     {
+        if (activeReverbZone != null)
+        {
+            Destroy(activeReverbZone);
+        }
         if (isTimeStopped)
         {
 
             Debug.Log("Disabling time stop");
+            isTimeStopped = false;
             Time.timeScale = 1f;
             PlayerData.instace.playerController.UpdateMouseSensitivity();
 
