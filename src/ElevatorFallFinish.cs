@@ -113,12 +113,14 @@ public class ElevatorFallFinish : MonoBehaviour
 	private IEnumerator WaitForManagersThenStart()
 	{
 		// Wait until CameraShaker and FadeController have initialized.
-		while (CameraShaker.Instance == null || FadeController.Instance == null || PlayerData.instace == null)
+		while (CameraShaker.Instance == null || FadeController.Instance == null || PlayerData.instace == null || PlayerData.instace.playerController == null)
 		{
 			yield return null;
 		}
 
 		yield return new WaitForEndOfFrame();
+
+		player = PlayerData.instace.playerController.gameObject;
 
 		FadeController.Instance.FadeIn(1.5f);
 		
