@@ -63,7 +63,10 @@ public class EventTrailerShowcase : MonoBehaviour
             timer = 0;
 
         if (timer >= cooldown)
+        {
+            timer = 0;
             PlayTrailer();
+        }
 
         // Scaled time, so the idle countdown halts whenever timeScale is 0.
         timer += Time.deltaTime;
