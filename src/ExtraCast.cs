@@ -78,9 +78,13 @@ public static class ExtraCast
 
             if (!onlyPositions)
             {
-                Physics.SphereCast(pointPosition, lightRange, Vector3.up, out RaycastHit hit, 0.01f, layerMask);
+                // SphereCastAll also reports colliders overlapping the sphere at its start, with distance 0.
+                RaycastHit[] found = Physics.SphereCastAll(pointPosition, lightRange, Vector3.up, 0.01f, layerMask);
 
-                hits.Add(new SphereCastHit(hit, pointPosition, lightRange));
+                if (found.Length == 0)
+                    hits.Add(new SphereCastHit(new RaycastHit(), pointPosition, lightRange));
+                foreach (RaycastHit hit in found)
+                    hits.Add(new SphereCastHit(hit, pointPosition, lightRange));
             }
             else
             {
