@@ -36,7 +36,7 @@ public class FMODEmitterCulling : MonoBehaviour
 
     #region Private Fields
     /// <summary>
-    /// Shared by every emitter. The first emitter enabled while it is null looks it up, and no
+    /// Shared by every emitter. An emitter enabled or updated while it is null looks it up, and no
     /// emitter looks again once it is set.
     /// </summary>
     private static Transform listenerTransform;
@@ -106,7 +106,7 @@ public class FMODEmitterCulling : MonoBehaviour
             // Try camera first (most common)
             Camera mainCam = Camera.main;
             // The main camera wins over an AudioListener. If neither exists yet, the listener
-            // stays null until some emitter is enabled later.
+            // stays null until a later lookup finds one.
             if (mainCam != null)
             {
                 listenerTransform = mainCam.transform;
@@ -147,6 +147,7 @@ public class FMODEmitterCulling : MonoBehaviour
     {
         // With no listener this returns early, so shouldPlay and the distance keep their last
         // values.
+        if (listenerTransform == null) FindListener();
         if (listenerTransform == null || eventEmitter == null) return;
         
         // Calculate squared distance (faster than regular distance)
@@ -175,6 +176,18 @@ public class FMODEmitterCulling : MonoBehaviour
             float distance = Mathf.Sqrt(currentDistanceSqr);
             Debug.Log($"{gameObject.name}: Distance={distance:F1}, ShouldPlay={shouldPlay}, Playing={isPlaying}, Priority={priority}");
         }
+    }
+
+    private static void FindListener()
+    {
+        Camera mainCam = Camera.main;
+        if (mainCam != null)
+        {
+            listenerTransform = mainCam.transform;
+            return;
+        }
+        AudioListener listener = FindObjectOfType<AudioListener>();
+        if (listener != null) listenerTransform = listener.transform;
     }
     #endregion
 
