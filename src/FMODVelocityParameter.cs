@@ -55,7 +55,11 @@ public class FMODVelocityParameter : MonoBehaviour
         } else {
             // For example, moving 0.02 units in a 0.02 s step gives 1 unit per second.
             velocity = ((transform.position - lastPosition) / Time.fixedDeltaTime).magnitude;
-            angularVelocity = ((transform.eulerAngles - lastRotation) / Time.fixedDeltaTime).magnitude;
+            Vector3 rotationDelta = new Vector3(
+                Mathf.DeltaAngle(lastRotation.x, transform.eulerAngles.x),
+                Mathf.DeltaAngle(lastRotation.y, transform.eulerAngles.y),
+                Mathf.DeltaAngle(lastRotation.z, transform.eulerAngles.z));
+            angularVelocity = (rotationDelta * Mathf.Deg2Rad / Time.fixedDeltaTime).magnitude;
 
             lastPosition = transform.position;
             lastRotation = transform.eulerAngles;
@@ -67,17 +71,17 @@ public class FMODVelocityParameter : MonoBehaviour
         }
 
         // Check impact magnitude (sudden velocity change)
-        if (lastVelocity.magnitude > minVelocity && velocity < minVelocity) {
+        if (lastVelocity.x > minVelocity && velocity < minVelocity) {
             // For example, a previous speed of 2 dropping to 0.05 gives 1.95, which passes the
             // default 0.5 threshold.
-            float impactMagnitude = lastVelocity.magnitude - velocity;
+            float impactMagnitude = lastVelocity.x - velocity;
             if (impactMagnitude > impactThreshold) {
                 PlayImpactSound(impactStopEvent, impactMagnitude);
             }
         }
 
-        // Linear speed goes in x and angular speed in z, so the checks above compare sqrt(v² +
-        // a²). For example, 0.3 and 0.4 give 0.5.
+        // Linear speed goes in x and angular speed in z, so the start check above compares
+        // sqrt(v² + a²), while the stop check uses x alone. For example, 0.3 and 0.4 give 0.5.
         lastVelocity = new Vector3(velocity, 0f, angularVelocity);
 
         // Stop sound if nearly stationary
