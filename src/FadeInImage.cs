@@ -77,7 +77,8 @@ public class FadeInImage : MonoBehaviour
     /// <param name="target"></param>
     public void SetAlphaTarget(float target, float delay, float time)
     {
-        // startAlpha is left as is, so the lerp runs from the previous start value.
+        // Starts from the alpha currently shown.
+        startAlpha = color.a;
         this.time = time;
         timer = -delay;
         targetAlpha = target;
