@@ -56,7 +56,8 @@ public class FadeInSprite : MonoBehaviour
     /// <param name="target"></param>
     public void SetAlphaTarget(float target, float delay, float time)
     {
-        // startAlpha is left as is, so the lerp runs from the previous start value.
+        // color.a is updated every frame, so the new lerp starts from the alpha currently shown.
+        startAlpha = color.a;
         this.time = time;
         timer = -delay;
         targetAlpha = target;
