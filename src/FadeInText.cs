@@ -72,12 +72,16 @@ public class FadeInText : MonoBehaviour
         startAlpha = color.a;
         targetAlpha = target;
         timer = 0;
+        // Without Activate there is no text to fade.
+        isfading = textField != null;
     }
     public void SetAlpha(float startValue, float endValue)
     {
         startAlpha = startValue;
         targetAlpha = endValue;
         timer = 0;
+        // Without Activate there is no text to fade.
+        isfading = textField != null;
     }
 
     // Update is called once per frame
