@@ -58,7 +58,7 @@ public class GameboyMarketingPost : MonoBehaviour
         float verticalFOV = playerCamera.fieldOfView * Mathf.Deg2Rad;
         float aspectRatio = playerCamera.aspect;
 
-        float distanceForWidth = planeSize.x / (2 * Mathf.Tan(verticalFOV / 2) / aspectRatio);
+        float distanceForWidth = planeSize.x / (2 * Mathf.Tan(verticalFOV / 2) * aspectRatio);
         // Example: a 0.1 tall plane at a 60 degree vertical FOV needs 0.1 / (2 * tan 30) ≈ 0.087
         // units.
         float distanceForHeight = planeSize.y / (2 * Mathf.Tan(verticalFOV / 2)); 
