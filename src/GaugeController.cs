@@ -73,7 +73,10 @@ public class GaugeController : MonoBehaviour
                 // This is a separate random sample, so the bar and the needle jitter
                 // independently.
                 var CurrentAngleWithRandomShake = currentAngle + UnityEngine.Random.Range(-0.066f, 0.066f) * (1 - currentAngle);
-                verticalBarController.ChangeTargetPos(CurrentAngleWithRandomShake);
+                if(verticalBarController != null)
+                {
+                    verticalBarController.ChangeTargetPos(CurrentAngleWithRandomShake);
+                }
 
             }
             if(gaugeMeterShouldShake == false)
@@ -135,7 +138,10 @@ public class GaugeController : MonoBehaviour
     }
     public void StopMovingVerticalBars()
     {
-        verticalBarController.shouldMovePointer = false;
+        if(verticalBarController != null)
+        {
+            verticalBarController.shouldMovePointer = false;
+        }
     }
     /// <summary>
     /// Each call lowers both angles by stepAngleChangeAmount, e.g. 0.95 to 0.85 with the default
