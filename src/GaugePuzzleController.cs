@@ -217,7 +217,7 @@ public class GaugePuzzleController : MonoBehaviour
                 }
             }
                                 
-            if(puzzleSolveCounter >= 3)
+            if(puzzleSolveCounter >= 3 && !puzzleIsSolved)
             {
                 StartCoroutine(StartPuzzleSolvedSequence());
                 puzzleIsSolved = true;
