@@ -26,7 +26,7 @@ public class GenericAssignViewmodel : MonoBehaviour
 
     [SerializeField]
     [Viewmodel]
-    private int viewmodelIndex;
+    private int viewmodelIndex = -1;
 
     [SerializeField, InfoBox("Which hand should this viewmodel be assigned to")]
     private HandType handType;
