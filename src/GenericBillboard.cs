@@ -149,12 +149,13 @@ public class GenericBillboard : MonoBehaviour
         }
         else if (faceAxis == Vector3.up)
         {
-            // Local up is pointed at the camera, and world forward is only a hint for the roll.
-            return Quaternion.LookRotation(Vector3.forward, directionToCamera);
+            // Turning 90 degrees about X maps local +Y onto the looked-at +Z, so +Y faces the
+            // camera.
+            return Quaternion.LookRotation(directionToCamera, Vector3.up) * Quaternion.Euler(90f, 0f, 0f);
         }
         else if (faceAxis == Vector3.down)
         {
-            return Quaternion.LookRotation(Vector3.forward, -directionToCamera);
+            return Quaternion.LookRotation(directionToCamera, Vector3.up) * Quaternion.Euler(-90f, 0f, 0f);
         }
         else if (faceAxis == Vector3.right)
         {
