@@ -378,7 +378,7 @@ public class GenericDoor : GenericInteractable
     /// </summary>
     public void AnimationEnableInteract()
     {
-        if (useOnce)
+        if (useOnce && hasUsed)
         {
             CanInteract = false;
         }
