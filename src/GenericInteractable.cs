@@ -137,7 +137,7 @@ public class GenericInteractable : Interactable
     public override void LockedInteract()
     {
         if (lockedInteractSound != null) { Debug.LogWarning(gameObject.name + " Still has audioclips. Change them out for fmod events", this); }
-        if (!interactSoundEvent.IsNull) { AudioManager.PlayOneShotAttached(interactSoundEvent, gameObject); }
+        if (!lockedInteractSoundEvent.IsNull) { AudioManager.PlayOneShotAttached(lockedInteractSoundEvent, gameObject); }
         onLockedInteract.Invoke_Safe();
     }
 
