@@ -338,7 +338,7 @@ public class GenericLadder : MonoBehaviour
         if (playerCamera == null)
             playerCamera = PlayerData.instace.playerCameraTransform.GetComponent<Camera>();
 
-        if (cameraRenderTexture == playerCamera.targetTexture) return; // Already detected
+        if (cameraRenderTexture != null && cameraRenderTexture == playerCamera.targetTexture) return; // Already detected
 
         if (playerCamera != null)
         {
@@ -880,6 +880,7 @@ public class GenericLadder : MonoBehaviour
     private Vector3 FindClosestStepForHand(Vector3 otherHandPos)
     {
         Vector3 closestStep = ladderSteps[0];
+        float closestDistance = float.MaxValue;
         Vector3 compenstationOffset = Vector3.zero;
 
         if (lastmoveDirection > 0)
@@ -897,10 +898,13 @@ public class GenericLadder : MonoBehaviour
             if (step == otherHandPos) continue;
 
             float stepDistance = Vector3.Distance(transform.TransformPoint(step), cameraHeight);
-            float currentDistance = Vector3.Distance(transform.TransformPoint(closestStep), cameraHeight);
+            float currentDistance = closestDistance;
 
             if (stepDistance < currentDistance)
+            {
                 closestStep = step;
+                closestDistance = stepDistance;
+            }
         }
 
         return closestStep;
