@@ -484,7 +484,7 @@ public class GenericSplineLadder : MonoBehaviour
         // The camera faces against the spline's up vector, toward the rungs, and uses the tangent
         // as its own up. The spline's up must therefore point out of the climbing face toward the
         // player.
-        targetRotation = Quaternion.LookRotation(-UpNormal, Tangent);
+        targetRotation = Quaternion.LookRotation(transform.TransformDirection(-UpNormal), transform.TransformDirection(Tangent));
 
         InitializeHandPositions();
 
@@ -683,7 +683,7 @@ public class GenericSplineLadder : MonoBehaviour
             newPosition,
             cameraLerpSpeed * Time.deltaTime);
 
-        Quaternion newRotation = Quaternion.LookRotation(-UpNormal, Tangent);
+        Quaternion newRotation = Quaternion.LookRotation(transform.TransformDirection(-UpNormal), transform.TransformDirection(Tangent));
 
         PlayerData.instace.playerCameraTransform.rotation = newRotation;
 
@@ -859,7 +859,7 @@ public class GenericSplineLadder : MonoBehaviour
         // The reference reaches ahead along the tangent in the last climbing direction. Hands
         // therefore keep grabbing steps in the direction the player last moved, even while idle.
         Vector3 handReferencePoint = PlayerData.instace.playerCameraTransform.position
-            + ladderTangentNormalized * lastmoveDirection * directionalHandOffset + offset;
+            + transform.TransformDirection(ladderTangentNormalized * lastmoveDirection * directionalHandOffset + offset);
 
         // Calculate what is the closest position
         float closestDist = float.MaxValue;
