@@ -176,6 +176,12 @@ public class GenericLookTrigger : MonoBehaviour
         yield return new WaitForSeconds(cooldown);
         cooldownActive = false;
     }
+
+    private void OnDisable()
+    {
+        // Disabling stops the cooldown coroutine, so its flag would otherwise never clear.
+        cooldownActive = false;
+    }
     private bool IsInCameraView()
     {
         if (targetObject == null)

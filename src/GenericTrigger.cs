@@ -203,6 +203,9 @@ public class GenericTrigger : MonoBehaviour
     /// </summary>
     private void OnDisable()
     {
+        // Disabling stops the cooldown coroutine, so its flag would otherwise never clear.
+        cooldownActive = false;
+
         if (handleDisableWhileInside && isPlayerInside)
         {
             isPlayerInside = false;

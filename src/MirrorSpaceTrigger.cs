@@ -68,6 +68,12 @@ public class MirrorSpaceTrigger : MonoBehaviour
         cooldownActive = false;
     }
 
+    private void OnDisable()
+    {
+        // Disabling stops the cooldown coroutine, so its flag would otherwise never clear.
+        cooldownActive = false;
+    }
+
     private void OnTriggerExit(Collider other)
     {
         if (onExitTrigger == null) { return; }
