@@ -276,7 +276,7 @@ public class GrabsiumViewbob : MonoBehaviour
             leftHandEnterDelayActive = true;
             leftHandShouldBeVisible = true;
         }
-        else if (leftHandHadViewmodel && hasLeftHandBeenOutYet && !leftHandIsTransitioning)
+        else if (leftHandHadViewmodel && hasLeftHandBeenOutYet && !leftHandIsTransitioning && leftHandTransitionProgress > 0f)
         {
             // Handle exit transition (only when viewmodel is actually removed, not when one is added)
             StartLeftHandTransition(false);
