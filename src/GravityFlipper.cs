@@ -6,7 +6,7 @@ using UnityEngine;
 using NaughtyAttributes;
 
 /// <summary>
-/// Landing result. landPosition offsets the hit by the sample point's offset from center, so that
+/// Landing result. landPosition offsets the hit by the sample point's offset from the pivot, so that
 /// point meets the surface. Example: zero bound.center, point 0.5 above, hit at y 10 gives y 9.5.
 /// </summary>
 struct GravityFlipperLocation
@@ -168,7 +168,7 @@ public class GravityFlipper : MonoBehaviour
 
         transform.position = location.landPosition;
         fakeParent = location.raycastHit.transform;
-        colliderParent = fakeParent != null ? fakeParent.GetComponent<Collider>() : null;
+        colliderParent = fakeParent != null ? location.raycastHit.collider : null;
         logic = null;
         hasGravity = true;
 
@@ -255,7 +255,7 @@ public class GravityFlipper : MonoBehaviour
             }
         }
 
-        return new GravityFlipperLocation { landHit = ret, extentPos = GetExtentPos(points[indexMin]), pointsIndex = indexMin, raycastHit = minRayHit };
+        return new GravityFlipperLocation { landHit = ret, extentPos = GetExtentPos(points[indexMin]) + bound.center, pointsIndex = indexMin, raycastHit = minRayHit };
     }
 
     private RaycastHit CalculateLandPos(Vector3 pos)
@@ -271,7 +271,7 @@ public class GravityFlipper : MonoBehaviour
         {
             // Miss values: distance 9999 loses to any real hit, and the gizmo code treats 999 or
             // more as a miss.
-            hit.point = this.transform.position + (Vector3.up * 999);
+            hit.point = this.transform.position + (directionToGo * 999);
             hit.distance = 9999;
         }
 
