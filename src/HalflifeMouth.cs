@@ -71,7 +71,7 @@ public class HalflifeMouth : MonoBehaviour
     {
         while (audioSource.isPlaying)
         {
-            int currentSample = audioSource.timeSamples;
+            int currentSample = audioSource.timeSamples * audioClip.channels;
             float normalizedAmplitude = GetAmplitude(currentSample);
 
             // Scales sensitivity from 1× at the quietest window to 5× at the loudest. An amplitude
