@@ -579,7 +579,7 @@ public class HandMenuController : MonoBehaviour
                 }
                 if (preSelection)
                 {
-                    currentSelectedOption = closestOption;
+                    currentPreSelectedOption = closestOption;
                 }
 
                 // Snap position for mouse only (gamepad input is already direct)
