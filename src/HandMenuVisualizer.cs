@@ -138,6 +138,7 @@ public class HandMenuVisualizer : MonoBehaviour
             0,
             0
         );
+        Destroy(tex);
     }
 
     /// <summary>
