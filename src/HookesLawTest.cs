@@ -30,7 +30,7 @@ public class HookesLawTest : MonoBehaviour
 
     private void Start()
     {
-        originLastPosition = transform.localPosition;
+        originLastPosition = transform.position;
         springPosition = originLastPosition;
     }
 
