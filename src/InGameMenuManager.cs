@@ -414,7 +414,7 @@ public class InGameMenuManager : MonoBehaviour
 
     private void OnApplicationFocus(bool focus)
     {
-        if(!altTabEnabled || !canPauseGame)
+        if(focus || inOptions || !altTabEnabled || !canPauseGame)
         {
             return;
         }
