@@ -437,7 +437,9 @@ public class InsectLightController : MonoBehaviour
         // Check all lights
         foreach (var light in validLights)
         {
-            if (!lightHitCache.TryGetValue(light, out var hits) || hits.Count == 0)
+            if (!lightHitCache.TryGetValue(light, out var hits) || hits.Count == 0 ||
+                !light.enabled ||
+                !light.gameObject.activeSelf)
                 continue;
 
             switch (light.type)
