@@ -225,7 +225,7 @@ public abstract class Interactable : MonoBehaviour
                 if(mesh != null)
                 mesh.materials = InteractController.Instance.GetOutlineMat(mesh.materials);
             }
-            outlineInit = true;
+            OutlineInit();
         }
     }
     public virtual int GetViewmodel()
