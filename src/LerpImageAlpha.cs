@@ -27,7 +27,7 @@ public class LerpImageAlpha : MonoBehaviour
         }
         // The timer starts at -delay. Below zero it counts seconds; above zero it counts fractions
         // of time. With delay 0.5 and time 2, it waits 0.5 s, then fades for 2 s.
-        timer -= delay;
+        timer = -delay;
         color = img.color;
         color.a = startAlpha;
         img.color = color;
