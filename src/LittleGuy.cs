@@ -88,10 +88,14 @@ public partial class LittleGuy : MonoBehaviour
 
         GetGround();
 
-        // Snaps to the ground point each frame, then lifts by the eased height, so the offset
-        // never builds up across frames.
-        transform.position = GetGround();
-        transform.position += GetStandingPositionOffset();
+        // Snaps to the ground point each frame a ground hit exists, then lifts by the eased height,
+        // so the offset never builds up across frames.
+        RaycastHit groundHit;
+        if (Physics.Raycast(transform.position, Vector3.down, out groundHit, 10, mask))
+        {
+            transform.position = groundHit.point;
+            transform.position += GetStandingPositionOffset();
+        }
 
         PlaceLegs();
         RotateLegs();
@@ -141,7 +145,7 @@ public partial class LittleGuy : MonoBehaviour
 
         Vector3 target = Vector3.Lerp(current, dirNaive, Time.deltaTime);
 
-        rightLeg_top.transform.rotation = Quaternion.Euler(target);
+        rightLeg_top.transform.rotation = Quaternion.LookRotation(target);
     }
     private void PlaceLegs()
     {
