@@ -105,8 +105,9 @@ public class LoadWorldAction : MonoBehaviour
                 {
                     SceneController.AddSceneLoadAction(new OnSceneLoadAction(sceneName, new System.Action(() =>
                     {
-                        // teleportPoint is read when the scene finishes loading, so it must still
-                        // exist then; lookDirection was fixed when LoadWorld ran.
+                        // teleportPoint is read when the scene finishes loading; if it is gone by
+                        // then, no teleport happens. lookDirection was fixed when LoadWorld ran.
+                        if (teleportPoint == null) return;
                         PlayerController.Instance.TeleportToPointInstant(teleportPoint.position, lookDirection);
                         PlayerController.Instance.ResetVelocity();
                     })));
@@ -137,13 +138,20 @@ public class LoadWorldAction : MonoBehaviour
     {
         //unpackage to prevent deletion
         gameObject.transform.SetParent(null);
+        if (loadMultipleWorlds)
+        {
+            world = worlds[0];
+        }
         SceneManager.MoveGameObjectToScene(gameObject, SceneManager.GetSceneByName(world.globalMainSceneName));
 
-        teleportPoint.SetParent(null);
-        SceneManager.MoveGameObjectToScene(teleportPoint.gameObject, SceneManager.GetSceneByName(world.globalMainSceneName));
+        if (teleportPoint != null)
+        {
+            teleportPoint.SetParent(null);
+            SceneManager.MoveGameObjectToScene(teleportPoint.gameObject, SceneManager.GetSceneByName(world.globalMainSceneName));
 
-        // The player is parked at the point while the scenes under it unload.
-        PlayerController.Instance.TeleportToPointInstant(teleportPoint.position);
+            // The player is parked at the point while the scenes under it unload.
+            PlayerController.Instance.TeleportToPointInstant(teleportPoint.position);
+        }
 
         yield return null;
 
@@ -155,7 +163,7 @@ public class LoadWorldAction : MonoBehaviour
         {
             // The 0.5 s delay keeps teleportPoint alive for the teleport action that LoadWorld
             // queues on the same scene.
-            Destroy(teleportPoint.gameObject, 0.5f);
+            if (teleportPoint != null) Destroy(teleportPoint.gameObject, 0.5f);
             Destroy(gameObject, 0.5f);
         })));
 
