@@ -217,6 +217,7 @@ public static class Localization
         {
             for (int i = FIRST_RELEVANT_ROW; i < CodeList.Count; i++)
             {
+                if (string.IsNullOrEmpty(CodeList[i])) { continue; } //blank rows carry no code
                 translationDictionary.Add((language, CodeList[i]), GetWordFromRowAndLangauge(i, language));
             }
         }
@@ -302,12 +303,13 @@ public static class Localization
             //at current column, create a list of strings to represent all lines from this column. 
             List<string> thisColumn = new List<string>();
 
-            // Every line, including an empty one after a final newline, must split into at least
-            // numberOfColumns fields, or the index throws.
+            // A line with fewer fields than numberOfColumns, such as an empty one after a final
+            // newline, gives an empty entry for each missing column.
             for (int l = 0; l < everyLine.Count; l++)
             {
                 //look at current line, split it into individual tab searated words (this is why the separator must be a tab)
-                string line = everyLine[l].Split(separator)[c];
+                string[] fields = everyLine[l].Split(separator);
+                string line = c < fields.Length ? fields[c] : "";
                 // Trimming also strips a trailing '\r' left by Windows line endings, which would
                 // otherwise end up in the last column.
                 line = line.TrimStart();
