@@ -14,6 +14,9 @@ public class LookAtOnce : MonoBehaviour
     {
         if (PlayerData.instace == null || PlayerData.instace.playerTransform == null) return;
 
+        // This points toward the player, so a negative dot means the camera faces the object.
+        angle = (PlayerData.instace.playerTransform.position - transform.position).normalized;
+
         if (Vector3.Distance(PlayerData.instace.playerTransform.position, transform.position) > 15)
         {
             // Past 15 units, an object that was once close hides as soon as the camera is not
@@ -37,9 +40,6 @@ public class LookAtOnce : MonoBehaviour
             return;
         }
 
-        // This points toward the player, so a negative dot means the camera faces the object.
-        angle = (PlayerData.instace.playerTransform.position - (transform.position - transform.localPosition)).normalized;
-        
         if (lookedAt)
         {
             if (Vector3.Dot(angle, PlayerData.instace.playerCameraTransform.forward) > -0.01f)
