@@ -134,7 +134,7 @@ public class LoopingClickInteractViewmodel : GrabsiumViewmodel
         //this code handles alternating hands that hit a rope interactable
         //isRopePull == this viewmodel is the principle viewmodel of a rope
         //isRopePullConnected == this viewmodel is connected to the principle rope viewmodel
-        if (isRopePull || isRopePullConnected)
+        if ((isRopePull || isRopePullConnected) && storedInput.currentInteractable != null)
         {
             //if viewmodel is the rope pull viewmodel and hits the flipper, dont interact
             if (hand == HandType.Right)
