@@ -134,7 +134,7 @@ public class InGameMenuManager : MonoBehaviour
         }
 
         // Handle mouse movement
-        if (Mouse.current.delta.ReadValue().magnitude > 0.01f)
+        if (Mouse.current != null && Mouse.current.delta.ReadValue().magnitude > 0.01f)
         {
             // Mouse is moving, clear navigation selection
             if (selectedOption >= 0 && selectedOption < buttons.Length)

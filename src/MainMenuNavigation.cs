@@ -41,7 +41,7 @@ public class MainMenuNavigation : MonoBehaviour
         }
 
         // Mouse movement override
-        if (Mouse.current.delta.ReadValue().magnitude > 0.01f)
+        if (Mouse.current != null && Mouse.current.delta.ReadValue().magnitude > 0.01f)
         {
             if(selectedOption >= 0 && selectedOption < buttons.Length)
             {
