@@ -208,7 +208,7 @@ public class MeshFolding : MonoBehaviour
                 PlayerData.instace.playerController.BonusOrientationMethod = BonusOrientationMethod.TowardsGravity;
                 PlayerController.Instance.Gravity = playerNewGravity;
             }
-            else
+            else if (hit.collider.GetComponent<MeshFolding>() == null)
             {
                 // Revert to default gravity
                 PlayerController.Instance.ResetGravity();
