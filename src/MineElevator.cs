@@ -125,11 +125,18 @@ public class MineElevator : MonoBehaviour, IMoverController
             // startPos to endPos; liftTime must be above zero.
             goalPosition = Vector3.Lerp(endPos.position, startPos.position, Animcurve.Evaluate(timer / liftTime));
             goalRotation = Quaternion.Lerp(endPos.rotation, startPos.rotation, Animcurve.Evaluate(timer / liftTime));
-            loopingAudioSource.transform.position = soundLocation.position;
+            if (loopingAudioSource != null)
+            {
+                loopingAudioSource.transform.position = soundLocation.position;
+            }
             if (timer <= 0)
             {
                 elevating = false;
-                SoundManager.Instance.RemoveLoopingSound(loopingAudioSource);
+                if (loopingAudioSource != null)
+                {
+                    SoundManager.Instance.RemoveLoopingSound(loopingAudioSource);
+                    loopingAudioSource = null;
+                }
                 if (canPlayFinishedSound)
                 {
                     canPlayFinishedSound = false;
