@@ -28,7 +28,9 @@ public class Minecart : Interactable
         transform.position = LerpVector3(currentRail.transform.position, nextRail.transform.position, percentageToNextRail);
         // Each unit of curved adds 90 degrees of yaw, so curve pieces turn the cart. The lerped
         // angles are then folded back toward -180..180.
-        transform.eulerAngles = FixAllRotations(LerpVector3((currentRail.transform.eulerAngles + new Vector3(0,currentRail.curved * 90,0f)), (nextRail.transform.eulerAngles + new Vector3(0,nextRail.curved * 90,0f)), percentageToNextRail));
+        Vector3 fromAngles = currentRail.transform.eulerAngles + new Vector3(0,currentRail.curved * 90,0f);
+        Vector3 toAngles = nextRail.transform.eulerAngles + new Vector3(0,nextRail.curved * 90,0f);
+        transform.eulerAngles = FixAllRotations(new Vector3(Mathf.LerpAngle(fromAngles.x, toAngles.x, percentageToNextRail), Mathf.LerpAngle(fromAngles.y, toAngles.y, percentageToNextRail), Mathf.LerpAngle(fromAngles.z, toAngles.z, percentageToNextRail)));
 
         if(percentageToNextRail >= 1)
         {
@@ -170,6 +172,7 @@ public class Minecart : Interactable
         // shakes in place.
         if(nextRail != null && !nextRail.occupied)
         {
+            nextRail.occupied = true;
             StartPlayingSound();
             moving = true;
         }
