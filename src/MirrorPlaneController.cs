@@ -25,10 +25,11 @@ public class MirrorPlaneController : MonoBehaviour
     private bool lockRequested = false;
     private bool isAnimating = false;
     private float counter = 0f;
+    private Coroutine startSequenceRoutine;
 
     public void ParentMirrorPlaneToCamera()
     {
-        StartCoroutine(AnimateMirrorPlaneToCamera());
+        startSequenceRoutine = StartCoroutine(AnimateMirrorPlaneToCamera());
     }
 
     private void Update()
@@ -53,6 +54,12 @@ public class MirrorPlaneController : MonoBehaviour
                     // twice.
                     isAnimating = true;
                     lockRequested = false;
+                    counter = 0f;
+                    if (startSequenceRoutine != null)
+                    {
+                        StopCoroutine(startSequenceRoutine);
+                        startSequenceRoutine = null;
+                    }
                     StartCoroutine(PlayEndSequence());
                 }
             }
