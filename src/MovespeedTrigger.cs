@@ -382,11 +382,12 @@ public class MovespeedTrigger : MonoBehaviour
         if (!PlayerSpeed.HasAdjuster(speedSource) && !skipAdd)
             PlayerSpeed.AddAdjuster(speedSource, 1);
 
+        lerpOwners[speedSource] = this;
         Coroutine lerpCoroutine = StartCoroutine(LerpLogic(exitLerp, targetSpeed, overrideDuration));
         
-        // Track with static dictionaries
-        activeLerps[speedSource] = lerpCoroutine;
-        lerpOwners[speedSource] = this;
+        // Track with static dictionaries, unless the lerp already finished and cleaned up
+        if (lerpOwners.ContainsKey(speedSource) && lerpOwners[speedSource] == this)
+            activeLerps[speedSource] = lerpCoroutine;
     }
     
     /// <summary>
