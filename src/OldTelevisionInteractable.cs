@@ -67,7 +67,11 @@ public class OldTelevisionInteractable: Interactable
             SoundManager.Instance.PlayAudioPitched(interactSound, interactVolume, pitch);
         }
 
-        if (tvIsOn)
+        // The state flips before the delay, so an interact made during the delay already sees
+        // the new state.
+        tvIsOn = !tvIsOn;
+
+        if (!tvIsOn)
         {
             yield return new WaitForSeconds(onOffDelay);
             TurnOffTV();
@@ -81,9 +85,6 @@ public class OldTelevisionInteractable: Interactable
             TurnOnTV(timesInteracted > timesToInteractUntilEasterEgg);
         }
 
-        // The state flips only after the delay, so an interact made during the delay still sees
-        // the old state.
-        tvIsOn = !tvIsOn;
         yield return null;
     }
 
