@@ -45,6 +45,10 @@ public class OnAnimationKeyframe : MonoBehaviour
         // Repeat wraps looping time. A 2 s clip at 30 fps with normalizedTime 1.25 gives frame
         // 0.25 * 60 = 15.
         int currentFrame = Mathf.FloorToInt(Mathf.Repeat(stateInfo.normalizedTime, 1f) * currentClip.length * frameRate);
+        if (currentFrame < lastFrame)
+        {
+            lastFrame = -1;
+        }
 
         foreach (var evt in animationEvents)
         {
