@@ -245,7 +245,8 @@ public class PillarControlPanel : MonoBehaviour
             float brakingDistance = (currentRotationSpeed * currentRotationSpeed) / (2 * acceleration);
 
             // When within braking distance, decelerate.
-            if (Mathf.Abs(remainingAngle) <= brakingDistance)
+            bool braking = Mathf.Abs(remainingAngle) <= brakingDistance;
+            if (braking)
             {
                 // If the target is nearer than the braking distance, braking starts at once and
                 // the pillar can still be moving on arrival. The snap below then zeroes the speed.
@@ -260,15 +261,16 @@ public class PillarControlPanel : MonoBehaviour
             angularDisplacement = currentRotationSpeed * Time.deltaTime;
             globalAngle += angularDisplacement;
 
-            // Snap to target once it is reached.
+            // Snap to target once it is reached, or once braking has brought the speed to zero.
             if ((lastNonZeroDirection > 0 && globalAngle >= targetAngle) ||
-                (lastNonZeroDirection < 0 && globalAngle <= targetAngle))
+                (lastNonZeroDirection < 0 && globalAngle <= targetAngle) ||
+                (braking && currentRotationSpeed == 0f))
             {
-                // Snapping removes the last frame's overshoot so the pillar rests exactly on a
-                // stop multiple.
+                // Snapping removes the last frame's overshoot or shortfall so the pillar rests
+                // exactly on a stop multiple.
+                angularDisplacement += targetAngle - globalAngle;
                 globalAngle = targetAngle;
                 currentRotationSpeed = 0f;
-                angularDisplacement = 0f;
                 stopScheduled = false;
                 isDecelerating = false;
                 
@@ -347,6 +349,8 @@ public class PillarControlPanel : MonoBehaviour
             if (rotationDirection == 0)
             {
                 rotationDirection = lastNonZeroDirection;
+                stopScheduled = false;
+                isDecelerating = false;
                 rotationStoppedEventCalled = false;
                 targetEmissionIntensity = 1f;
                 OnRotationStarted?.Invoke();
