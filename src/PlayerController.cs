@@ -982,7 +982,12 @@ public class PlayerController : MonoBehaviour, ICharacterController
 
     public void ForceCrouch()
     {
-        _isCrouching = true;
+        _shouldBeCrouching = true;
+        if (!_isCrouching)
+        {
+            _isCrouching = true;
+            Motor.SetCapsuleDimensions(0.3f, CrouchedCapsuleHeight, CrouchedCapsuleHeight * 0.5f);
+        }
     }
 
     /// <summary>
@@ -1161,7 +1166,7 @@ public class PlayerController : MonoBehaviour, ICharacterController
             float ogGravity = currentVelocity.y;
 
 
-            currentVelocity = Vector3.Lerp(currentVelocity, reorientedInput, 1 - Mathf.Exp(-StableMovementSharpness * deltaTime));
+            currentVelocity = Vector3.Lerp(currentVelocity, reorientedInput * swimSpeed, 1 - Mathf.Exp(-StableMovementSharpness * deltaTime));
 
 
 
@@ -1281,15 +1286,11 @@ public class PlayerController : MonoBehaviour, ICharacterController
             }
         }
 
-        // Swimming buoyancy and speed are applied after jumping, so they also act on a water
-        // jump's velocity.
+        // Swimming buoyancy is applied after jumping, so it also acts on a water jump's velocity.
         if (isSwimming)
         {
             //add buoyancy
             currentVelocity += buoyancyVelocity * deltaTime;
-
-            //apply swimspeed
-            currentVelocity = new Vector3(currentVelocity.x * swimSpeed, currentVelocity.y, currentVelocity.z * swimSpeed);
 
             // Touching any ground while swimming forces ungrounding and zeroes vertical speed, so
             // the motor does not snap the swimmer onto the bottom.
