@@ -126,6 +126,10 @@ public class PortalController : MonoBehaviour
                 {
                     // The previous portal keeps its remaining time and is turned off by the
                     // countdown once that runs out.
+                    if (!closestPortal.activeSelf)
+                    {
+                        closestPortal.GetComponent<ObjectDuplicator>().Enable();
+                    }
                     closestPortal.SetActive(true);
                     lastActivePortal = closestPortal;
                 }
