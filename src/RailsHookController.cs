@@ -151,10 +151,15 @@ public class RailsHookController : MonoBehaviour
         var camT = MainCameraMover.instance.transform;
         PlayerController.Instance.SetCameraForward(hookPoint.forward, true);
 		
-		// The loop stops within about 0.03 units (the square root of 0.001). Because a fixed
-		// fraction is covered per frame, the speed depends on frame rate.
-		while ((camT.position - hookPoint.position).sqrMagnitude > 0.001f)
+		// The loop stops within about 0.03 units (the square root of 0.001), measured after the
+		// hook's latest movement is carried over. Because a fixed fraction is covered per frame,
+		// the speed depends on frame rate.
+		var prevHookPos = hookPoint.position;
+		while ((camT.position - prevHookPos).sqrMagnitude > 0.001f)
         {
+            // Carry the camera along with the hook's own movement so the gap keeps shrinking.
+            camT.position += hookPoint.position - prevHookPos;
+            prevHookPos = hookPoint.position;
             camT.position = Vector3.Slerp(
                 camT.position,
                 hookPoint.position,
@@ -182,6 +187,12 @@ public class RailsHookController : MonoBehaviour
         nextHookTime = Time.time + hookCooldown;
         var camera = MainCameraMover.instance;
         var camT = camera.transform;
+
+        if (_moveRoutine != null)
+        {
+            StopCoroutine(_moveRoutine);
+            _moveRoutine = null;
+        }
 
         // The camera is unparented before the teleport so it stops following the hook.
         camera.transform.SetParent(null);
