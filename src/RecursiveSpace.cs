@@ -73,6 +73,7 @@ public class RecursiveSpace : MonoBehaviour
     private bool isPreSpawning = false;
     private bool activateAfterPreSpawn = false;
     private bool stopPreSpawning = false;
+    private bool reactivateOnEnable = false;
 
     private float actualSize;
     private float growTimer = 0f;
@@ -278,7 +279,8 @@ public class RecursiveSpace : MonoBehaviour
 
         // This shows all copies in one step after the last one is placed. Copies cloned from an
         // inactive template would otherwise stay hidden.
-        SetSpawnedObjectsActive(true);
+        if (_active)
+            SetSpawnedObjectsActive(true);
     }
 
     /// <summary>
@@ -337,6 +339,8 @@ public class RecursiveSpace : MonoBehaviour
         // Now spawn all positions from innermost to outermost level
         foreach (var (pos, level) in sortedPositions)
         {
+            if (!_active)
+                break;
             occupiedPositions.Add(pos);
             // Calculate cube position
             Vector3 position = transform.position + offset + ((Vector3)pos * cubesize);
@@ -647,19 +651,6 @@ public class RecursiveSpace : MonoBehaviour
         if (cubesize == actualSize)
             return;
 
-        // Once the timer passes the duration, the animation state and any curve set with
-        // SetGrowCurve are reset for the next resize.
-        if (growTimer >= growDuration)
-        {
-            startSize = -1f;
-            growTimer = 0f;
-            updateSize = false;
-
-            //reset curve
-            growCurve = defaultCurve;
-            return;
-        }
-
         // -1 marks "no animation running". The first animated frame captures the current
         // actualSize as the start.
         if (startSize < 0f)
@@ -669,7 +660,7 @@ public class RecursiveSpace : MonoBehaviour
 
         // Clamping makes the last frame evaluate the curve at 1 even when growTimer overshoots
         // growDuration.
-        float t = Mathf.Clamp01(growTimer / growDuration);
+        float t = growDuration > 0f ? Mathf.Clamp01(growTimer / growDuration) : 1f;
         float curveValue = growCurve.Evaluate(t);
 
         // LerpUnclamped lets curves that overshoot 1 or dip below 0 push the size past either end.
@@ -683,6 +674,19 @@ public class RecursiveSpace : MonoBehaviour
             Vector3 newPos = this.transform.position + offset + ((Vector3)grid * actualSize);
 
             copy.transform.position = newPos;
+        }
+
+        // Once the timer passes the duration, the animation state and any curve set with
+        // SetGrowCurve are reset for the next resize.
+        if (growTimer >= growDuration)
+        {
+            startSize = -1f;
+            growTimer = 0f;
+            updateSize = false;
+
+            //reset curve
+            growCurve = defaultCurve;
+            return;
         }
     }
 
@@ -820,6 +824,8 @@ public class RecursiveSpace : MonoBehaviour
 
         foreach (var (pos, level) in remainingPositions)
         {
+            if (!_active)
+                break;
             occupiedPositions.Add(pos);
 
             Vector3 position = transform.position + offset + ((Vector3)pos * cubesize);
@@ -1078,6 +1084,21 @@ public class RecursiveSpace : MonoBehaviour
     {
         // Unlike Deactivate, this destroys everything in the same frame.
         ClearSpawnedCopies();
+        isPreSpawned = false;
+        if (_active)
+        {
+            _active = false;
+            reactivateOnEnable = true;
+        }
+    }
+
+    private void OnEnable()
+    {
+        if (reactivateOnEnable)
+        {
+            reactivateOnEnable = false;
+            Activate();
+        }
     }
     //this has to be perfomed async cause a massive lag spike irregardles of batching
     private IEnumerator ClearSpawnedCopiesAsync()
@@ -1130,13 +1151,13 @@ public class RecursiveSpace : MonoBehaviour
         }
 
         // Final cleanup
-        spawnedCopies.Clear();
+        spawnedCopies.RemoveAll(c => c.gameObject == null);
 
-        // Originals stay registered with empty copy lists, so later copies can be added under the
-        // same keys.
+        // Originals stay registered with their remaining copy lists, so later copies can be added
+        // under the same keys.
         foreach (var copies in syncedTransformsMap.Keys)
         {
-            syncedTransformsMap[copies].Clear();
+            syncedTransformsMap[copies].RemoveAll(c => c == null);
         }
 
         if (showPreSpawnProgress)
