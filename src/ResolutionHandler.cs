@@ -61,7 +61,7 @@ public class ResolutionHandler : MonoBehaviour
         onNewDither.AddListener(UpdateDither);
 
         //Set the current tex
-        image.texture = CheckTexture(tex);
+        image.texture = CheckTexture(image.texture);
         UpdateDither(dither);
     }
 
