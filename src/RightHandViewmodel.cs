@@ -132,7 +132,7 @@ public class RightHandViewmodel : GrabsiumViewmodel
                     UpdateAnimationIndex(1);
                     break;
                 case RightHandViewmodelState.walking:
-                    reversed = true;
+                    reversed = false;
                     canInteract = true;
                     UpdateAnimationIndex(2);
                     break;
