@@ -169,7 +169,7 @@ public class RiverFlowController : MonoBehaviour
             UpdateBranch(ref bToC, ref bToCOpacity, delta, false, bToCSpeed);
 
             // Same gate at node three: nothing past it shows until two to three is complete.
-            if (twoToThree >= 1f)
+            if (twoToThree >= 1f && twoToThreeOpacity >= 1f)
             {
                 if (node3Switched)
                 {
@@ -194,7 +194,7 @@ public class RiverFlowController : MonoBehaviour
         else if (node1Switched && !node2Switched)
         {
             // In this configuration, water from B flows to the already switched branch.
-            if (twoToB >= 1f)
+            if (twoToB >= 1f && twoToBOpacity >= 1f)
             {
                 // With node two pointing to B, water reaches C through two to B, so that branch
                 // gates B to C here instead of A to B.
@@ -210,7 +210,7 @@ public class RiverFlowController : MonoBehaviour
         else
         {
             // BRANCH 3: When node one is not switched, water flows from B to C.
-            if (aToB >= 1f)
+            if (aToB >= 1f && aToBOpacity >= 1f)
             {
                 UpdateBranch(ref bToC, ref bToCOpacity, delta, true, bToCSpeed);
             }
