@@ -62,6 +62,7 @@ public class RobbyDuckyInteract : Interactable
     void Start()
     {
         originalPosition = transform.position;
+        oldPitch = pitch;
     }
 
     public override void Interact()
@@ -71,9 +72,9 @@ public class RobbyDuckyInteract : Interactable
         if (isBigRoomRobby)
         {
             float pitchMultiplier = 1f + (timesInteracted *0.1f);
-            // Pitch compounds. With 1.2 and 0.15, the first press gives 1.2 × 0.15 = 0.18 and the
-            // second gives 0.18 × 0.15^1.1 ≈ 0.022.
-            pitch = pitch * Mathf.Pow(pitchDecayRate, pitchMultiplier);
+            // Pitch drops from the starting value. With 1.2 and 0.15, the first press gives
+            // 1.2 × 0.85 = 1.02 and the second gives 1.2 × 0.85^1.1 ≈ 1.00.
+            pitch = oldPitch * Mathf.Pow(1f - pitchDecayRate, pitchMultiplier);
             Debug.Log("current pitch : " + pitch.ToString()); 
             timesInteracted += 1;
 
