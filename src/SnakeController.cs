@@ -474,13 +474,13 @@ public class SnakeController : MonoBehaviour
 
                     onSnakeKilled.Invoke();
 
-                    forceLookAction.StopForce();
+                    forceLookAction?.StopForce();
                     break;
                 }
                 else
                 {
 
-                    forceLookAction.StopForce();
+                    forceLookAction?.StopForce();
                     // The snake stays alive on this path, so execution falls through to the return
                     // phase.
                     onSnakeKillsPlayer?.Invoke_Safe();
