@@ -20,6 +20,7 @@ public class SonarController : MonoBehaviour
     private Color startColor;
     private Color endColor;
     [SerializeField] private float currentAlpha;
+    private Coroutine fadeRoutine;
 
     /// <summary>
     /// Renderer.material gives this renderer its own material instance, overwriting any material
@@ -68,7 +69,8 @@ public class SonarController : MonoBehaviour
         objectOnRadar.SetActive(true);
         
         // Start fading
-        StartCoroutine(FadeMaterial());
+        if (fadeRoutine != null) StopCoroutine(fadeRoutine);
+        fadeRoutine = StartCoroutine(FadeMaterial());
         yield return null;
     }
 
