@@ -855,6 +855,7 @@ public class SoundEmitter : MonoBehaviour
         bool trackLooping = emitterType == EmitterType.Looping || emitterType == EmitterType.Soundscape;
         sound.isLooping = trackLooping;
         sound.maxDuration = sound.clip.length;
+        sound.remainingTime = sound.maxDuration;
         
         SoundInstanceStereoLocked stereoSource = sound as SoundInstanceStereoLocked;
         if (stereoSource != null)
@@ -997,9 +998,11 @@ public class SoundEmitter : MonoBehaviour
                 // within 0 to the clip length.
                 float targetTime = sound.maxDuration - sound.remainingTime;
                 sound.source.time = Mathf.Clamp(targetTime, 0, sound.maxDuration);
+                sound.source.UnPause();
                 if (sound is SoundInstanceStereoLocked stereoSource)
                 {
                     stereoSource.source_left.time = Mathf.Clamp(targetTime, 0, sound.maxDuration);
+                    stereoSource.source_left.UnPause();
                 }
             }
             
