@@ -57,6 +57,7 @@ public class SpeedChangeZone : MonoBehaviour
         WarningMessage();
         if (!other.CompareTag("Player")) return;
         currentState = ZoneStates.Inside;
+        this.enabled = true;
         timer = 0;
         // The previous zone is stopped first, so two zones never write the speed in the same
         // frame.
@@ -104,6 +105,7 @@ public class SpeedChangeZone : MonoBehaviour
         {
             currentState = ZoneStates.Leaving;
             targetSpeed = enterSpeed;
+            enterSpeed = PlayerData.instace.playerController.MaxStableMoveSpeed;
             timer = 0;
         }
     }
