@@ -198,7 +198,7 @@ public class SplineMeshPlacer : MonoBehaviour
             Transform[] children = GetComponentsInChildren<Transform>();
             for (int i = 0; i < children.Length; i++)
             {
-                if (children[i] != transform && children[i].name.StartsWith(meshPrefab.name))
+                if (children[i] != null && children[i] != transform && children[i].name.StartsWith(meshPrefab.name))
                 {
                     if (Application.isPlaying)
                         Destroy(children[i].gameObject);
