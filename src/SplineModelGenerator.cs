@@ -135,9 +135,9 @@ public class SplineModelGenerator : MonoBehaviour
             for (int i = 0; i < vertices.Length; i++)
             {
                 Vector3 vertex = vertices[i];
-                // Scales apply before rotation: widthScale to x, lenghtScale to y, heightScale to
-                // z.
-                Vector3 rotatedVertex = meshRotation * new Vector3(vertex.x * widthScale, vertex.y * lenghtScale, vertex.z * heightScale);
+                // Scales apply after rotation: widthScale to x, heightScale to y, lenghtScale to
+                // z, the axis along the spline.
+                Vector3 rotatedVertex = Vector3.Scale(meshRotation * vertex, new Vector3(widthScale, heightScale, lenghtScale));
 
                 float tOnSpline = repeatOffset + (rotatedVertex.z / spline.GetLength());
                 tOnSpline = Mathf.Clamp01(tOnSpline);
