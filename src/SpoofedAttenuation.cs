@@ -119,8 +119,8 @@ public class SpoofedAttenuation : MonoBehaviour
     /// </summary>
     private void HandleStoppedEmitter()
     {
-        // If the emitter just stopped, remove it from the pool.
-        if (wasPlaying && activeEmitters.Remove(emitter))
+        // If the emitter has stopped, remove it from the pool.
+        if (activeEmitters.Remove(emitter))
             totalEmittersPlaying--;
         
         // If there is room in the pool and the player is close enough, start the emitter.
