@@ -69,9 +69,9 @@ public class StartSeqeunceController : MonoBehaviour
         PlayerData.instace.canMove = false;
         PlayerData.instace.canRotate = false;
         MainCameraMover.instance.transform.SetParent(cameraNewParent);
-        // Sets world position and rotation, not local ones.
-        transform.position = Vector3.zero;
-        transform.rotation = Quaternion.identity;
+        // Sets local position and rotation, relative to the temporary root.
+        transform.localPosition = Vector3.zero;
+        transform.localRotation = Quaternion.identity;
 
         // Animation wakeup
         fadeAnim.SetTrigger("wakeUp");
