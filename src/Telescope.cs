@@ -137,6 +137,8 @@ public class Telescope : MonoBehaviour
         //while is in telescope view play the idle
         while (inTelescopeView)
         {
+            if (viewmodelLoopAnimation.Count == 0)
+                yield return null;
             foreach (Texture tex in viewmodelLoopAnimation)
             {
                 tempViewmodelRawImage.texture = tex;
