@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine.UI;
 using UnityEngine;
 
@@ -46,6 +47,11 @@ public class TransitionController : MonoBehaviour
 
     public void PlayTransition(int i)
     {
+        if (currentTransition != null)
+        {
+            Destroy(currentTransition);
+        }
+
         currentTransition = Instantiate(Transitions[i], transform);
 
         gameCanvas.texture = transitionTex;
@@ -125,15 +131,15 @@ public class TransitionController : MonoBehaviour
 
     public Vector3 StringToVector3(string vectorString)
     {
-        // Expects "x,y,z", for example "1.5,0,-2" gives (1.5, 0, -2). Parsing uses the current
-        // culture's decimal separator. Bad input logs an error and returns zero.
+        // Expects "x,y,z", for example "1.5,0,-2" gives (1.5, 0, -2). Parsing uses the invariant
+        // culture, so the decimal separator is a dot. Bad input logs an error and returns zero.
         string[] values = vectorString.Split(',');
 
         if (values.Length == 3)
         {
-            if (float.TryParse(values[0], out float x) &&
-                float.TryParse(values[1], out float y) &&
-                float.TryParse(values[2], out float z))
+            if (float.TryParse(values[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x) &&
+                float.TryParse(values[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y) &&
+                float.TryParse(values[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float z))
             {
                 return new Vector3(x, y, z);
             }
