@@ -136,4 +136,9 @@ public class MazeCorridorController : MonoBehaviour
         isCorrect = true;
     }
 
+    public void SetIncorrect()
+    {
+        isCorrect = false;
+    }
+
 }

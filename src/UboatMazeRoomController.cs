@@ -65,6 +65,12 @@ public class UboatMazeRoomController : MonoBehaviour
             randomInt = UnityEngine.Random.Range(0, corridors.Count);
         }
 
+        if (currentlyCorrect >= 0 && currentlyCorrect < corridors.Count)
+        {
+            corridors[currentlyCorrect].relativeTeleport.RelativeTeleportTransform = incorrectTransform;
+            corridors[currentlyCorrect].SetIncorrect();
+        }
+
         currentlyCorrect = randomInt;
         corridors[randomInt].relativeTeleport.RelativeTeleportTransform = correctTransform;
         corridors[randomInt].SetCorrect();
