@@ -81,7 +81,7 @@ public class UboatRotationInteractable : HoldInteractable
         else
         {
             // This sets the material and optional OnActivate directly instead of going through
-            // CheckZones, so currentZone is not set here.
+            // CheckZones, so currentZone is only set here when OnActivate fires.
             LeverZone newZone = zones[defaultIndex];
     
             if (emissionRenderer != null && defaultEmissionMat != null)
@@ -100,15 +100,19 @@ public class UboatRotationInteractable : HoldInteractable
             {
                 // Invoke the new zone's OnActivate event.
                 newZone.OnActivate?.Invoke();
+                currentZone = newZone;
             }
         }
 
         if (setDefaultState)
         {
             
-            // Y and Z are forced to 0 here, while dragging keeps the current Y and Z.
+            // Y and Z are forced to 0 here, while dragging keeps the Y and Z it started with.
             rotatingObject.transform.localEulerAngles = new Vector3(defaultRotation, 0, 0);
+            initialRotation = new Vector3(defaultRotation, 0, 0);
         }
+
+        lastFinalAngle = initialRotation.x > 180f ? initialRotation.x - 360f : initialRotation.x;
     }
 
     private Material defaultEmissionMat;
@@ -149,10 +153,10 @@ public class UboatRotationInteractable : HoldInteractable
         float angle = Vector3.SignedAngle(projectedUp, currentDirectionInPlane, rotationAxis); //-180 to 180 degres
 
         //Update rotation
-        Vector3 currentEuler = rotatingObject.transform.localEulerAngles; //0 to 360 degres
-        float currentAngle = currentEuler.x;
-        // localEulerAngles.x comes back as 0..360. For example, 350 becomes -10 so it can be
-        // compared against the signed target.
+        Vector3 currentEuler = initialRotation; //starting Y and Z are kept
+        float currentAngle = lastFinalAngle;
+        // The tracked angle is kept signed. Any value above 180, for example 350, becomes -10 so
+        // it can be compared against the signed target.
         if (currentAngle > 180f)
             currentAngle -= 360f;
 
