@@ -16,7 +16,7 @@ public class UpdateMultipleBlendTransformAction : MonoBehaviour
     {
         float elapsedTime = 0f;
 
-        // t runs from 0 up to just under 1 and UpdateProperty(1) is never called. With timeToBlend
+        // t runs from 0 up to just under 1 in the loop, and UpdateProperty(1) is applied after it. With timeToBlend
         // of 0 or less the loop body never runs. Each trigger starts its own coroutine.
         while (elapsedTime < timeToBlend)
         {
@@ -28,6 +28,11 @@ public class UpdateMultipleBlendTransformAction : MonoBehaviour
 
             elapsedTime += Time.deltaTime;
             yield return null;
+        }
+
+        foreach (var blendTransform in blendTransforms)
+        {
+            blendTransform.UpdateProperty(1f);
         }
         
     }
