@@ -156,7 +156,17 @@ public class ViewmodelHandler : MonoBehaviour
         waitForInteract = false;
 
         //Switch layout
-        if (currentViewmodel == afterAnimSwitch || !switchWeaponAfterAnim) return;
+        if (!switchWeaponAfterAnim) return;
+        if (currentViewmodel == afterAnimSwitch)
+        {
+            switchWeaponAfterAnim = false;
+            if (hoverAfterWeaponSwitch)
+            {
+                hoverAfterWeaponSwitch = false;
+                UpdateHoverState(hoverAfterWeaponvalue, hoverAfterWeaponViewmodel);
+            }
+            return;
+        }
 
         currentViewmodel = afterAnimSwitch;
         GetAnimator(afterAnimSwitch).runtimeAnimatorController = GetAnimController(afterAnimSwitch);
@@ -327,7 +337,7 @@ public class ViewmodelHandler : MonoBehaviour
         GetAnimator(OldViewmodel.HandR).SetBool("Swimming", false);
         if(currentViewmodel != OldViewmodel.HandR)
         {
-            SwitchToViewmodel(currentViewmodel);
+            GetAnimator(currentViewmodel).runtimeAnimatorController = GetAnimController(currentViewmodel);
         }
         
     }
