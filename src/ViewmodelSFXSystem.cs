@@ -66,7 +66,7 @@ public class ViewmodelSFXSystem : MonoBehaviour
     {
         get
         {
-            return loopCancellingViewmodels.Contains(Animation_name_right);
+            return viewmodelExists_right && AnimationExists_right && loopCancellingViewmodels.Contains(Animation_name_right);
         }
     }
 
@@ -448,10 +448,10 @@ public class ViewmodelSFXSystem : MonoBehaviour
         // hand.
         CheckLoopStatuses();
 
-        if (viewmodelExists_left)
+        if (viewmodelExists_left && AnimationExists_left)
             currentViewmodel_left_debug = Animation_name_left;
 
-        if (viewmodelExists_right)
+        if (viewmodelExists_right && AnimationExists_right)
             currentViewmodel_right_debug = Animation_name_right;
     }
 
