@@ -20,6 +20,8 @@ public class VignetteEffect : TargetFocus
     [SerializeField]
     private HeartFov heartFov;
 
+    private Coroutine removingRoutine;
+
     private void Start()
     {
         if (vignetteObj == null)
@@ -40,6 +42,12 @@ public class VignetteEffect : TargetFocus
         {
             RemoveVignette();
             return;
+        }
+
+        if (removingRoutine != null)
+        {
+            StopCoroutine(removingRoutine);
+            removingRoutine = null;
         }
 
         vignetteObj.SetActive(true);
@@ -66,7 +74,11 @@ public class VignetteEffect : TargetFocus
 
     public void RemoveVignette()
     {
-        StartCoroutine(RemovingVignetteEffect());
+        if (removingRoutine != null)
+        {
+            StopCoroutine(removingRoutine);
+        }
+        removingRoutine = StartCoroutine(RemovingVignetteEffect());
     }
 
     IEnumerator RemovingVignetteEffect()
