@@ -58,6 +58,7 @@ public class WaterMonsterScript : MonoBehaviour
         if (other.CompareTag("Player"))
         {
             isHunting = true;
+            isMovingDown = false;
             monsterColl.enabled = true;
             
             // Kills the pending fade-out and pitch tweens from RemoveMonster so they don't fight
