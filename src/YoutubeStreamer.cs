@@ -102,6 +102,8 @@ public class YouTubeStreamer : MonoBehaviour
             // Polled once per frame instead of WaitForExit so the main thread keeps running.
             yield return null; // Wait for the process to exit
         }
+        // Returns once the asynchronous output and error events have delivered every line.
+        process.WaitForExit();
 
         // Check if the process exited successfully
         if (process.ExitCode == 0)
