@@ -113,4 +113,18 @@ public class ViewmodelTests : GameTest
             Assert.Equal(0f, light.intensity);
         }
     }
+
+    [Fact]
+    public void ForcedHoverRopePullReachesWithNothingAimedAt()
+    {
+        var hands = Rig();
+        Frames(3);
+        int rope = ViewmodelIndex.GetViewmodelConstant(Viewmodel.CIV_RopePull);
+        hands.InputViewmodelAdd(ViewmodelIndex.GetViewmodel(rope));
+        hands.SetForceHover(true);
+        hands.AddViewmodelToQueue(rope, HandType.Left);
+        Frames(60);
+        Assert.IsType<ClickInteractViewmodel>(hands.leftHand);
+        Assert.Equal(1, hands.leftHand.currentAnimationIndex);
+    }
 }
