@@ -56,4 +56,20 @@ public class EffectTests : GameTest
         Assert.Equal(0.5f, fog.fogColor.value.r, 0.02f);
         Assert.Equal(0.5f, fog.fogColor.value.b, 0.02f);
     }
+
+    [Fact]
+    public void PartyModeOnAllVolumesFlashesEveryVolumesGamma()
+    {
+        var volume = new GameObject("Global Volume").AddComponent<Volume>();
+        var gain = volume.profile.Add<LiftGammaGain>();
+        var go = new GameObject("Acid");
+        go.SetActive(false);
+        var acid = go.AddComponent<AcidTrip>();
+        Set(acid, "useAllVolumes", true);
+        acid.usePartymode = true;
+        go.SetActive(true);
+
+        EngineLoop.Run(0.5f);
+        Assert.Equal(-1f, gain.gamma.value.w);
+    }
 }
