@@ -186,6 +186,20 @@ public class InteractionTests : GameTest
     }
 
     [Fact]
+    public void GlobeStaysUsableAfterAFastPush()
+    {
+        var sound = FMODUnity.EventReference.Find("event:/SFX/Globe Spin");
+        var globe = Place<EarthGlobeInteractable>(Ahead, g => { Set(g, "interactRef", sound); Set(g, "soundLocation", g.transform); Set(g, "rotationObject", g.gameObject); });
+        for (int i = 0; i < 8; i++)
+        {
+            globe.Interact();
+            EngineLoop.Run(0.1f);
+        }
+        Assert.True(Get<float>(globe, "calculatedPitch") >= 1f);
+        Assert.True(globe.CanInteract);
+    }
+
+    [Fact]
     public void BookSwapsItsHandWhenOpenedAndClosed()
     {
         var book = Place<BookInteractable>(Ahead, b => Set(b, "animator", b.gameObject.AddComponent<Animator>()));
