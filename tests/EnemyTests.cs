@@ -42,4 +42,24 @@ public class EnemyTests : GameTest
         EngineLoop.Run(1.05f);
         Assert.Contains("Winding up...", Logs);
     }
+
+    [Fact]
+    public void ReenablingTheDeathTrapMidWindUpRunsASingleCycle()
+    {
+        var trapObject = new GameObject("DeathTrap");
+        trapObject.SetActive(false);
+        var trap = trapObject.AddComponent<DeathTrapController>();
+        trap.deathCollider = new GameObject("DeathCollider");
+        trap.tempWindUpCollider = new GameObject("WindUp");
+        trap.tempRecoveryCollider = new GameObject("Recovery");
+        trapObject.SetActive(true);
+        EngineLoop.Step();
+
+        EngineLoop.Run(0.5f);
+        Logs.Clear();
+        trap.ToggleTrapActive(false);
+        trap.ToggleTrapActive(true);
+        EngineLoop.Run(0.9f);
+        Assert.Single(Logs, l => l == "ACTIVE");
+    }
 }
