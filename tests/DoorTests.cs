@@ -49,6 +49,37 @@ public class DoorTests : GameTest
     }
 
     [Fact]
+    public void UseOnceDoorTriedWhileLockedOpensOnceUnlocked()
+    {
+        FirstScene.Build();
+        PlayerData.instace.playerTransform = FirstScene.Player.transform;
+        var pivot = new GameObject("Pivot");
+        var go = new GameObject("Door", typeof(BoxCollider), typeof(Animator));
+        go.SetActive(false);
+        go.transform.SetParent(pivot.transform, false);
+        var door = go.AddComponent<GenericDoor>();
+        door.locked = true;
+        Set(door, "hasLockedAnimation", true);
+        Set(door, "animatorShouldEnableInteract", true);
+        Set(door, "useOnce", true);
+        go.SetActive(true);
+        EngineLoop.Step();
+
+        // The locked clip plays and its animation event hands interaction back.
+        door.Interact();
+        Assert.False(door.CanInteract);
+        door.AnimationEnableInteract();
+        door.UnlockDoor();
+        Assert.True(door.CanInteract);
+
+        // Used once, the door stays shut to interaction.
+        door.Interact();
+        Assert.True(go.GetComponent<Animator>().GetBool("open"));
+        door.AnimationEnableInteract();
+        Assert.False(door.CanInteract);
+    }
+
+    [Fact]
     public void DrawerSlidesOutAndBackIn()
     {
         var drawer = new GameObject("Drawer").AddComponent<DrawerInteract>();
