@@ -159,6 +159,19 @@ public class AudioTests : GameTest
     }
 
     [Fact]
+    public void CulledEmitterEnabledBeforeTheCameraStillPlaysOnceTheCameraExists()
+    {
+        var go = new GameObject("Machine", typeof(FMODUnity.StudioEventEmitter));
+        var culling = go.AddComponent<FMODEmitterCulling>();
+        EngineLoop.Run(0.5f);
+
+        var camera = new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        camera.transform.position = new Vector3(0f, 0f, 5f);
+        EngineLoop.Run(1f);
+        Assert.True(culling.isPlaying);
+    }
+
+    [Fact]
     public void BankPreloaderLoadsTheGenericBankAndEachScenesBank()
     {
         new GameObject("Banks").AddComponent<FMOD_BANK_PRELOADER>();
