@@ -102,4 +102,24 @@ public class UtilityTests : GameTest
         Assert.True(lamp.activeSelf);
         Assert.Equal(1, enabled);
     }
+
+    [Fact]
+    public void GenericTriggerFiresAgainAfterBeingSwitchedOffDuringItsCooldown()
+    {
+        var trigger = new GameObject("Trigger", typeof(BoxCollider)).AddComponent<GenericTrigger>();
+        Set(trigger, "hasCooldown", true);
+        Set(trigger, "cooldown", 1f);
+        trigger.onEnterTrigger = new UnityEvent();
+        int entered = 0;
+        trigger.onEnterTrigger.AddListener(() => entered++);
+        var player = new GameObject("Player", typeof(CapsuleCollider)) { tag = "Player" };
+        EngineLoop.Step();
+
+        trigger.SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
+        trigger.gameObject.SetActive(false);
+        trigger.gameObject.SetActive(true);
+        EngineLoop.Run(2f);
+        trigger.SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
+        Assert.Equal(2, entered);
+    }
 }
