@@ -34,4 +34,23 @@ public class GravityTests : GameTest
         Assert.Equal(new Vector3(0f, -30f, 0f), controller.Gravity);
         Assert.Empty(region.planets);
     }
+
+    [Fact]
+    public void GravityFlipperLandsItsSamplePointOnTheFloorWithAnOffsetBound()
+    {
+        var floor = new GameObject("Floor", typeof(BoxCollider));
+        floor.GetComponent<BoxCollider>().size = new Vector3(10f, 1f, 10f);
+        floor.transform.position = new Vector3(0f, -0.5f, 0f);
+        var go = new GameObject("Flipper", typeof(BoxCollider)) { layer = LayerMask.NameToLayer("IgnoreMainCam") };
+        go.transform.position = new Vector3(0f, 5f, 0f);
+        go.SetActive(false);
+        var flipper = go.AddComponent<GravityFlipper>();
+        Set(flipper, "goingUp", false);
+        Set(flipper, "bound", new Bounds(new Vector3(0f, 1f, 0f), Vector3.one));
+        go.SetActive(true);
+
+        EngineLoop.Run(2f);
+        // The lowest sample point sits 1 - 0.25 above the pivot, so the pivot ends 0.75 below the floor top.
+        Assert.Equal(-0.75f, go.transform.position.y, 0.001f);
+    }
 }
