@@ -86,4 +86,31 @@ public class PuzzleTests : GameTest
         Assert.Equal(new[] { 0f, 2f, 0f }, beads.ConvertAll(b => b.transform.localPosition.x));
         Assert.True(beads[0].GetComponent<AbacusBeadInteractable>().isOnLeftSide);
     }
+
+    [Fact]
+    public void PillarPanelBrakesOntoAStopWithTheClawInStep()
+    {
+        var pillar = new GameObject("Pillar").transform;
+        var claw = new GameObject("Claw").transform;
+        claw.position = new Vector3(2f, 0f, 0f);
+        var panel = new GameObject("Panel").AddComponent<PillarControlPanel>();
+        Set(panel, "pillarSegment", pillar);
+        Set(panel, "clawBranch", claw);
+        Set(panel, "commonPivot", new GameObject("Pivot").transform);
+        Set(panel, "screenShake", new PerlinShake.Params());
+        int stopped = 0;
+        panel.OnRotationStopped = new UnityEngine.Events.UnityEvent();
+        panel.OnRotationStopped.AddListener(() => stopped++);
+        EngineLoop.Step();
+
+        panel.OnPanelInteracted(0);
+        EngineLoop.Run(4f);
+        panel.OnPanelInteracted(0);
+        EngineLoop.Run(10f);
+
+        Assert.Equal(1, stopped);
+        float angle = pillar.localEulerAngles.y;
+        Assert.Equal(0f, Mathf.DeltaAngle(0f, Mathf.Round(angle / 45f) * 45f - angle), 2);
+        Assert.True(Vector3.Distance(Quaternion.Euler(0f, angle, 0f) * new Vector3(2f, 0f, 0f), claw.position) < 0.001f);
+    }
 }
