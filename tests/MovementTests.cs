@@ -113,4 +113,20 @@ public class MovementTests : GameTest
         controller.ResetGravity();
         Assert.Equal(gravity, controller.Gravity);
     }
+
+    [Fact]
+    public void SwimmingForwardSettlesAtTheSwimSpeed()
+    {
+        var controller = PlayerRig.Build();
+        Actions.Move.SetValue(new Vector2(0f, 1f));
+        EngineLoop.Run(1f);
+        float walk = Vector3.ProjectOnPlane(controller.Motor.BaseVelocity, Vector3.up).magnitude;
+
+        controller.isSwimming = true;
+        EngineLoop.Run(3f);
+        float swim = Vector3.ProjectOnPlane(controller.Motor.BaseVelocity, Vector3.up).magnitude;
+        Actions.Move.SetValue(Vector2.zero);
+
+        Assert.InRange(swim, walk * 2f, walk * 2.5f + 0.01f);
+    }
 }
