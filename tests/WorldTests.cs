@@ -119,4 +119,28 @@ public class WorldTests : GameTest
         }
         finally { SceneManager.buildScenes = buildScenes; }
     }
+
+    [Fact]
+    public void ReloadWithoutATeleportPointLoadsTheLoadedWorldAgain()
+    {
+        SceneManager.LoadScene("Global_Main", LoadSceneMode.Additive);
+        var quarry = Worlds.Load("Quarry");
+        SceneController.LoadWorld(quarry);
+        EngineLoop.Step();
+        int loads = 0;
+        UnityAction<Scene, LoadSceneMode> count = (scene, mode) => { if (scene.name == "Quarry_Gameplay") loads++; };
+        SceneManager.sceneLoaded += count;
+        try
+        {
+            var load = new GameObject("Loader").AddComponent<LoadWorldAction>();
+            load.world = quarry;
+            load.reloadWorldIfLoaded = true;
+            load.LoadWorld();
+            EngineLoop.Run(1f);
+        }
+        finally { SceneManager.sceneLoaded -= count; }
+
+        Assert.Equal(1, loads);
+        Assert.True(SceneController.IsWorldLoaded(quarry));
+    }
 }
