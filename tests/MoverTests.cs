@@ -187,4 +187,29 @@ public class MoverTests : GameTest
         Assert.Equal(b.transform.position, cart.transform.position);
         Assert.False(cart.moving);
     }
+
+    [Fact]
+    public void RailsHookAttachesTheCameraToAMovingHook()
+    {
+        FirstScene.Build();
+        var camera = MainCameraMover.instance;
+        camera.gameObject.AddComponent<BoxCollider>();
+        var hook = new GameObject("Hook", typeof(BoxCollider)).AddComponent<RailsHookController>();
+        var point = new GameObject("HookPoint").transform;
+        point.SetParent(hook.transform, false);
+        Set(hook, "hookPoint", point);
+        Set(hook, "hookShakeParams", new PerlinShake.Params());
+        Set(hook, "dropShakeParams", new PerlinShake.Params());
+        hook.transform.position = camera.transform.position + Vector3.forward * 3f;
+        EngineLoop.Step();
+
+        hook.SendMessage("OnTriggerEnter", camera.GetComponent<Collider>());
+        // The hook rides a rail at 6 m/s.
+        for (int i = 0; i < 120; i++)
+        {
+            hook.transform.position += Vector3.right * 0.1f;
+            EngineLoop.Step();
+        }
+        Assert.Same(point, camera.transform.parent);
+    }
 }
