@@ -129,4 +129,24 @@ public class MovementTests : GameTest
 
         Assert.InRange(swim, walk * 2f, walk * 2.5f + 0.01f);
     }
+
+    [Fact]
+    public void SpeedChangeZoneSlowsThePlayerInsideAndEasesBackAfter()
+    {
+        var controller = PlayerRig.Build();
+        var zone = new GameObject("Zone", typeof(BoxCollider)).AddComponent<SpeedChangeZone>();
+        zone.newSpeedValue = 4f;
+        zone.changeTime = 1f;
+        EngineLoop.Step();
+
+        zone.SendMessage("OnTriggerEnter", controller.Motor.Capsule);
+        EngineLoop.Run(1.5f);
+        Assert.Equal(4f, controller.MaxStableMoveSpeed, 3);
+
+        zone.SendMessage("OnTriggerExit", controller.Motor.Capsule);
+        EngineLoop.Run(0.5f);
+        Assert.InRange(controller.MaxStableMoveSpeed, 5f, 9f);
+        EngineLoop.Run(1f);
+        Assert.Equal(10f, controller.MaxStableMoveSpeed, 3);
+    }
 }
