@@ -37,4 +37,24 @@ public class PortalTests : GameTest
         Assert.Equal(1f, controller.transform.position.z, 0.05f);
         Assert.Equal(2.6f, Assert.Single(oldPositions).x, 0.05f);
     }
+
+    [Fact]
+    public void RecursiveSpaceRespawnsItsCopiesWhenReenabled()
+    {
+        FirstScene.Build();
+        var cell = new GameObject("Cell", typeof(MeshRenderer));
+        var space = new GameObject("Space").AddComponent<RecursiveSpace>();
+        Set(space, "ObjectToCopy", cell);
+        Set(space, "onTeleport", new UnityEvent<Vector3>());
+        EngineLoop.Step();
+        space.Activate();
+        EngineLoop.Run(0.1f);
+
+        space.gameObject.SetActive(false);
+        EngineLoop.Step();
+        space.gameObject.SetActive(true);
+        EngineLoop.Run(0.1f);
+        Assert.True(space.active);
+        Assert.Equal(26, space.transform.Cast<Transform>().Count(c => c.gameObject.activeSelf));
+    }
 }
