@@ -62,4 +62,36 @@ public class EnemyTests : GameTest
         EngineLoop.Run(0.9f);
         Assert.Single(Logs, l => l == "ACTIVE");
     }
+
+    [Fact]
+    public void TheWaterMonsterStopsSinkingWhenThePlayerReentersTheWater()
+    {
+        FirstScene.Build();
+        EngineLoop.Step();
+        var water = new GameObject("Water");
+        water.SetActive(false);
+        var box = water.AddComponent<BoxCollider>();
+        box.size = new Vector3(100f, 20f, 100f);
+        water.transform.position = new Vector3(0f, -5f, 0f);
+        var monster = new GameObject("WaterMonster");
+        var script = water.AddComponent<WaterMonsterScript>();
+        Set(script, "monsterAudio", monster.AddComponent<AudioSource>());
+        Set(script, "monsterColl", monster.AddComponent<SphereCollider>());
+        Set(script, "waterMonster", monster);
+        Set(script, "monsterSpawnDistance", 10f);
+        Set(script, "spawnDepth", 2f);
+        Set(script, "chaseSpeed", 1f);
+        Set(script, "idleTimer", 60f);
+        water.SetActive(true);
+        var player = FirstScene.Player.GetComponent<Collider>() ?? FirstScene.Player.AddComponent<CapsuleCollider>();
+        EngineLoop.Step();
+
+        script.SendMessage("OnTriggerEnter", player);
+        EngineLoop.Run(1f);
+        script.SendMessage("OnTriggerExit", player);
+        EngineLoop.Run(0.5f);
+        script.SendMessage("OnTriggerEnter", player);
+        EngineLoop.Run(10f);
+        Assert.True(Vector3.Distance(FirstScene.Player.transform.position, monster.transform.position) < 20f);
+    }
 }

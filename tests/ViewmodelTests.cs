@@ -127,4 +127,16 @@ public class ViewmodelTests : GameTest
         Assert.IsType<ClickInteractViewmodel>(hands.leftHand);
         Assert.Equal(1, hands.leftHand.currentAnimationIndex);
     }
+
+    [Fact]
+    public void OldHandsApplyHoverAfterAQueuedSwitchToTheHeldViewmodel()
+    {
+        FirstScene.Build();
+        EngineLoop.Step();
+        var handler = ViewmodelHandler.Instance;
+        handler.SwitchToViewmodelAfterAnim(OldViewmodel.HandR);
+        handler.InteractDelayComplete();
+        handler.UpdateHoverState(true, OldViewmodel.HandR);
+        Assert.True(handler.GetAnimator(OldViewmodel.HandR).GetBool("Hover"));
+    }
 }
