@@ -113,4 +113,49 @@ public class PuzzleTests : GameTest
         Assert.Equal(0f, Mathf.DeltaAngle(0f, Mathf.Round(angle / 45f) * 45f - angle), 2);
         Assert.True(Vector3.Distance(Quaternion.Euler(0f, angle, 0f) * new Vector3(2f, 0f, 0f), claw.position) < 0.001f);
     }
+
+    [Fact]
+    public void UboatMazeKeepsOneCorrectCorridorWhenPickedAgain()
+    {
+        var prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        var cable = new GameObject("Cable");
+        cable.transform.SetParent(prefabs.transform, false);
+        foreach (var part in new[] { "End", "Start" })
+        {
+            var go = new GameObject(part);
+            go.transform.SetParent(cable.transform, false);
+            new GameObject("Mesh").transform.SetParent(go.transform, false);
+        }
+        var room = new GameObject("Room");
+        room.SetActive(false);
+        var maze = room.AddComponent<UboatMazeRoomController>();
+        var corridors = new List<MazeCorridorController>();
+        for (int i = 0; i < 2; i++)
+        {
+            var corridor = new GameObject("Corridor" + i).AddComponent<MazeCorridorController>();
+            corridor.relativeTeleport = new GameObject("Teleport" + i).AddComponent<GenericRelativeTeleport>();
+            corridor.teleportCorridor = new GameObject("TeleportCorridor" + i);
+            corridors.Add(corridor);
+        }
+        var correct = new GameObject("Correct").transform;
+        var incorrect = new GameObject("Incorrect").transform;
+        Set(maze, "corridors", corridors);
+        Set(maze, "correctTransform", correct);
+        Set(maze, "incorrectTransform", incorrect);
+        Set(maze, "forceCorrect", true);
+        Set(maze, "normalCablePrefab", cable);
+        Set(maze, "stigmataLineStart", new GameObject("LineStart"));
+        Set(maze, "stigmataLineToggleable", new GameObject("LineToggleable"));
+        Set(maze, "stigmataLineOverideTransforms", new Transform[0]);
+        room.SetActive(true);
+        EngineLoop.Step();
+
+        Set(maze, "forceCorrectIndex", 1);
+        maze.SetCorrect();
+        Assert.Same(incorrect, corridors[0].relativeTeleport.RelativeTeleportTransform);
+        Assert.Same(correct, corridors[1].relativeTeleport.RelativeTeleportTransform);
+        corridors[0].EnableTeleport();
+        Assert.False(room.transform.Find("LineToggleable(Clone)").gameObject.activeSelf);
+    }
 }
