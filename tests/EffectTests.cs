@@ -36,6 +36,28 @@ public class EffectTests : GameTest
     }
 
     [Fact]
+    public void TimeStopDisabledMidEffectCanBeTriggeredAgain()
+    {
+        FirstScene.Build();
+        var volume = new GameObject("Volume").AddComponent<Volume>();
+        volume.profile.Add<ColorAdjustments>();
+        var effect = new GameObject("TimeStop").AddComponent<EffectTimeStop>();
+        Set(effect, "curve", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+        effect.volume = volume;
+        EngineLoop.Step();
+
+        effect.TriggerTimeStop(1f, 0.1f, 2f);
+        EngineLoop.Run(0.5f);
+        effect.gameObject.SetActive(false);
+        Assert.Equal(1f, Time.timeScale);
+        effect.gameObject.SetActive(true);
+
+        effect.TriggerTimeStop(1f, 0.1f, 2f);
+        EngineLoop.Run(1.1f);
+        Assert.Equal(0.1f, Time.timeScale);
+    }
+
+    [Fact]
     public void FogColourIsMidGreyHalfwayThroughAOneSecondWhiteToBlackFade()
     {
         var profile = ScriptableObject.CreateInstance<VolumeProfile>();
@@ -55,5 +77,21 @@ public class EffectTests : GameTest
         EngineLoop.Run(0.5f);
         Assert.Equal(0.5f, fog.fogColor.value.r, 0.02f);
         Assert.Equal(0.5f, fog.fogColor.value.b, 0.02f);
+    }
+
+    [Fact]
+    public void PartyModeOnAllVolumesFlashesEveryVolumesGamma()
+    {
+        var volume = new GameObject("Global Volume").AddComponent<Volume>();
+        var gain = volume.profile.Add<LiftGammaGain>();
+        var go = new GameObject("Acid");
+        go.SetActive(false);
+        var acid = go.AddComponent<AcidTrip>();
+        Set(acid, "useAllVolumes", true);
+        acid.usePartymode = true;
+        go.SetActive(true);
+
+        EngineLoop.Run(0.5f);
+        Assert.Equal(-1f, gain.gamma.value.w);
     }
 }

@@ -113,4 +113,40 @@ public class MovementTests : GameTest
         controller.ResetGravity();
         Assert.Equal(gravity, controller.Gravity);
     }
+
+    [Fact]
+    public void SwimmingForwardSettlesAtTheSwimSpeed()
+    {
+        var controller = PlayerRig.Build();
+        Actions.Move.SetValue(new Vector2(0f, 1f));
+        EngineLoop.Run(1f);
+        float walk = Vector3.ProjectOnPlane(controller.Motor.BaseVelocity, Vector3.up).magnitude;
+
+        controller.isSwimming = true;
+        EngineLoop.Run(3f);
+        float swim = Vector3.ProjectOnPlane(controller.Motor.BaseVelocity, Vector3.up).magnitude;
+        Actions.Move.SetValue(Vector2.zero);
+
+        Assert.InRange(swim, walk * 2f, walk * 2.5f + 0.01f);
+    }
+
+    [Fact]
+    public void SpeedChangeZoneSlowsThePlayerInsideAndEasesBackAfter()
+    {
+        var controller = PlayerRig.Build();
+        var zone = new GameObject("Zone", typeof(BoxCollider)).AddComponent<SpeedChangeZone>();
+        zone.newSpeedValue = 4f;
+        zone.changeTime = 1f;
+        EngineLoop.Step();
+
+        zone.SendMessage("OnTriggerEnter", controller.Motor.Capsule);
+        EngineLoop.Run(1.5f);
+        Assert.Equal(4f, controller.MaxStableMoveSpeed, 3);
+
+        zone.SendMessage("OnTriggerExit", controller.Motor.Capsule);
+        EngineLoop.Run(0.5f);
+        Assert.InRange(controller.MaxStableMoveSpeed, 5f, 9f);
+        EngineLoop.Run(1f);
+        Assert.Equal(10f, controller.MaxStableMoveSpeed, 3);
+    }
 }

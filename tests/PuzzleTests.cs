@@ -86,4 +86,76 @@ public class PuzzleTests : GameTest
         Assert.Equal(new[] { 0f, 2f, 0f }, beads.ConvertAll(b => b.transform.localPosition.x));
         Assert.True(beads[0].GetComponent<AbacusBeadInteractable>().isOnLeftSide);
     }
+
+    [Fact]
+    public void PillarPanelBrakesOntoAStopWithTheClawInStep()
+    {
+        var pillar = new GameObject("Pillar").transform;
+        var claw = new GameObject("Claw").transform;
+        claw.position = new Vector3(2f, 0f, 0f);
+        var panel = new GameObject("Panel").AddComponent<PillarControlPanel>();
+        Set(panel, "pillarSegment", pillar);
+        Set(panel, "clawBranch", claw);
+        Set(panel, "commonPivot", new GameObject("Pivot").transform);
+        Set(panel, "screenShake", new PerlinShake.Params());
+        int stopped = 0;
+        panel.OnRotationStopped = new UnityEngine.Events.UnityEvent();
+        panel.OnRotationStopped.AddListener(() => stopped++);
+        EngineLoop.Step();
+
+        panel.OnPanelInteracted(0);
+        EngineLoop.Run(4f);
+        panel.OnPanelInteracted(0);
+        EngineLoop.Run(10f);
+
+        Assert.Equal(1, stopped);
+        float angle = pillar.localEulerAngles.y;
+        Assert.Equal(0f, Mathf.DeltaAngle(0f, Mathf.Round(angle / 45f) * 45f - angle), 2);
+        Assert.True(Vector3.Distance(Quaternion.Euler(0f, angle, 0f) * new Vector3(2f, 0f, 0f), claw.position) < 0.001f);
+    }
+
+    [Fact]
+    public void UboatMazeKeepsOneCorrectCorridorWhenPickedAgain()
+    {
+        var prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        var cable = new GameObject("Cable");
+        cable.transform.SetParent(prefabs.transform, false);
+        foreach (var part in new[] { "End", "Start" })
+        {
+            var go = new GameObject(part);
+            go.transform.SetParent(cable.transform, false);
+            new GameObject("Mesh").transform.SetParent(go.transform, false);
+        }
+        var room = new GameObject("Room");
+        room.SetActive(false);
+        var maze = room.AddComponent<UboatMazeRoomController>();
+        var corridors = new List<MazeCorridorController>();
+        for (int i = 0; i < 2; i++)
+        {
+            var corridor = new GameObject("Corridor" + i).AddComponent<MazeCorridorController>();
+            corridor.relativeTeleport = new GameObject("Teleport" + i).AddComponent<GenericRelativeTeleport>();
+            corridor.teleportCorridor = new GameObject("TeleportCorridor" + i);
+            corridors.Add(corridor);
+        }
+        var correct = new GameObject("Correct").transform;
+        var incorrect = new GameObject("Incorrect").transform;
+        Set(maze, "corridors", corridors);
+        Set(maze, "correctTransform", correct);
+        Set(maze, "incorrectTransform", incorrect);
+        Set(maze, "forceCorrect", true);
+        Set(maze, "normalCablePrefab", cable);
+        Set(maze, "stigmataLineStart", new GameObject("LineStart"));
+        Set(maze, "stigmataLineToggleable", new GameObject("LineToggleable"));
+        Set(maze, "stigmataLineOverideTransforms", new Transform[0]);
+        room.SetActive(true);
+        EngineLoop.Step();
+
+        Set(maze, "forceCorrectIndex", 1);
+        maze.SetCorrect();
+        Assert.Same(incorrect, corridors[0].relativeTeleport.RelativeTeleportTransform);
+        Assert.Same(correct, corridors[1].relativeTeleport.RelativeTeleportTransform);
+        corridors[0].EnableTeleport();
+        Assert.False(room.transform.Find("LineToggleable(Clone)").gameObject.activeSelf);
+    }
 }
