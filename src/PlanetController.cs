@@ -54,16 +54,16 @@ public class PlanetController : MonoBehaviour
 
         // The ray starts 0.2 units against gravity and casts along it to find the surface below.
         // It ignores the Player layer and triggers.
-        Ray ray2 = new Ray(PlayerData.instace.playerTransform.position + -newGravity.normalized * 0.2f, newGravity.normalized);
-        int ignoreMask6 = ~LayerMask.GetMask("Player");
+        Ray groundRay = new Ray(PlayerData.instace.playerTransform.position + -newGravity.normalized * 0.2f, newGravity.normalized);
+        int notPlayerMask = ~LayerMask.GetMask("Player");
 
-        if (Physics.Raycast(ray2, out RaycastHit hit2, Mathf.Infinity, ignoreMask6, QueryTriggerInteraction.Ignore))
+        if (Physics.Raycast(groundRay, out RaycastHit groundHit, Mathf.Infinity, notPlayerMask, QueryTriggerInteraction.Ignore))
         {
-            float distanceToKeepFromCeiling = hit2.distance;
-            var multi = Mathf.Min(50, distanceToKeepFromCeiling);
+            float distanceToSurface = groundHit.distance;
+            var cappedDistance = Mathf.Min(50, distanceToSurface);
             // This is 3 divided by the distance capped at 50, clamped to 10. At 0.3 units it gives
             // 10, at 3 units 1, and at 50 units 0.06. With no hit it stays 0.
-            multiplier = Mathf.Clamp((3 / multi), 0, 10);
+            multiplier = Mathf.Clamp((3 / cappedDistance), 0, 10);
         }
         // Surface more than 3 units away, or none hit, forces the player off the ground.
         if (multiplier < 1)
