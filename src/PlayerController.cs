@@ -1364,37 +1364,37 @@ public class PlayerController : MonoBehaviour, ICharacterController
     {
         gainCoefficient = 0f;
 
-        float num = wishspeed;
+        float cappedWishSpeed = wishspeed;
 
-        if (num > airCap)
+        if (cappedWishSpeed > airCap)
         {
-            num = airCap;
+            cappedWishSpeed = airCap;
         }
 
 
-        float num2 = Vector3.Dot(velocity, wishdir);
+        float currentSpeed = Vector3.Dot(velocity, wishdir);
 
-        float num3 = num - num2;
+        float addSpeed = cappedWishSpeed - currentSpeed;
 
-        if (num3 <= 0f)
+        if (addSpeed <= 0f)
         {
             return Vector3.zero;
         }
 
 
-        float num4 = accel * wishspeed * deltaTime;
+        float accelSpeed = accel * wishspeed * deltaTime;
 
-        if (num4 > num3)
+        if (accelSpeed > addSpeed)
         {
-            num4 = num3;
+            accelSpeed = addSpeed;
         }
 
-        if (num2 < airCap)
+        if (currentSpeed < airCap)
         {
-            gainCoefficient = (num - Mathf.Abs(num2)) / num;
+            gainCoefficient = (cappedWishSpeed - Mathf.Abs(currentSpeed)) / cappedWishSpeed;
         }
 
-        return num4 * wishdir;
+        return accelSpeed * wishdir;
     }
 
     public void ResetVelocity()
