@@ -251,8 +251,8 @@ public class AudioManager : MonoBehaviour {
     public static bool HasParameter(EventInstance instance, string parameterName) {
         // Any result other than OK, including an invalid instance, reports that the parameter is
         // missing.
-        RESULT test = instance.getParameterByName(parameterName, out float test2);
-        if (test != RESULT.OK) {
+        RESULT result = instance.getParameterByName(parameterName, out _);
+        if (result != RESULT.OK) {
             return false;
         }
 
