@@ -53,15 +53,15 @@ public static class AchievementsManager
     {
         string achieveString = Achievements.GetAchievementString(achievement);
 
-        bool b = false;
+        bool achieved = false;
         if (!SteamManager.Initialized)
         {
             Debug.LogError("STEAM IS NOT INITIALIZED");
             // Reports not owned when Steam is not initialized.
-            return b;
+            return achieved;
         }
-        SteamUserStats.GetAchievement(achieveString, out b);
-        return b;
+        SteamUserStats.GetAchievement(achieveString, out achieved);
+        return achieved;
     }
     public static void GiveAchievement(Achievements.All_Achievements achievement)
     {
