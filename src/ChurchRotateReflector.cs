@@ -13,14 +13,14 @@ public class ChurchRotateReflector : Interactable
     {
         base.Interact();
 
-        var temp = churchPushObject.roomManager.RotateReflector(churchPushObject.position.x, churchPushObject.position.y);
+        var turnDirection = churchPushObject.roomManager.RotateReflector(churchPushObject.position.x, churchPushObject.position.y);
 
         //Only continue when there is a reflector at the current position.
-        if (temp != 0)
+        if (turnDirection != 0)
         {
             // The return is 1 or -1, so the model turns by plus or minus 90 degrees to match the
             // flipped reflector.
-            transform.eulerAngles += new Vector3(0, (90 * temp), 0);
+            transform.eulerAngles += new Vector3(0, (90 * turnDirection), 0);
             SoundManager.Instance.PlayAudioOnLocation(clip, transform.position, volume);
         }
     }
