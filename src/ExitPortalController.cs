@@ -48,24 +48,24 @@ public class ExitPortalController : MonoBehaviour
     private IEnumerator PortalLogic()
     {
         bool loopLogic = true;
-        float temp = 1f;
+        float dissolveRemaining = 1f;
 
         while(loopLogic)
         {
-            // temp drops from 1 by disolveSpeed per second. At the default 0.1, it takes about 9.9
-            // s to reach 0.01.
-            temp = temp - disolveSpeed * Time.deltaTime;
+            // dissolveRemaining drops from 1 by disolveSpeed per second. At the default 0.1, it takes
+            // about 9.9 s to reach 0.01.
+            dissolveRemaining = dissolveRemaining - disolveSpeed * Time.deltaTime;
 
-            portalMat.SetFloat("_DissolveAmount", 20 * temp);
+            portalMat.SetFloat("_DissolveAmount", 20 * dissolveRemaining);
 
             Debug.Log("pMat: " + portalMat);
             Debug.Log("pmat: " + portalMat.GetFloat("_DissolveAmount"));
-            Debug.Log("f: " + temp);
+            Debug.Log("f: " + dissolveRemaining);
 
             yield return null;
             // The check comes after the yield, so the last value written is at most 20 × 0.01 =
             // 0.2, not zero.
-            if(temp <= 0.01f) loopLogic = false;
+            if(dissolveRemaining <= 0.01f) loopLogic = false;
         }
 
     }
