@@ -187,8 +187,8 @@ public class BoatSequance : MonoBehaviour
             // keeps it to one looping sound.
             if (playAmbianceOnReEnter && ambianceSource == null)
             {
-                GameObject ame = SoundManager.Instance.PlayGlobalLoopingSound(seaAmbiance, 0.5f);
-                ambianceSource = ame.GetComponent<AudioSource>();
+                GameObject ambianceObject = SoundManager.Instance.PlayGlobalLoopingSound(seaAmbiance, 0.5f);
+                ambianceSource = ambianceObject.GetComponent<AudioSource>();
             }
 
             if (playAmbianceOnReEnter && !ambianceSource.isPlaying)
