@@ -61,14 +61,14 @@ public class ButcheryButton : Interactable
     /// Every call schedules its own EnableButton, so repeated calls unlock at the earliest
     /// scheduled time. The flag only decides whether the lamps switch to the lit material.
     /// </summary>
-    public void DisableButton(bool yuh = false)
+    public void DisableButton(bool lightLamps = false)
     {
         CanInteract = false;
         disabled = true;
 
 
         Invoke("EnableButton", Random.Range(3.9f, 4.1f));
-        if (yuh)
+        if (lightLamps)
         {
             foreach( MeshRenderer mesh in lightsToChange )
             {
