@@ -32,9 +32,9 @@ public class MovingAudioSource : MonoBehaviour
     IEnumerator EffectLogic()
     {
         float t = 0;
-        float cd = cooldown;
+        float nextSoundTime = cooldown;
         // The timer starts equal to the cooldown, so the first sound plays on the first frame.
-        float timer = cd;
+        float timer = nextSoundTime;
 
         isActive = true;
 
@@ -52,11 +52,11 @@ public class MovingAudioSource : MonoBehaviour
             // seconds.
             t += speed * Time.deltaTime;
 
-            if (timer >= cd)
+            if (timer >= nextSoundTime)
             {
                 // The threshold grows while the timer keeps accumulating, so a sound plays every
                 // cooldown seconds.
-                cd += cooldown;
+                nextSoundTime += cooldown;
                 SoundManager.Instance.PlayRandomPitchedAudioOnLocation(sounds[Random.Range(0, sounds.Length)], soundPos, .65f,
                     0.9f, 1.1f, 500f, 1f, AudioRolloffMode.Logarithmic);
             }
