@@ -56,7 +56,7 @@ public class RobbyDuckyInteract : Interactable
     /// when it shakes.
     /// </summary>
     private Vector3 originalPosition;
-    private bool hasCummed;
+    private bool endingStarted;
 
     // Start is called before the first frame update
     void Start()
@@ -83,7 +83,7 @@ public class RobbyDuckyInteract : Interactable
             CheckTimesInteracted();
         }
 
-        if(!hasCummed)
+        if(!endingStarted)
         {
             SoundManager.Instance.PlayPitchedAudioOnLocation(quackSound, transform.position, quackVolume, pitch);
             StartCoroutine(ShakeALil());
@@ -91,9 +91,9 @@ public class RobbyDuckyInteract : Interactable
     }
     private void CheckTimesInteracted()
     {
-        if(timesInteracted >= timesToInteractTilFunyMoment && !hasCummed)
+        if(timesInteracted >= timesToInteractTilFunyMoment && !endingStarted)
         {
-            hasCummed = true;
+            endingStarted = true;
             SoundManager.Instance.PlayAudio(shhhhSound,shhhhFloat);
             StartCoroutine(KillDuckSmoge());
             StartCoroutine(Shake());
