@@ -18,26 +18,26 @@ public class PalletChangeTest : MonoBehaviour
 
     bool lerping = false;
     float timer = 0f;
-    Color[] colors1;
-    Color[] colors2;
-    Color[] newColors;
+    Color[] pallet1MainColors;
+    Color[] pallet2MainColors;
+    Color[] blendedMainColors;
 
-    Color[] colors3;
-    Color[] colors4;
+    Color[] pallet1SecColors;
+    Color[] pallet2SecColors;
 
-    Color[] newNewColors;
+    Color[] blendedSecColors;
 
     // Start is called before the first frame update
     void Start()
     {
-        colors1 = pallet1Main.GetPixels();
-        colors2 = pallet2Main.GetPixels();
-        colors3 = pallet1Sec.GetPixels();
-        colors4 = pallet2Sec.GetPixels();
+        pallet1MainColors = pallet1Main.GetPixels();
+        pallet2MainColors = pallet2Main.GetPixels();
+        pallet1SecColors = pallet1Sec.GetPixels();
+        pallet2SecColors = pallet2Sec.GetPixels();
         // Pallet 2 textures need at least as many pixels as pallet 1, since they are indexed with
         // the pallet 1 lengths.
-        newColors = new Color[colors1.Length];
-        newNewColors = new Color[colors3.Length];
+        blendedMainColors = new Color[pallet1MainColors.Length];
+        blendedSecColors = new Color[pallet1SecColors.Length];
 
     }
     bool isPalOne = true;
@@ -70,22 +70,22 @@ public class PalletChangeTest : MonoBehaviour
         if (lerping)
         {
             timer += Time.deltaTime;
-            for (int i = 0; i < colors1.Length; i++)
+            for (int i = 0; i < pallet1MainColors.Length; i++)
             {
                 // Mathf.Lerp clamps t to 0–1, so sin(timer) gives a full blend to pallet 2 at
                 // about 1.57 s. From about 3.14 s to 6.28 s sin is negative, so the blend holds at
                 // pallet 1.
-                newColors[i] = LerpColor(colors1[i], colors2[i],Mathf.Sin(timer));
+                blendedMainColors[i] = LerpColor(pallet1MainColors[i], pallet2MainColors[i],Mathf.Sin(timer));
             }
-            for (int i = 0; i < colors3.Length; i++)
+            for (int i = 0; i < pallet1SecColors.Length; i++)
             {
-                newNewColors[i] = LerpColor(colors3[i], colors4[i], Mathf.Sin(timer));
+                blendedSecColors[i] = LerpColor(pallet1SecColors[i], pallet2SecColors[i], Mathf.Sin(timer));
             }
 
-            lerpedMat.SetPixels(newColors);
+            lerpedMat.SetPixels(blendedMainColors);
             lerpedMat.Apply();
 
-            lerpedMat2.SetPixels(newNewColors);
+            lerpedMat2.SetPixels(blendedSecColors);
             lerpedMat2.Apply();
 
             ditherMat.SetTexture("_Primary", lerpedMat);
