@@ -102,10 +102,10 @@ public class UnderwaterController : MonoBehaviour
         lastPoints = new Vector3[amountToDebug];
         for (int i = 0; i < amountToDebug; i++)
         {
-            float test1 = DisplacementAtPoint(new Vector3(-500 + distanceToDebug / amountToDebug * i, 0, 679));
-            Debug.Log(i + ": " + test1);
+            float displacement = DisplacementAtPoint(new Vector3(-500 + distanceToDebug / amountToDebug * i, 0, 679));
+            Debug.Log(i + ": " + displacement);
 
-            lastPoints[i] = new Vector3(-500 + distanceToDebug / amountToDebug * i, test1 + yLevel, 679);
+            lastPoints[i] = new Vector3(-500 + distanceToDebug / amountToDebug * i, displacement + yLevel, 679);
         }
     }
 
