@@ -6,7 +6,7 @@ using UnityEngine;
 public class LookAtOnce : MonoBehaviour
 {
     bool lookedAt;
-    Vector3 angle;
+    Vector3 toPlayer;
     float timer;
     bool hasBeenClose;
 
@@ -15,13 +15,13 @@ public class LookAtOnce : MonoBehaviour
         if (PlayerData.instace == null || PlayerData.instace.playerTransform == null) return;
 
         // This points toward the player, so a negative dot means the camera faces the object.
-        angle = (PlayerData.instace.playerTransform.position - transform.position).normalized;
+        toPlayer = (PlayerData.instace.playerTransform.position - transform.position).normalized;
 
         if (Vector3.Distance(PlayerData.instace.playerTransform.position, transform.position) > 15)
         {
             // Past 15 units, an object that was once close hides as soon as the camera is not
             // facing it.
-            if (hasBeenClose && Vector3.Dot(angle, PlayerData.instace.playerCameraTransform.forward) > -0.1f)
+            if (hasBeenClose && Vector3.Dot(toPlayer, PlayerData.instace.playerCameraTransform.forward) > -0.1f)
             {
                 DisableObject();
             }
@@ -42,14 +42,14 @@ public class LookAtOnce : MonoBehaviour
 
         if (lookedAt)
         {
-            if (Vector3.Dot(angle, PlayerData.instace.playerCameraTransform.forward) > -0.01f)
+            if (Vector3.Dot(toPlayer, PlayerData.instace.playerCameraTransform.forward) > -0.01f)
             {
                 DisableObject();
             }
         }
         else
         {
-            if (Vector3.Dot(angle, PlayerData.instace.playerCameraTransform.forward) < -0.1f)
+            if (Vector3.Dot(toPlayer, PlayerData.instace.playerCameraTransform.forward) < -0.1f)
             {
                 lookedAt = true;
             }
