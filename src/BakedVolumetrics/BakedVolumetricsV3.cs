@@ -48,10 +48,10 @@ namespace BakedVolumetrics
                 context.camera.worldToCameraMatrix;
             // proj * view maps world to clip space; its inverse, sent below, maps clip back to
             // world.
-            Matrix4x4 inverseVP = proj * view;
+            Matrix4x4 viewProj = proj * view;
 
             propertySheet.properties.SetMatrix(ShaderIDs.ClipToView, inverseProj);
-            propertySheet.properties.SetMatrix(ShaderIDs.ViewProjInv, inverseVP.inverse);
+            propertySheet.properties.SetMatrix(ShaderIDs.ViewProjInv, viewProj.inverse);
 
             propertySheet.properties.SetFloat(ShaderIDs.VolumeDensity, settings.density);
             propertySheet.properties.SetFloat(ShaderIDs.RaymarchStepSize, settings.stepSize);
