@@ -153,7 +153,7 @@ public class UboatRotationInteractable : HoldInteractable
         float angle = Vector3.SignedAngle(projectedUp, currentDirectionInPlane, rotationAxis); //-180 to 180 degres
 
         //Update rotation
-        Vector3 currentEuler = initialRotation; //starting Y and Z are kept
+        Vector3 newEuler = initialRotation; //starting Y and Z are kept
         float currentAngle = lastFinalAngle;
         // The tracked angle is kept signed. Any value above 180, for example 350, becomes -10 so
         // it can be compared against the signed target.
@@ -164,8 +164,8 @@ public class UboatRotationInteractable : HoldInteractable
 
         float finalAngle = GetSafeConstrainedRotation(currentAngle, targetAngle);
         
-        currentEuler.x = finalAngle;
-        rotatingObject.transform.localEulerAngles = currentEuler;
+        newEuler.x = finalAngle;
+        rotatingObject.transform.localEulerAngles = newEuler;
         // Hover only; activation is committed in EndInteract from lastFinalAngle.
         CheckZones(finalAngle, triggerHoverEvents: true);
 
