@@ -10,13 +10,13 @@ public class BlendTransform : MonoBehaviour, IAdjustable
 
     //cache
     [ShowNonSerializedField]
-    private Vector3 cachedSPosition;
+    private Vector3 cachedStartLocalPosition;
 
     [ShowNonSerializedField]
-    private Quaternion cachedSRotation;
+    private Quaternion cachedStartRotation;
 
     [ShowNonSerializedField]
-    private Vector3 cachedSScale;
+    private Vector3 cachedStartLocalScale;
 
 
     /// <summary>
@@ -28,34 +28,34 @@ public class BlendTransform : MonoBehaviour, IAdjustable
     
     public Vector3 positionalOffset;
 
-    private Vector3 sPosition;
-    private Quaternion sRotation;
-    private Vector3 sScale;
+    private Vector3 startLocalPosition;
+    private Quaternion startRotation;
+    private Vector3 startLocalScale;
 
     private bool tempStored = false;
 
     /// <summary>
-    /// Start values are stored twice. StoreTemp can overwrite the s* values, but the cached* values
+    /// Start values are stored twice. StoreTemp can overwrite the start* values, but the cached* values
     /// stay for ResetToStart.
     /// </summary>
     void Awake()
     {
-        sPosition = transform.localPosition;
-        sRotation = transform.rotation;
-        sScale = transform.localScale;
+        startLocalPosition = transform.localPosition;
+        startRotation = transform.rotation;
+        startLocalScale = transform.localScale;
         
-        cachedSPosition = sPosition;
-        cachedSRotation = sRotation;
-        cachedSScale = sScale;
+        cachedStartLocalPosition = startLocalPosition;
+        cachedStartRotation = startRotation;
+        cachedStartLocalScale = startLocalScale;
         
     }
 
     [Button("store temporary")]
     public void StoreTemp()
     {
-        sPosition = transform.localPosition;
-        sRotation = transform.rotation;
-        sScale = transform.localScale;
+        startLocalPosition = transform.localPosition;
+        startRotation = transform.rotation;
+        startLocalScale = transform.localScale;
     }
 
     /// <summary>
@@ -66,7 +66,7 @@ public class BlendTransform : MonoBehaviour, IAdjustable
     public void SetGoal()
     {
         //assign
-        positionalOffset = transform.localPosition - sPosition;
+        positionalOffset = transform.localPosition - startLocalPosition;
         gRotation = transform.rotation;
         gScale = transform.localScale;
         
@@ -75,9 +75,9 @@ public class BlendTransform : MonoBehaviour, IAdjustable
 
     public void ReturnToTemp()
     {
-        transform.localPosition = sPosition;
-        transform.rotation = sRotation;
-        transform.localScale = sScale;
+        transform.localPosition = startLocalPosition;
+        transform.rotation = startRotation;
+        transform.localScale = startLocalScale;
     }
 
 
@@ -90,28 +90,28 @@ public class BlendTransform : MonoBehaviour, IAdjustable
         // stays as it was.
         if (val == 1)
         {
-            transform.localPosition = sPosition + positionalOffset;
+            transform.localPosition = startLocalPosition + positionalOffset;
             transform.rotation = gRotation;
             transform.localScale = gScale;
         }
         else if (val == 0)
         {
-            transform.localPosition = sPosition;
-            transform.rotation = sRotation;
-            transform.localScale = sScale;
+            transform.localPosition = startLocalPosition;
+            transform.rotation = startRotation;
+            transform.localScale = startLocalScale;
         }
         else
         {
             // Instead of multiplying by a vector, add the vector using LerpUnclamped.
             transform.localPosition = Vector3.LerpUnclamped(
-                sPosition,
-                sPosition + positionalOffset, // The target position is the sum of sPosition and positionalOffset.
+                startLocalPosition,
+                startLocalPosition + positionalOffset, // The target position is the sum of startLocalPosition and positionalOffset.
                 val
             );
 
             // LerpUnclamped lets the curve overshoot. A curve value of 1.2 goes 20% past the goal
             // offset and rotation.
-            transform.rotation = Quaternion.LerpUnclamped(sRotation, gRotation, val);
+            transform.rotation = Quaternion.LerpUnclamped(startRotation, gRotation, val);
         }
     }
 
@@ -119,9 +119,9 @@ public class BlendTransform : MonoBehaviour, IAdjustable
   
     public void ResetToStart()
     {
-        transform.localPosition = cachedSPosition;
-        transform.rotation = cachedSRotation;
-        transform.localScale = cachedSScale;
+        transform.localPosition = cachedStartLocalPosition;
+        transform.rotation = cachedStartRotation;
+        transform.localScale = cachedStartLocalScale;
     }
 
     private void OnDrawGizmos()
