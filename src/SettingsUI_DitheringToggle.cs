@@ -5,14 +5,14 @@ public class SettingsUI_DitheringToggle : MonoBehaviour
 {
     private void OnEnable()
     {
-        Toggle me = GetComponent<Toggle>();
+        Toggle toggle = GetComponent<Toggle>();
         // Set without notifying, so opening the menu does not call Set and reload the texture.
-        me.SetIsOnWithoutNotify(GameSettings.Dithering);
+        toggle.SetIsOnWithoutNotify(GameSettings.Dithering);
     }
 
-    public void Set(bool tf)
+    public void Set(bool isOn)
     {
-        if (tf)
+        if (isOn)
         {
             // The task is not awaited, so the flag changes only after the texture load completes.
             GameSettings.ActivateBayer();

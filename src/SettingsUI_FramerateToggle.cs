@@ -11,9 +11,9 @@ public class SettingsUI_FramerateToggle : MonoBehaviour
         toggle.SetIsOnWithoutNotify(GameSettings.GetIsFPSUnclamped());
     }
 
-    public void Set(bool tf)
+    public void Set(bool isOn)
     {
-        if (tf)
+        if (isOn)
         {
             GameSettings.NoLimitFPS();
         }

@@ -5,14 +5,14 @@ public class SettingsUI_InvertMouseToggle : MonoBehaviour
 {
     private void OnEnable()
     {
-        Toggle me = GetComponent<Toggle>();
+        Toggle toggle = GetComponent<Toggle>();
         // Set without notifying, so enabling the menu does not write the setting back.
-        me.SetIsOnWithoutNotify(GameSettings.InvertY);
+        toggle.SetIsOnWithoutNotify(GameSettings.InvertY);
     }
 
-    public void Set(bool tf)
+    public void Set(bool isOn)
     {
-        if (tf)
+        if (isOn)
         {
             GameSettings.InvertMouse();
         }

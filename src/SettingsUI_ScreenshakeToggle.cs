@@ -6,15 +6,15 @@ public class SettingsUI_ScreenshakeToggle : MonoBehaviour
 
     private void OnEnable()
     {
-        Toggle me = GetComponent<Toggle>();
+        Toggle toggle = GetComponent<Toggle>();
         // Assigning isOn directly fires onValueChanged on a change, and Set then stores the same
         // value back.
-        me.isOn = GameSettings.ScreenShake;
+        toggle.isOn = GameSettings.ScreenShake;
     }
 
-    public void Set(bool tf)
+    public void Set(bool isOn)
     {
-        if (tf)
+        if (isOn)
         {
             GameSettings.EnableScreenshake();
         }

@@ -21,9 +21,9 @@ public class SettingsUI_VsyncToggle : MonoBehaviour
     /// Turning vsync on also uncaps the frame rate, and SetUncappedFPS(false) turns vsync off, so
     /// vsync and the 60 cap are never on together.
     /// </summary>
-    public void SetVsync(bool tf)
+    public void SetVsync(bool isOn)
     {
-        if (tf)
+        if (isOn)
         {
             GameSettings.EnableVsync();
             GameSettings.NoLimitFPS();
@@ -36,9 +36,9 @@ public class SettingsUI_VsyncToggle : MonoBehaviour
         UpdateToggles();
     }
 
-    public void SetUncappedFPS(bool tf)
+    public void SetUncappedFPS(bool isOn)
     {
-        if (tf)
+        if (isOn)
         {
             GameSettings.NoLimitFPS();
         }
