@@ -9,9 +9,9 @@ public class EnablePhysics : MonoBehaviour
     {
         delay = d;
     }
-    public void SetEnabled(bool tf)
+    public void SetEnabled(bool isEnabled)
     {
-        ImEnabled = tf;
+        ImEnabled = isEnabled;
         if (!ImEnabled)
         {
             SetPhysics(false);
@@ -33,10 +33,10 @@ public class EnablePhysics : MonoBehaviour
 
 
     }
-    private void SetPhysics(bool tf)
+    private void SetPhysics(bool physicsOn)
     {
-        GetComponent<Rigidbody>().isKinematic = !tf;
-        GetComponent<SphereCollider>().enabled = tf;
+        GetComponent<Rigidbody>().isKinematic = !physicsOn;
+        GetComponent<SphereCollider>().enabled = physicsOn;
     }
 
 
