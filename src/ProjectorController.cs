@@ -92,7 +92,7 @@ public class ProjectorController : MonoBehaviour
             return;
         }
 
-        int tempIndex = currentlyShownSlideIndex;
+        int startIndex = currentlyShownSlideIndex;
         // Scans forward, wrapping with modulo, until an activatable slide turns up or the scan is
         // back where it began. If none qualifies, no plane is shown.
         do //Go through the list to see if there's one we can change slides into
@@ -110,7 +110,7 @@ public class ProjectorController : MonoBehaviour
             {
                 currentlyShownSlideIndex = (currentlyShownSlideIndex + 1) % maxSlideIndex;
             }
-        } while (currentlyShownSlideIndex != tempIndex);
+        } while (currentlyShownSlideIndex != startIndex);
     }
 
     public void InsertNextSlideIntoProjector()
