@@ -458,12 +458,12 @@ public abstract class AdjustField<T> : MonoBehaviour
         {
             // The implicit conversion to Vector4 fills the missing components with zero, e.g.
             // Vector3(1,2,3) is stored as (1,2,3,0).
-            mat.SetVector(materialPropertyName, (Vector3)(Vector3)value);
+            mat.SetVector(materialPropertyName, (Vector3)value);
         }
         else if (type == typeof(Vector2))
         {
             // Vector2(1,2) is stored as (1,2,0,0).
-            mat.SetVector(materialPropertyName, (Vector2)(Vector2)value);
+            mat.SetVector(materialPropertyName, (Vector2)value);
         }
         else if (type == typeof(Texture) || value is Texture)
         {
