@@ -317,7 +317,7 @@ public class GravityShifterFromSpline : MonoBehaviour, IGravityShifter
         {
             // splineResolution must be above 0. A value of 20 gives 21 samples at t = 0, 0.05, ...
             // 1.
-            float t = (float)i / (float)splineResolution; // Normalized spline position (0 to 1)
+            float t = (float)i / splineResolution; // Normalized spline position (0 to 1)
             Vector3 worldPos = GetWorldPositionAtSplineParameter(t);
 
             // Get interpolated rotation and calculate gravity using our method (doesn't depend on physical transform)
