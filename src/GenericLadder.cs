@@ -898,9 +898,7 @@ public class GenericLadder : MonoBehaviour
             if (step == otherHandPos) continue;
 
             float stepDistance = Vector3.Distance(transform.TransformPoint(step), cameraHeight);
-            float currentDistance = closestDistance;
-
-            if (stepDistance < currentDistance)
+            if (stepDistance < closestDistance)
             {
                 closestStep = step;
                 closestDistance = stepDistance;
