@@ -359,16 +359,14 @@ public class BoatSequance : MonoBehaviour
         float currendDist = Vector3.Distance(boatPos, towerEndpoint);
         float progress = 1 - (currendDist / (Vector3.Distance(endBoatStart, towerEndpoint)));
         float startDist = Vector3.Distance(towerEndpoint, towerParent.position) * multiplier;
-        float startDist2 = startDist;
-        float relativeDist = ((1 - progress) * currendDist + startDist) / startDist2;
+        float relativeDist = ((1 - progress) * currendDist + startDist) / startDist;
 
         // multiplier is rescaled only while it still equals 1, so normally only on the first call.
         if(multiplier == 1)
         {
             multiplier = (TowerStartsize.y * relativeDist) / TowerEndScale.y;
             startDist *= multiplier;
-            startDist2 = startDist;
-            relativeDist = ((1 - progress) * currendDist + startDist) / startDist2;
+            relativeDist = ((1 - progress) * currendDist + startDist) / startDist;
         }
 
         if (Vector3.Distance(boatPos, towerEndpoint) < endSpeed && !hasSlowedDown)
