@@ -80,9 +80,7 @@ public class FootstepsScript : MonoBehaviour
     {
         var moveType = GetMoveType();
         // Single throws unless there is exactly one entry per MoveType, including Still.
-        var result = moveTypeParamsArray.Single(e => e.moveType == moveType);
-
-        return result;
+        return moveTypeParamsArray.Single(e => e.moveType == moveType);
     }
 
     private MoveType GetMoveType()
