@@ -115,8 +115,7 @@ public class EndlessObjectSpawner : MonoBehaviour
             var obj = CreatePooledObject(emptyHookPrefab);
             hookPool.Add(obj);
         }
-        Vector2 RandomSpawnRange = spawnIntervalRange;
-        nextSpawnTime = Random.Range(RandomSpawnRange.x, RandomSpawnRange.y);
+        nextSpawnTime = Random.Range(spawnIntervalRange.x, spawnIntervalRange.y);
     }
 
     /// <summary>
@@ -212,8 +211,7 @@ public class EndlessObjectSpawner : MonoBehaviour
         // reset timer
         timer = 0f;
         // A new interval is drawn after every successful spawn.
-        Vector2 RandomSpawnRange = spawnIntervalRange;
-        nextSpawnTime = Random.Range(RandomSpawnRange.x, RandomSpawnRange.y);
+        nextSpawnTime = Random.Range(spawnIntervalRange.x, spawnIntervalRange.y);
     }
 
     /// <summary>
