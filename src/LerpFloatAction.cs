@@ -30,13 +30,12 @@ public class LerpFloatAction : AdjustField<float>
         object value = GetValue();
         if (value is float)
         {
-            float currentFloat = (float)value;
-            startFloat = currentFloat;
+            startFloat = (float)value;
             StartCoroutine(LerpLogic(newFloat));
         }
         else
         {
-            Debug.LogError("LerpVectorAction: Property is not of type Vector3");
+            Debug.LogError("LerpFloatAction: Property is not of type float");
         }
     }
 
