@@ -24,8 +24,7 @@ public class LerpVectorAction : AdjustField<Vector3>
         object value = GetValue();
         if (value is Vector3)
         {
-            Vector3 currentVector = (Vector3)value;
-            startVector = currentVector;
+            startVector = (Vector3)value;
             StartCoroutine(LerpLogic(newVector));
         }
         else
