@@ -19,14 +19,12 @@ public class MaterialColorFieldAdjustment : MonoBehaviour, IAdjustable
 
     private void OnDisable()
     {
-        var resetColor = referenceColor;
-        mat.SetColor(colorPropertyName, resetColor);
+        mat.SetColor(colorPropertyName, referenceColor);
     }
 
     private void OnDestroy()
     {
-        var resetColor = referenceColor;
-        mat.SetColor(colorPropertyName, resetColor);
+        mat.SetColor(colorPropertyName, referenceColor);
     }
 
     private void Start()
