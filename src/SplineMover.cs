@@ -63,7 +63,7 @@ public class SplineMover : MonoBehaviour
     /// <summary>
     /// The array length must stay equal to curveResolution, or EvaluateCurve reads past the end.
     /// </summary>
-    private float[] curveSamples = new float[128];
+    private float[] curveSamples = new float[curveResolution];
     private const int curveResolution = 128;
     private bool isClosed;// If the curve is closed or not, used to loop back to the start if true
     private bool isPlayer = false; 
@@ -87,7 +87,7 @@ public class SplineMover : MonoBehaviour
     /// The array length must stay equal to splineResolution, or EvaluateSplineFast reads past the
     /// end.
     /// </summary>
-    private Vector3[] splineSamples = new Vector3[256]; 
+    private Vector3[] splineSamples = new Vector3[splineResolution]; 
     private SplineTransformSampler rotSampler; 
     private const int splineResolution = 256; // Resolution for spline caching
     private float cachedSplineLength; // Cache for spline length
