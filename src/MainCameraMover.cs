@@ -444,7 +444,7 @@ public class MainCameraMover : MonoBehaviour
 
         PlanarDirection = Quaternion.Euler(0, rotationY, 0) * Vector3.forward;
         // Uses the fixed 89.9 limit, not any custom clamp.
-        _targetVerticalAngle = Mathf.Clamp(rotationX, -89.9f, 89.9f);
+        _targetVerticalAngle = Mathf.Clamp(rotationX, -defaultClamp, defaultClamp);
         targetRotation = transform.rotation;
     }
 
@@ -637,7 +637,7 @@ public class MainCameraMover : MonoBehaviour
         // Pitch is taken against world y. For example, forward (0, 0.5, 0.866) gives -30, looking
         // up.
         _targetVerticalAngle = -Mathf.Asin(newForward.normalized.y) * Mathf.Rad2Deg;
-        _targetVerticalAngle = Mathf.Clamp(_targetVerticalAngle, -89.9f, 89.9f);
+        _targetVerticalAngle = Mathf.Clamp(_targetVerticalAngle, -defaultClamp, defaultClamp);
         // A forward parallel to up projects to zero, which leaves LookRotation with a zero vector.
         Vector3 projected = Vector3.ProjectOnPlane(newForward, camParent.up).normalized;
         PlanarDirection = projected;
