@@ -33,25 +33,13 @@ public class EffectTests : GameTest
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(1f, music.pitch);
         Assert.Equal(0f, colour.saturation.value);
-    }
 
-    [Fact]
-    public void TimeStopDisabledMidEffectCanBeTriggeredAgain()
-    {
-        FirstScene.Build();
-        var volume = new GameObject("Volume").AddComponent<Volume>();
-        volume.profile.Add<ColorAdjustments>();
-        var effect = new GameObject("TimeStop").AddComponent<EffectTimeStop>();
-        Set(effect, "curve", AnimationCurve.Linear(0f, 0f, 1f, 1f));
-        effect.volume = volume;
-        EngineLoop.Step();
-
+        // Switched off mid-effect, it restores time and can be triggered again.
         effect.TriggerTimeStop(1f, 0.1f, 2f);
         EngineLoop.Run(0.5f);
         effect.gameObject.SetActive(false);
         Assert.Equal(1f, Time.timeScale);
         effect.gameObject.SetActive(true);
-
         effect.TriggerTimeStop(1f, 0.1f, 2f);
         EngineLoop.Run(1.1f);
         Assert.Equal(0.1f, Time.timeScale);

@@ -41,20 +41,8 @@ public class EnemyTests : GameTest
         Logs.Clear();
         EngineLoop.Run(1.05f);
         Assert.Contains("Winding up...", Logs);
-    }
 
-    [Fact]
-    public void ReenablingTheDeathTrapMidWindUpRunsASingleCycle()
-    {
-        var trapObject = new GameObject("DeathTrap");
-        trapObject.SetActive(false);
-        var trap = trapObject.AddComponent<DeathTrapController>();
-        trap.deathCollider = new GameObject("DeathCollider");
-        trap.tempWindUpCollider = new GameObject("WindUp");
-        trap.tempRecoveryCollider = new GameObject("Recovery");
-        trapObject.SetActive(true);
-        EngineLoop.Step();
-
+        // Switched off and on mid wind-up, it runs one cycle, not two.
         EngineLoop.Run(0.5f);
         Logs.Clear();
         trap.ToggleTrapActive(false);

@@ -79,20 +79,8 @@ public class SmallClassTests : GameTest
         conveyor.EnterTrigger();
         Assert.Equal(0.5f, spline.FindClosestT(FirstScene.Player.transform.position), 3);
         Assert.True(Vector3.Distance(new Vector3(0f, -30f, 0f), PlayerController.Instance.Gravity) < 1e-3f);
-    }
 
-    [Fact]
-    public void ReenteringTheConveyorJustAfterLeavingKeepsItsGravity()
-    {
-        FirstScene.Build();
-        EngineLoop.Step();
-        var spline = new GameObject("Belt").AddComponent<BezierSpline>();
-        spline.points = new[] { new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 2f), new Vector3(0f, 0f, 4f), new Vector3(0f, 0f, 6f) };
-        var conveyor = new GameObject("Conveyor").AddComponent<ConveyorControllerOnBezier>();
-        conveyor.spline = spline;
-        FirstScene.Player.transform.position = new Vector3(0f, 0f, 3f);
-
-        conveyor.EnterTrigger();
+        // Re-entering just after leaving cancels the reset the exit queued.
         conveyor.ExitTrigger();
         EngineLoop.Run(0.1f);
         conveyor.EnterTrigger();
