@@ -283,7 +283,12 @@ public class AmbianceController : MonoBehaviour
     public void FadeAmbiance(AmbianceZone zone, float time, bool fadeIn) {
         if (IsCorrectFade(zone, fadeIn))
         {
-            StartCoroutine(FadeUpdate(zone, time, fadeIn));
+            AmbianceSettings settings = GetAmbianceSettings(zone);
+            // A fade still running for this zone is stopped, so the newest request sets the volume.
+            if (settings.isFading)
+                StopCoroutine(settings.fadeCoroutine);
+            settings.fadeCoroutine = FadeUpdate(zone, time, fadeIn);
+            StartCoroutine(settings.fadeCoroutine);
         }
     }
 

@@ -310,11 +310,12 @@ public class BoatSequance : MonoBehaviour
             towerParent.localScale = Vector3.MoveTowards(towerParent.localScale, towerScale, (realSpeed / towerScaleDivider) * Time.fixedDeltaTime);
             towerParent.localPosition = TowerstartPos + new Vector3(towerParent.localScale.x / 2 * dir.x, (TowerStartsize.y / 2 - towerParent.localScale.y / 2),  towerParent.localScale.z / 2 * dir.z);
 
-            // Within 10 units the voyage ends: easeSpeed is divided back by slowDownDist, and the
-            // portal waits until its spot is out of view.
+            // Within 10 units the voyage ends: easeSpeed is divided back by slowDownDist if braking
+            // scaled it, and the portal waits until its spot is out of view.
             if (Vector3.Distance(boatPos, endPoint) < 10)
             {
-                easeSpeed /= slowDownDist;
+                if (hasSlowedDown)
+                    easeSpeed /= slowDownDist;
                 ScreenShake.Instance.Stop();
 
                 boatIsMoving = false;

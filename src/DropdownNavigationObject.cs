@@ -66,12 +66,6 @@ public class DropdownNavigationObject : SettingsNavigationObject
         }
 
 
-        // Debounce: Prevent multiple inputs
-        if (Time.unscaledTime < time)
-        {
-            return;
-        }
-
         // Calculate dead zone
         float deadZone = 0.5f;
         // Returning the stick to the dead zone clears the cooldown. A fresh push moves at once,
@@ -79,6 +73,12 @@ public class DropdownNavigationObject : SettingsNavigationObject
         if (Mathf.Abs(navigationInput.y) < deadZone)
         {
             time = Time.unscaledTime;
+        }
+
+        // Debounce: Prevent multiple inputs
+        if (Time.unscaledTime < time)
+        {
+            return;
         }
 
         if (navigationInput.y > deadZone)

@@ -51,7 +51,12 @@ public class FMODCullingManager : MonoBehaviour
 
             var emitter = FMODEmitterCulling.allEmitters[currentIndex];
             if (emitter != null && emitter.enabled)
+            {
                 emitter.UpdateCulling();
+                // With no instance limit, every emitter in range plays.
+                if (settings.maxInstances == 0 && emitter.shouldPlay)
+                    emitter.PlayAudio();
+            }
 
             currentIndex++;
         }

@@ -7,17 +7,17 @@ public class HideSection : MonoBehaviour
     [SerializeField] private GameObject showSection;
 
     /// <summary>
-    /// Enables hideSection and disables showSection; either field may be left empty.
+    /// Disables hideSection and enables showSection; either field may be left empty.
     /// </summary>
     public void OnTriggerHide()
     {
         if (hideSection != null)
         {
-            hideSection.SetActive(true);
+            hideSection.SetActive(false);
         }
         if (showSection != null)
         {
-            showSection.SetActive(false);
+            showSection.SetActive(true);
         }
     }
 }

@@ -110,7 +110,7 @@ public class MeshDemorphing : MonoBehaviour
             // tangent.
             Vector3 posedVertex = nearestPoint + (Quaternion.LookRotation(direction) * localPosition);
 
-            adjustedVertices[i] = posedVertex;
+            adjustedVertices[i] = meshFilter.transform.InverseTransformPoint(posedVertex);
         }
 
         mesh.vertices = adjustedVertices;

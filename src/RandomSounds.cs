@@ -47,4 +47,5 @@ public class AmbianceSettings
     [ReadOnly][AllowNesting()] public bool isActive;
 
     [HideInInspector] public IEnumerator randomSoundCorutine;
+    [HideInInspector] public IEnumerator fadeCoroutine;
 }

@@ -268,5 +268,12 @@ public class RotatableObject : MonoBehaviour
     private void OnDisable()
     {
         EndInteract();
+        // InteractionCooldown cannot start on a disabled object, so a player still using it gets
+        // interaction back here.
+        if (isInteracting)
+        {
+            PlayerData.instace.canInteract = true;
+            isInteracting = false;
+        }
     }
 }

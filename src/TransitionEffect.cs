@@ -104,7 +104,7 @@ public class TransitionEffect : MonoBehaviour
 
         // The body offset from the last fade frame is used. With From at the origin, To at
         // (10,0,0) unrotated, and the player at (1,0,2), the player lands at (11,0,2).
-        Vector3 finalPlayerPosition = ReferencepointTo.position + (ReferencepointTo.rotation * playerBodyOffsetPosition);
+        Vector3 finalPlayerPosition = ReferencepointTo.position + (ReferencepointTo.rotation * Quaternion.Inverse(ReferencepointFrom.rotation) * playerBodyOffsetPosition);
         
         Vector3 playerForward = PlayerData.instace.playerCameraTransform.forward;
         // Facing is carried by the From-to-To relative rotation, so a 90° yaw between the two
@@ -128,7 +128,7 @@ public class TransitionEffect : MonoBehaviour
     {
         // Uses the same mapping as the final teleport, so the mirror view matches where the player
         // will land.
-        TransitionCam.position = ReferencepointTo.position + ReferencepointTo.rotation * playerCamOffsetPosition;
+        TransitionCam.position = ReferencepointTo.position + ReferencepointTo.rotation * Quaternion.Inverse(ReferencepointFrom.rotation) * playerCamOffsetPosition;
         TransitionCam.rotation = ReferencepointTo.rotation * playerCamOffsetRotation;
 
         if (!TransitionCam.gameObject.activeSelf)

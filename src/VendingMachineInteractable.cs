@@ -185,6 +185,11 @@ public class VendingMachineInteractable : MonoBehaviour
 
             yield return new WaitForSeconds(1f);
             ResetScreen();
+
+            foreach (GenericInteractable button in allButtons)
+            {
+                button.CanInteract = true;
+            }
             yield break;
         }
 

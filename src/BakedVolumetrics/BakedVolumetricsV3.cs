@@ -23,8 +23,8 @@ namespace BakedVolumetrics
         public FloatParameter jitterStrength = new FloatParameter { value = 2f };
 
         /// <summary>
-        /// A null volume array is also allowed; rendering then stops after the shared properties
-        /// are set.
+        /// A null volume array is also allowed; rendering then copies the source through after the
+        /// shared properties are set.
         /// </summary>
         [Header("Volume")]
         public BakedVolumetricsV3VolumeArrayParameter volumes = new BakedVolumetricsV3VolumeArrayParameter { value = null };
@@ -63,6 +63,7 @@ namespace BakedVolumetrics
 
             if (settings.volumes.value == null)
             {
+                RuntimeUtilities.BlitFullscreenTriangle(context.command, context.source, context.destination);
                 return;
             }
             RenderTexture accumulationRT = null;
@@ -106,6 +107,10 @@ namespace BakedVolumetrics
             if (accumulationRT != null)
             {
                 RuntimeUtilities.BlitFullscreenTriangle(context.command, accumulationRT, context.destination);
+            }
+            else
+            {
+                RuntimeUtilities.BlitFullscreenTriangle(context.command, context.source, context.destination);
             }
             RenderTexture.ReleaseTemporary(accumulationRT);
         }
