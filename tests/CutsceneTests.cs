@@ -217,5 +217,12 @@ public class CutsceneTests : GameTest
         EngineLoop.Run(1.2f);
         Assert.Equal(1, finished);
         Assert.True(Vector3.Distance(new Vector3(11f, 0f, 2f), FirstScene.Player.transform.position) < 0.05f);
+
+        Get<Transform>(transition, "ReferencepointFrom").rotation = Quaternion.Euler(0f, 90f, 0f);
+        to.rotation = Quaternion.Euler(0f, 90f, 0f);
+        transition.StartTransition();
+        EngineLoop.Run(1.2f);
+        Assert.Equal(2, finished);
+        Assert.True(Vector3.Distance(new Vector3(21f, 0f, 2f), FirstScene.Player.transform.position) < 0.05f);
     }
 }

@@ -168,5 +168,14 @@ public class SetPieceTests : GameTest
         EngineLoop.Run(2f);
         Assert.True(button.CanInteract);
         Assert.Equal("", screen.text);
+
+        Set(machine, "normalButtons", new List<GenericInteractable>());
+        Set(machine, "piObject", new GameObject("Pi"));
+        foreach (char digit in "3141592653") machine.PressNumberButton(digit - '0');
+        machine.ConfirmPurchaseAndDropGoods();
+        Assert.False(button.CanInteract);
+        EngineLoop.Run(11.5f);
+        Assert.True(button.CanInteract);
+        Assert.Equal("", screen.text);
     }
 }
