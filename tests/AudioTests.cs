@@ -169,6 +169,12 @@ public class AudioTests : GameTest
         camera.transform.position = new Vector3(0f, 0f, 5f);
         EngineLoop.Run(1f);
         Assert.True(culling.isPlaying);
+
+        culling.settings.maxInstances = 0;
+        var second = new GameObject("Pump", typeof(FMODUnity.StudioEventEmitter)).AddComponent<FMODEmitterCulling>();
+        second.transform.position = new Vector3(0f, 0f, 8f);
+        EngineLoop.Run(1f);
+        Assert.True(second.isPlaying);
     }
 
     [Fact]
@@ -220,8 +226,17 @@ public class AudioTests : GameTest
         EngineLoop.Step();
         new GameObject("Managers").AddComponent<SoundManager>();
         var ambiance = new GameObject("Ambiance").AddComponent<AmbianceController>();
+        var cellar = new AmbianceSettings { zone = AmbianceZone.ProjectorMain_Cellar, ambianceSound = new[] { new AmbianceSound { clip = Clip("drip", 5f), settings = new SoundSettings(0.8f) } } };
+        Get<List<AmbianceSettings>>(ambiance, "ambianceSettings").Add(cellar);
         EngineLoop.Step();
         ambiance.MoveAmbiancePlayer(AmbianceZone.ProjectorMain_Cellar, new Vector3(5f, 1f, 2f));
         Assert.Equal(new Vector3(5f, 1f, 2f), GameObject.Find("Cellar Ambiance player").transform.position);
+
+        ambiance.StartAmbiance(AmbianceZone.ProjectorMain_Cellar);
+        ambiance.FadeAmbiance(AmbianceZone.ProjectorMain_Cellar, 2f, false);
+        EngineLoop.Run(0.5f);
+        ambiance.FadeAmbiance(AmbianceZone.ProjectorMain_Cellar, 0.5f, true);
+        EngineLoop.Run(2.5f);
+        Assert.Equal(0.8f, cellar.ambianceSound[0].source.volume);
     }
 }
