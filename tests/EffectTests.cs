@@ -46,6 +46,27 @@ public class EffectTests : GameTest
     }
 
     [Fact]
+    public void DemorphingAlongAStraightSplineLeavesAMovedMeshInPlace()
+    {
+        var filter = new GameObject("Mesh").AddComponent<MeshFilter>();
+        filter.transform.position = new Vector3(10, 0, 0);
+        filter.sharedMesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.right, Vector3.up } };
+        var start = new GameObject("Start").transform;
+        start.position = new Vector3(10, 0, 0);
+        var end = new GameObject("End").transform;
+        end.position = new Vector3(10, 0, 5);
+        var demorph = filter.gameObject.AddComponent<MeshDemorphing>();
+        demorph.meshFilter = filter;
+        demorph.splinePoints = new[] { start, end };
+        EngineLoop.Step();
+
+        demorph.DemorphToSpline();
+        var vertices = filter.mesh.vertices;
+        Assert.Equal(new Vector3(11, 0, 0), filter.transform.TransformPoint(vertices[1]));
+        Assert.Equal(new Vector3(10, 1, 0), filter.transform.TransformPoint(vertices[2]));
+    }
+
+    [Fact]
     public void FogColourIsMidGreyHalfwayThroughAOneSecondWhiteToBlackFade()
     {
         var profile = ScriptableObject.CreateInstance<VolumeProfile>();

@@ -60,6 +60,14 @@ public class SettingsTests : GameTest
         dropdown.value = 1;
         Assert.Equal(Localization.Languages.Japanese, GameSettings.GetLanguage());
         Assert.Equal(Localization.Languages.Japanese, Localization.Language);
+
+        var navigation = go.AddComponent<DropdownNavigationObject>();
+        navigation.OnConfirm();
+        navigation.HandleFocusedInput(new Vector2(0, -1), false);
+        navigation.HandleFocusedInput(Vector2.zero, false);
+        navigation.HandleFocusedInput(new Vector2(0, -1), false);
+        navigation.OnConfirm();
+        Assert.Equal(3, dropdown.value);
     }
 
     // The options screen as the scene wires it: its key buttons report to it.

@@ -104,6 +104,21 @@ public class UtilityTests : GameTest
     }
 
     [Fact]
+    public void HideSectionHidesOneSectionAndShowsTheOther()
+    {
+        var hideSection = new GameObject("Hide").AddComponent<HideSection>();
+        var shown = new GameObject("Shown");
+        var hidden = new GameObject("Hidden");
+        hidden.SetActive(false);
+        Set(hideSection, "hideSection", shown);
+        Set(hideSection, "showSection", hidden);
+
+        hideSection.OnTriggerHide();
+        Assert.False(shown.activeSelf);
+        Assert.True(hidden.activeSelf);
+    }
+
+    [Fact]
     public void GenericTriggerFiresAgainAfterBeingSwitchedOffDuringItsCooldown()
     {
         var trigger = new GameObject("Trigger", typeof(BoxCollider)).AddComponent<GenericTrigger>();
