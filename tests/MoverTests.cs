@@ -43,6 +43,10 @@ public class MoverTests : GameTest
         Assert.False(head.canExit);
         Assert.Equal(2, started);
         Assert.Equal(1, ended);
+
+        head.gameObject.SetActive(false);
+        EngineLoop.Step();
+        Assert.True(PlayerData.instace.canInteract);
     }
 
     [Fact]
@@ -123,6 +127,39 @@ public class MoverTests : GameTest
         Assert.Equal(50f, boat.transform.position.x, 2);
         Assert.Equal(1, started);
         Assert.Equal(1, reached);
+    }
+
+    [Fact]
+    public void BoatVoyageBelowSpeedTenLeavesEaseSpeedAsSet()
+    {
+        FirstScene.Build();
+        new GameObject("LoadZones").AddComponent<LoadZoneController>();
+        var moverGo = new GameObject("BoatMover");
+        moverGo.SetActive(false);
+        Set(moverGo.AddComponent<BoatMover>(), "_mover", moverGo.AddComponent<KinematicCharacterController.PhysicsMover>());
+        moverGo.SetActive(true);
+        var tower = new GameObject("Tower");
+        tower.transform.position = new Vector3(0f, 0f, 100f);
+        var go = new GameObject("BoatSequence");
+        go.SetActive(false);
+        var seq = go.AddComponent<BoatSequance>();
+        Set(seq, "mover", moverGo.GetComponent<BoatMover>());
+        Set(seq, "boat", new GameObject("Boat").transform);
+        Set(seq, "towerParent", tower.transform);
+        Set(seq, "toggleableWall", new GameObject("Wall"));
+        Set(seq, "portal", new GameObject("Portal"));
+        Set(seq, "boatPortalHolder", new GameObject("PortalHolder"));
+        Set(seq, "engineInteractable", new GameObject("Engine").AddComponent<GenericInteractable>());
+        Set(seq, "boatStart", AudioClip.Create("start", 44100, 1, 44100, false));
+        Set(seq, "distanceToMove", 20f);
+        go.SetActive(true);
+        seq.UpdatePlayerInHut(true);
+        EngineLoop.Step();
+
+        seq.StartMoving();
+        EngineLoop.Run(15f);
+        Assert.True(Get<bool>(seq, "boatHasMoved"));
+        Assert.Equal(0.5f, Get<float>(seq, "easeSpeed"), 4);
     }
 
     [Fact]
