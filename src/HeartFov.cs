@@ -114,8 +114,9 @@ public class HeartFov : TargetFocus
 
     void Update()
     {
-        // Nothing runs, and nothing is restored, until the shared EnteredArea flag is set.
-        if (!HeartMezmerrizingForce.EnteredArea) {return;}
+        // Nothing runs until the shared EnteredArea flag is set. After leaving the area the
+        // restoring branches still run until the heartbeat has stopped and the low-pass has faded.
+        if (!HeartMezmerrizingForce.EnteredArea && !isPlayingHeartbeat && audioRamp < 0.001f) {return;}
         BreathingTimer();
         SlowFovPulse();
         GlowEffect();

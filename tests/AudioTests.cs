@@ -215,6 +215,14 @@ public class AudioTests : GameTest
             InputManager.Instance.Input.Player.Move.SetValue(new Vector2(0f, 1f));
             EngineLoop.Run(0.5f);
             Assert.False(beat.isPlaying);
+
+            InputManager.Instance.Input.Player.Move.SetValue(Vector2.zero);
+            EngineLoop.Run(0.5f);
+            Assert.True(beat.isPlaying);
+            HeartMezmerrizingForce.EnteredArea = false;
+            Camera.main.GetComponent<MainCameraMover>().isAFK = false;
+            EngineLoop.Run(0.5f);
+            Assert.False(beat.isPlaying);
         }
         finally { HeartMezmerrizingForce.EnteredArea = false; }
     }
