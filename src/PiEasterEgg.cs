@@ -48,7 +48,8 @@ public class PiEasterEgg : MonoBehaviour
 
     IEnumerator PiEffectIenum()
     {
-        // Interaction stays off after the run, and only Reset turns it back on.
+        // Interaction stays off after the run, until the vending machine unlocks its buttons once
+        // the pi code ends.
         genericInteractable.CanInteract = false;
         meshRenderer.enabled = false;
 
